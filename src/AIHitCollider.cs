@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class AIHitCollider : MonoBehaviour
+{
+    public bool Enemy;
+
+    [HideInInspector]
+    public MinionBehaviour AIAgentController;
+
+    [HideInInspector]
+    public EnemyBehaviour AIEnemyController;
+
+    /// <summary>
+    /// Only the controller that matches the Enemy flag is looked up; the other stays null.
+    /// </summary>
+    void Awake()
+    {
+        if (Enemy)
+        {
+            AIEnemyController = GetComponentInParent<EnemyBehaviour>();
+        }
+        else
+        {
+            AIAgentController = GetComponentInParent<MinionBehaviour>();
+        }
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (Enemy)
+        {
+            // An enemy deals damage equal to its own hp to the touched minion.
+            if (other.tag == "MinnionHit")
+            {
+                other.GetComponent<AIHitCollider>().AIAgentController.ReceiveDamage(AIEnemyController.hp);
+            }
+        }
+        else
+        {
+            // A minion deals its current HP, rounded to the nearest int, as damage; 7.5 becomes 8.
+            if (other.tag == "EnemyHit")
+            {
+                other.GetComponent<AIHitCollider>().AIEnemyController.ReceiveDamage((int)Mathf.RoundToInt(AIAgentController.currentHP));
+            }
+        }
+
+    }
+
+}

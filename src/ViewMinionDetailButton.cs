@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class ViewMinionDetailButton: MonoBehaviour, IPointerClickHandler
+{
+    public int minionIndex;
+    public GameObject minionDetailPanel;
+
+    public void OnPointerClick(PointerEventData _data)
+    {
+        // The menu state changes even when the minion is locked and no panel opens.
+        BackButtonManager.instance.ChangeMenuState(MenuState.minionDetail);
+
+        // Locked minions show nothing; minionIndex must be valid for the viewed summoner.
+        if(!SummonerUIManager.singleton.viewingSummoner.minion[minionIndex].unlocked)
+        {
+            return;
+        }
+
+        minionDetailPanel.SetActive(true);
+        SummonerUIManager.singleton.BtnViewSummonerMinionDetail(minionIndex);
+
+        if(SummonerUIManager.singleton.isTutorial)
+        {
+            Home2TutorialManager.singleton.BtnDisableMinionIndicator();
+        }
+    }
+}
