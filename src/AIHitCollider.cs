@@ -8,7 +8,7 @@ public class AIHitCollider : MonoBehaviour
     public MinionBehaviour AIAgentController;
 
     [HideInInspector]
-    public EnemyBehaviour AIEnemyController;
+    public MinionBehaviour AIEnemyController;
 
     /// <summary>
     /// Only the controller that matches the Enemy flag is looked up; the other stays null.
@@ -17,7 +17,7 @@ public class AIHitCollider : MonoBehaviour
     {
         if (Enemy)
         {
-            AIEnemyController = GetComponentInParent<EnemyBehaviour>();
+            AIEnemyController = GetComponentInParent<MinionBehaviour>();
         }
         else
         {
@@ -39,7 +39,7 @@ public class AIHitCollider : MonoBehaviour
             // An enemy deals damage equal to its own hp to the touched minion.
             if (other.tag == "MinnionHit")
             {
-                other.GetComponent<AIHitCollider>().AIAgentController.ReceiveDamage(AIEnemyController.hp);
+                other.GetComponent<AIHitCollider>().AIAgentController.ReceiveDamage(Mathf.RoundToInt(AIEnemyController.currentHP));
             }
         }
         else

@@ -35,9 +35,7 @@ public class SceneLoader : MonoBehaviour {
         while (aOperation.progress < 0.9f)
         {
             float progress = Mathf.Clamp01(aOperation.progress / 0.9f);
-            // Divides by 0.9 a second time, so the bar fills faster than progress; at progress
-            // 0.45 it reads about 0.56.
-            loadingBar.fillAmount = progress / 0.9f;
+            loadingBar.fillAmount = progress;
 
             yield return null;
         }

@@ -40,7 +40,7 @@ public class SkillOverlordCallOfDarkness : MonoBehaviour {
     }
 
     public void ApplyEffect() {
-        behaviour.targetObject.GetComponent<EnemyBehaviour>().ApplyBuff(behaviour.skill.buffMinionDamage, behaviour.skill.buffMinionAttackSpeed, behaviour.skill.buffMinionMovementSpeed);
+        behaviour.targetObject.GetComponent<MinionBehaviour>().ApplyBuff(behaviour.skill.buffMinionDamage, behaviour.skill.buffMinionAttackSpeed, behaviour.skill.buffMinionMovementSpeed);
     }
 
     public void RemoveEffect() {
@@ -48,7 +48,7 @@ public class SkillOverlordCallOfDarkness : MonoBehaviour {
         if (behaviour.targetObject == null) {
             return;
         }
-        behaviour.targetObject.GetComponent<EnemyBehaviour>().RemoveBuff(behaviour.skill.buffMinionDamage, behaviour.skill.buffMinionAttackSpeed, behaviour.skill.buffMinionMovementSpeed);
+        behaviour.targetObject.GetComponent<MinionBehaviour>().RemoveBuff(behaviour.skill.buffMinionDamage, behaviour.skill.buffMinionAttackSpeed, behaviour.skill.buffMinionMovementSpeed);
     }
 
     private IEnumerator IEnWaitAndRemoveEffect() {

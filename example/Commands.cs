@@ -1,0 +1,93 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's typed commands, one a line:
+///   press OBJECT METHOD [ARG]   calls public METHOD on a component of the active object named
+///                               OBJECT (or the active component of that type), as a Button would;
+///                               ARG is an int, a string, or the name of an object
+///   touch FINGER PHASE X Y      a finger at a screen point (began, moved, stationary, ended)
+///   key NAME                    a key pressed and released (e.g. Escape)
+///   wait SECONDS                runs the frames
+///   show OBJECT                 whether it is active, and each Text and Image under it
+///   quit
+/// </summary>
+public static class Commands
+{
+    /// <summary>Runs one command; false once the program should end.</summary>
+    public static bool Execute(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        try
+        {
+            switch (words[0])
+            {
+                case "press": Press(words[1], words[2], string.Join(" ", words.Skip(3)), output); break;
+                case "touch":
+                    var phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), words[2], true);
+                    Host.Touch(int.Parse(words[1]), phase, new Vector2(Number(words[3]), Number(words[4])));
+                    break;
+                case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+                case "wait": Host.Run(Number(words[1])); break;
+                case "show": Show(words[1], output); break;
+                case "quit": return false;
+                default: output.WriteLine("unknown command: " + words[0]); break;
+            }
+        }
+        catch (IndexOutOfRangeException) { output.WriteLine("missing arguments: " + line); }
+        return !Host.quitRequested;
+    }
+
+    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static void Press(string target, string method, string arg, TextWriter output)
+    {
+        GameObject go = GameObject.Find(target);
+        var candidates = go != null
+            ? go.GetComponents<MonoBehaviour>()
+            : UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == target).ToArray();
+        foreach (MonoBehaviour c in candidates)
+        {
+            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == "" ? 0 : 1));
+            if (m == null) continue;
+            object[] args = m.GetParameters().Select(p => Argument(p.ParameterType, arg)).ToArray();
+            m.Invoke(c, args);
+            return;
+        }
+        output.WriteLine("nothing active named " + target + " has " + method + (arg == "" ? "()" : "(" + arg + ")"));
+    }
+
+    static object Argument(Type type, string arg)
+    {
+        if (type == typeof(string)) return arg;
+        if (type == typeof(int)) return int.Parse(arg);
+        if (type == typeof(float)) return Number(arg);
+        if (type == typeof(bool)) return bool.Parse(arg);
+        if (type == typeof(PointerEventData) || type == typeof(BaseEventData)) return new PointerEventData(EventSystem.current);
+        if (type.IsEnum) return Enum.Parse(type, arg, true);
+        GameObject go = GameObject.Find(arg) ?? Host.Find(arg);
+        return type == typeof(GameObject) ? go : go?.GetComponent(type);
+    }
+
+    static void Show(string name, TextWriter output)
+    {
+        GameObject go = GameObject.Find(name) ?? Host.Find(name);
+        if (go == null) { output.WriteLine(name + ": not found"); return; }
+        output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive"));
+        foreach (Component c in go.GetComponentsInChildren<Component>(true))
+        {
+            string state = c.gameObject.activeInHierarchy ? "" : " (inactive)";
+            if (c is Text t) output.WriteLine("  " + Path(c.transform, go.transform) + " \"" + t.text + "\"" + state);
+            else if (c is Image i) output.WriteLine("  " + Path(c.transform, go.transform) + " fill " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + state);
+        }
+    }
+
+    static string Path(Transform t, Transform top) => t == top ? t.name : Path(t.parent, top) + "/" + t.name;
+}

@@ -1,0 +1,87 @@
+// Part of the plain stand-in for the Unity engine's API (Unity is not here): art, sound and effects.
+// Nothing is drawn or played: each keeps its values and does nothing.
+namespace UnityEngine
+{
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        /// <summary>A blank placeholder sprite with a name.</summary>
+        public static Sprite Blank(string name) => new Sprite { name = name };
+    }
+    public class AudioClip : Object
+    {
+        public float length;
+        public static AudioClip Blank(string name) => new AudioClip { name = name };
+    }
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Vector2 mainTextureOffset;
+        public Material() { }
+        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
+        public void SetColor(string name, Color value) => color = value;
+        public void SetTextureOffset(string name, Vector2 value) => mainTextureOffset = value;
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] internal bool m_Enabled = true;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public Material material;
+        public Material sharedMaterial { get => material; set => material = value; }
+        public Material[] materials = new Material[0];
+    }
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public class ParticleSystem : Component
+    {
+        public float duration = 1f;
+        public bool isPlaying { get; private set; }
+        public void Simulate(float t, bool withChildren = true, bool restart = true) { }
+        public void Play() => isPlaying = true;
+        public void Play(bool withChildren) => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Stop(bool withChildren) => isPlaying = false;
+        public void Clear() { }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = clip != null;
+        public void Stop() => isPlaying = false;
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    using System.Collections.Generic;
+
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    /// <summary>Records each event instead of sending it, and logs it.</summary>
+    public static class Analytics
+    {
+        public static readonly List<KeyValuePair<string, IDictionary<string, object>>> sent = new List<KeyValuePair<string, IDictionary<string, object>>>();
+        public static AnalyticsResult CustomEvent(string customEventName) => CustomEvent(customEventName, new Dictionary<string, object>());
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            sent.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
+            Debug.Log("[Analytics] " + customEventName + (eventData == null ? "" : " " + string.Join(", ", System.Linq.Enumerable.Select(eventData, e => e.Key + "=" + e.Value))));
+            return AnalyticsResult.Ok;
+        }
+    }
+}

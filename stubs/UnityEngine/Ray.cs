@@ -1,0 +1,20 @@
+// Part of the plain stand-in for the Unity engine's API (Unity is not here), written from what the game's scripts call.
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+    }
+}
