@@ -15,7 +15,7 @@ public class BossProjectileBehaviour : ProjectileBehaviour
 
     public BossBehaviour owner { get; set; }
     public MinionBehaviour targetBehaviour { get; set; }
-    private void Start()
+    private void Awake()
 	{
         onSpawn += OnProjectileSpawn;
 	}

@@ -373,12 +373,12 @@ public class BossSkillManager : MonoBehaviour
                 temp.ForceLevelUp(selectedStage.selectedBossSkillLevel);
 
 
-                // Unlike slot 1, slot 2's direct copies are parented under the player and not
-                // given ownerOfSkill.
+                // Unlike slot 1, slot 2's direct copies are parented under the player.
                 temp.transform.SetParent(GameObject.FindGameObjectWithTag("Player").transform);
                 temp.transform.localPosition = new Vector3(0f, 1f, 0f);
 
                 tempSkill.isBossSkill = true;
+                tempSkill.ownerOfSkill = mainBossBehaviour;
 
                 directTargets2.Add(tempSkill);
 
@@ -629,6 +629,7 @@ public class BossSkillManager : MonoBehaviour
 
             inactiveSpawn.gameObject.SetActive(true);
             inactiveSpawn.SpawnMinion(mainBossBehaviour.transform);
+            StartCoroutine(DeactivateObjAfterDelay(inactiveSpawn.gameObject, 1f));
         }
     }
 
@@ -851,6 +852,7 @@ public class BossSkillManager : MonoBehaviour
 
             inactiveSpawn.gameObject.SetActive(true);
             inactiveSpawn.SpawnMinion(mainBossBehaviour.transform);
+            StartCoroutine(DeactivateObjAfterDelay(inactiveSpawn.gameObject, 1f));
         }
     }
 

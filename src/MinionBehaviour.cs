@@ -277,7 +277,6 @@ public class MinionBehaviour : MonoBehaviour
                         else
                         {
                             PlayerStat.instance.ReduceHP(damage);
-                            PlayerStat.instance.CheckLose();
                         }
                     }
                 }
@@ -387,7 +386,6 @@ public class MinionBehaviour : MonoBehaviour
                                     else
                                     {
                                         PlayerStat.instance.ReduceHP(damage);
-                                        PlayerStat.instance.CheckLose();
                                     }
                                 }
                             }

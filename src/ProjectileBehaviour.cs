@@ -72,8 +72,6 @@ public class ProjectileBehaviour : MonoBehaviour
 
             hitEffect.gameObject.SetActive(false);
         }
-        // onSpawn runs before the position is set, so handlers registered on it see the previous
-        // position.
         onSpawn();
         // A lifeTime of zero means the projectile never despawns on a timer.
         if (lifeTime > 0)
@@ -129,9 +127,9 @@ public class ProjectileBehaviour : MonoBehaviour
 
             hitEffect.gameObject.SetActive(false);
         }
-        onSpawn();
         transform.position = _position;
         transform.rotation = _rotation;
+        onSpawn();
         if (lifeTime > 0)
         {
             deSpawnTimer = lifeTime;

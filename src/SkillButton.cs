@@ -685,7 +685,8 @@ public class SkillButton : MonoBehaviour
         if (manaTextTimer <= 0f)
         {
             // The no-mana sound clip is also used for the "not ready" message.
-            UIElementSpawner.singleton.SpawnTextWithSound(new Vector2(0, -354), "No mana.", Color.red, noManaSound);
+            UIElementSpawner.singleton.SpawnText(new Vector2(0, -354), "No mana.", Color.red);
+            audioSource.PlayOneShot(noManaSound);
             manaTextTimer = 1f;
             StartCoroutine("NoManaTimerCorou");
         }
@@ -704,7 +705,8 @@ public class SkillButton : MonoBehaviour
     {
         if (cdTextTimer <= 0f)
         {
-            UIElementSpawner.singleton.SpawnTextWithSound(new Vector2(0, -354), "Not ready yet.", Color.red, noManaSound);
+            UIElementSpawner.singleton.SpawnText(new Vector2(0, -354), "Not ready yet.", Color.red);
+            audioSource.PlayOneShot(noManaSound);
             cdTextTimer = 1f;
             StartCoroutine("CooldownTimerCorou");
         }

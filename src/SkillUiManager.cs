@@ -931,15 +931,14 @@ public class SkillUiManager : MonoBehaviour
 	// Level up the skill
 	public void LevelUpSkill()
 	{
-		// Runs only on the first purchase. It refreshes that slot's lock icon and turns the button
-		// text into "Upgrade" before the skill levels up.
+		// Runs only on the first purchase: the button text turns into "Upgrade".
 		if(viewingSkill.level == 0)
 		{
-			// Since it didn't unlock at level 0...
-			summonerDetailSkillLocks[selectedSkillIndex].SetActive(!viewingSkill.unlocked);
 			detailSkillUpgradeText.text = "Upgrade";
 		}
 		viewingSkill.LevelUp();
+		// The lock icon follows the skill once LevelUp has unlocked it.
+		summonerDetailSkillLocks[selectedSkillIndex].SetActive(!viewingSkill.unlocked);
 	}
 
 // Summoner full pulldown panel

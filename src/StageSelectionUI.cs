@@ -103,14 +103,14 @@ public class StageSelectionUI : MonoBehaviour
         selectedStageSing = SelectedStage.instance;
         saveDataManager = SaveDataManager.singleton;
 
-        if (selectedStageSing.wonStage)
-        {
-            UnlockNewStageAfterWon();
-        }
-
         if (SummonerManager.singleton.firstTimeLoaded)
         {
             GetStageProgressionFromSaveFile();
+        }
+
+        if (selectedStageSing.wonStage)
+        {
+            UnlockNewStageAfterWon();
         }
 
         currentWorld = SelectedStage.instance.selectedWorld;
@@ -407,6 +407,8 @@ public class StageSelectionUI : MonoBehaviour
         ToggleCurrentThroneRoom(false);
 
         throneRoomSelected = _throneRoomIndex;
+        saveDataManager.saveData.throneChosen = throneRoomSelected;
+        saveDataManager.SaveFile();
 
         ToggleCurrentThroneRoom(true);
         // Only turns on models of unlocked summoners in the newly chosen room; models are never
@@ -502,6 +504,7 @@ public class StageSelectionUI : MonoBehaviour
             saveDataManager.saveData.worldUnlocked[selectedStageSing.selectedWorld + 1] = true; // for file
             throneUnlocked[selectedStageSing.selectedWorld + 1] = true; // for no file
             saveDataManager.saveData.throneUnlocked[selectedStageSing.selectedWorld + 1] = true; // for file
+            throneRoomPickerButtons[selectedStageSing.selectedWorld + 1].interactable = true;
 
 
             // Only worlds 0 and 1 persist the first stage's isNext flag and advance selectedWorld.
@@ -947,7 +950,7 @@ public class StageSelectionUI : MonoBehaviour
         if(firstTimeCompleteAll && saveDataManager.saveData.earthStageCompleted[7] == true)
         {
             firstTimeCompleteAll = false;
-            DialogueManager.instance.StartDialogueWithDelay("Ending", 1f);
+            StartCoroutine(DialogueManager.instance.StartDialogueWithDelay("Ending", 1f));
         }
     }
 }

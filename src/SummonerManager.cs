@@ -96,6 +96,8 @@ public class SummonerManager : MonoBehaviour
     public void DeselectSubSummoner(){
         subSummonerLeft = null;
         subSummonerRight = null;
+        SaveDataManager.singleton.saveData.selectedSubSummoner[0] = 99;
+        SaveDataManager.singleton.saveData.selectedSubSummoner[1] = 99;
     }
     public Summoner GetSummonerWithId(int _summonerId){
         return summonerList[_summonerId];
@@ -135,9 +137,7 @@ public class SummonerManager : MonoBehaviour
                 summonerList[i].ApplyNewSummonerData();
             }
             EnhancementData[] eData = SaveDataManager.singleton.saveData.enhancementData;
-            // Only the first four enhancement slots are read here, while the unlock-all branch
-            // walks all of eData.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < eData.Length; i++)
             {
                 if(eData[i].unLocked){
                     EquippedEnhancementHolder.instance.enhancements[i].isUnlocked = true;
@@ -190,6 +190,10 @@ public class SummonerManager : MonoBehaviour
             }
             SaveDataManager.singleton.SaveFile();
         }
+        // The saved sub summoners (99 = none) are put back after Start has emptied both sides.
+        int[] sub = SaveDataManager.singleton.saveData.selectedSubSummoner;
+        subSummonerLeft = sub[0] == 99 ? null : summonerList[sub[0]];
+        subSummonerRight = sub[1] == 99 ? null : summonerList[sub[1]];
         while(StageSelectionUI.instance == null){
             yield return null;
         }

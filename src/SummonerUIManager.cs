@@ -311,6 +311,8 @@ public class SummonerUIManager : MonoBehaviour {
     /// </summary>
     public void BtnSelecEquipSubcard1 (GameObject _inventory) {
         selectionList.Clear();
+        selectionList.AddRange(SaveDataManager.singleton.saveData.itemInventory);
+        selectingItemType = (int)ItemType.SubCard;
         _inventory.gameObject.SetActive(true);
         selectingSubcard = 0;
     }
@@ -320,6 +322,8 @@ public class SummonerUIManager : MonoBehaviour {
     /// </summary>
     public void BtnSelecEquipSubcard2 (GameObject _inventory) {
         selectionList.Clear();
+        selectionList.AddRange(SaveDataManager.singleton.saveData.itemInventory);
+        selectingItemType = (int)ItemType.SubCard;
         _inventory.gameObject.SetActive(true);
         selectingSubcard = 1;
     }
@@ -458,14 +462,11 @@ public class SummonerUIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Writes the summoner's state to save data and to file, then redraws the level, stats and
-    /// upgrade button from the new values. This repeats the display logic of BtnViewSummoner and
-    /// BtnViewSummonerDetail, so the three must be kept in step.
+    /// Redraws the level, stats and upgrade button from the new values, opens the skills the level
+    /// reaches, then writes the summoner's state to save data and to file. This repeats the display
+    /// logic of BtnViewSummoner and BtnViewSummonerDetail, so the three must be kept in step.
     /// </summary>
     public void UpdateSummonerAfterUpgrade () {
-        viewingSummoner.UpdateSummonerData();
-        SaveDataManager.singleton.SaveFile();
-
         if (viewingSummoner.GetCurrentLevel() < SummonerManager.singleton.summonerMaxLevel) {
             summonerEXPBar.fillAmount = viewingSummoner.GetCardProgress();
             summonerEXPBarText.text = viewingSummoner.GetTotalCard().ToString() + "/" + viewingSummoner.GetRequireCard().ToString();
@@ -532,6 +533,8 @@ public class SummonerUIManager : MonoBehaviour {
                 allSkills.GetSkillFromSummoner(summonerID, i).ForceLevelUp(1);
             }
         }
+        viewingSummoner.UpdateSummonerData();
+        SaveDataManager.singleton.SaveFile();
         SkillUiManager.instance.DisplaySummonerPanelSkillDetails(summonerID);
         #endregion
     }

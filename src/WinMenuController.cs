@@ -133,11 +133,11 @@ public class WinMenuController : MonoBehaviour
 
                 lootList = new List<Loot>();
 
-                // New lists, so the AddRange calls below grow these and not the loot table's own
-                // lists.
-                List<Loot> summonerCardList = new List<Loot>(LootTable.singleton.worldList[world].summonerCardLoot);
-                List<Loot> minionCardList = new List<Loot>(LootTable.singleton.worldList[world].minionCardLoot);
-                List<Loot> enhancementCardList = new List<Loot>(LootTable.singleton.worldList[world].enhancementCardLoot);
+                // New lists of copies, so the AddRange calls and the bonus weights below change
+                // these and not the loot table's own lists and Loot objects.
+                List<Loot> summonerCardList = LootTable.singleton.worldList[world].summonerCardLoot.ConvertAll(l => new Loot(l));
+                List<Loot> minionCardList = LootTable.singleton.worldList[world].minionCardLoot.ConvertAll(l => new Loot(l));
+                List<Loot> enhancementCardList = LootTable.singleton.worldList[world].enhancementCardLoot.ConvertAll(l => new Loot(l));
 
                 Loot goldLoot = new Loot(LootTable.singleton.gold);
                 Loot soulLoot = new Loot(LootTable.singleton.soul);

@@ -140,7 +140,8 @@ namespace UnityEngine
             foreach (Collider c in Active())
             {
                 if ((layerMask & 1 << c.gameObject.layer) == 0) continue;
-                if (c.Raycast(ray, out float d) && d <= maxDistance && (!hit || d < hitInfo.distance))
+                // As in Unity, a ray that starts inside a collider does not hit it.
+                if (c.Raycast(ray, out float d) && d > 0f && d <= maxDistance && (!hit || d < hitInfo.distance))
                 {
                     hit = true;
                     hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c };

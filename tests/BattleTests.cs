@@ -1,0 +1,402 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The battle (jobs 14-26): a stage entered from the home, driven by touches, the buttons'
+/// handlers and frames. Screen points: the summoning ground lies below y 432, the enemy field
+/// above; (400, 200) is ground on the left half, (640, 612) the main boss.
+/// </summary>
+public class BattleTests
+{
+    /// <summary>The home loads the roster; setup may change it; then the stage loads as StartMatch loads it.</summary>
+    static void Battle(int difficulty = 0, int bossIndex = -1, Action<SummonerManager> setup = null)
+    {
+        Game.Start("Home");
+        Host.Run(0.5f);
+        setup?.Invoke(SummonerManager.singleton);
+        SelectedStage stage = SelectedStage.instance;
+        stage.selectedDifficulty = difficulty;
+        stage.selectedBossIndex = bossIndex;
+        stage.selectedBossSkillLevel = 1;
+        SceneLoader.singleton.LoadScene("U_Lv1");
+        Until(() => Game.Scene == "U_Lv1");
+        Until(() => GameStarter.singleton.gameIsReady);
+    }
+
+    static void Until(Func<bool> done, float seconds = 20f)
+    {
+        for (float t = 0f; !done(); t += Host.FrameTime)
+        {
+            Assert.True(t < seconds, "timed out");
+            Host.Frame();
+        }
+    }
+
+    static string[] Floating() => UnityEngine.Object.FindObjectsOfType<TextPoolObject>().Select(t => Builder.Get<Text>(t, "valueText").text).ToArray();
+    static TextPoolObject FloatingText(string text) => UnityEngine.Object.FindObjectsOfType<TextPoolObject>().First(t => Builder.Get<Text>(t, "valueText").text == text);
+
+    static MinionBehaviour Spawn(MinionBehaviour prefab, Vector3 at)
+    {
+        MinionBehaviour m = MinionPoolManager.singleton.AddPool(prefab).SpawnAndReturnMinion(at, Quaternion.identity);
+        Host.Frame();
+        return m;
+    }
+
+    static BossBehaviour Boss(string name) => Game.Find<BossBehaviour>(name);
+
+    [Fact]
+    public void ABattleStartsFromTheMatchWithTheSummonersStatsAndTheDifficultysBosses()
+    {
+        Game.Start("Home");
+        Host.Run(0.5f);
+        AllSummonerSkillHolder.instance.GetSkillFromSummoner(0, 2).ForceLevelUp(1);
+        Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenMatchPanel U_Lv1", "press StageSelectionUI ChangeDifficulty 1",
+            "press StageSelectionUI StartMatch", "wait 1");
+        Assert.Equal("U_Lv1", Game.Scene);
+        Assert.False(GameStarter.singleton.gameIsReady);
+        Assert.Equal("3", Game.Find<Text>("Countdown").text);
+        Assert.Equal(1100f, PlayerStat.instance.maxHealth);
+        Assert.Equal("1100/1100", Game.Find<Text>("HPText").text);
+        Assert.True(Host.Find("MediumBoss").activeSelf && Host.Find("MediumLeftBoss").activeSelf && Host.Find("MediumRightBoss").activeSelf);
+        Assert.False(Host.Find("EasyBoss").activeSelf || Host.Find("HardBoss").activeSelf);
+        Assert.Same(Boss("MediumBoss"), MinionSpawner.singleton.mainBoss);
+        Game.Type("wait 3");
+        Assert.True(GameStarter.singleton.gameIsReady);
+        Game.Type("wait 2");
+        Assert.InRange(Builder.Get<float>(Game.Find<InGameTime>("HUDCanvas"), "elapsedTime"), 1.5f, 3f);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void FloatingTextShowsDamageBlockAndMana()
+    {
+        Battle(1);
+        Boss("MediumRightBoss").TakeDamage(25);
+        Boss("MediumBoss").TakeDamage(25);
+        PlayerStat.instance.StarRestoreMana(10);
+        Assert.Equal(new[] { "25", "Block", "+10" }, Floating());
+        Assert.Equal(PlayerStat.instance.mpBar.anchoredPosition, FloatingText("+10").rectTransform.anchoredPosition);
+        Vector2 block = FloatingText("Block").rectTransform.anchoredPosition;
+        Assert.Equal(new Vector2(0f, 17f / 20f * 1280f - 640f + 40f), block);
+        Game.Type("wait 1.1");
+        Assert.Empty(Floating());
+    }
+
+    [Fact]
+    public void AHeldFingerChargesTheTiersAndTheReleaseSummons()
+    {
+        Battle(setup: m => m.selectedSummoner.minion[1].unlocked = true);
+        Game.Type("touch 0 began 400 200", "wait 1.05");
+        Assert.True(Host.Find("LeftGhost").activeSelf);
+        Assert.Equal("10 Azura Minion 1", Game.Find<Text>("LeftName").text);
+        Game.Type("wait 1");
+        Assert.Equal("20 Azura Minion 2", Game.Find<Text>("LeftName").text);
+        Game.Type("touch 0 ended 400 200", "wait 0.02");
+        Assert.Equal(80, (int)PlayerStat.instance.mana);
+        MinionBehaviour troop = MinionPoolManager.singleton.aliveFriendlyMinion.Single();
+        Assert.Equal("Troop1(Clone)", troop.name);
+        Assert.InRange(Vector3.Distance(troop.transform.position, new Vector3(-6.67f, 0f, -4.44f)), 0f, 0.2f);
+        Assert.False(Host.Find("LeftGhost").activeSelf);
+
+        // Released off the ground: nothing is summoned.
+        Game.Type("touch 1 began 900 200", "wait 1.05", "touch 1 moved 900 600", "touch 1 ended 900 600", "wait 0.05");
+        Assert.Single(MinionPoolManager.singleton.aliveFriendlyMinion);
+        Assert.False(Host.Find("RightGhost").activeSelf);
+
+        PlayerStat.instance.mana = 5;
+        Game.Type("touch 0 began 400 200", "wait 1.05", "touch 0 ended 400 200", "wait 0.02");
+        Assert.Single(MinionPoolManager.singleton.aliveFriendlyMinion);
+        Assert.Contains("No mana", Floating());
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void MinionsFightTheirWayToTheBossAndASuicideMinionExplodes()
+    {
+        Battle(setup: m => m.selectedSummoner.minion[2].unlocked = true);
+        BossBehaviour boss = Boss("EasyBoss");
+        MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(-5f, 0f, 2f));
+        Game.Type("touch 0 began 400 200", "wait 1.05", "touch 0 ended 400 200", "wait 0.05");
+        MinionBehaviour troop = MinionPoolManager.singleton.aliveFriendlyMinion.Single();
+        Until(() => troop.state == MinionBehaviour.MinionStateMachine.AttackMinion);
+        Until(() => !grunt.alive);
+        Until(() => troop.state == MinionBehaviour.MinionStateMachine.AttackBoss);
+        Until(() => boss.bossHP < 300);
+        Assert.Equal(boss.bossHP + "/300", Game.Find<Text>("BossHPValue").text);
+        Assert.Equal(boss.bossHP / 300f, Game.Find<Image>("BossHPBar").fillAmount, 3);
+
+        Game.Type("touch 0 began 400 200", "wait 3.05", "touch 0 ended 400 200", "wait 0.05");
+        MinionBehaviour bomber = MinionPoolManager.singleton.aliveFriendlyMinion.Single(m => m.isSuicider);
+        Until(() => !bomber.alive);
+        Assert.True(Host.Find("ExplosionEffect(Clone)").activeSelf);
+        Assert.Equal(bomber.transform.position, Host.Find("ExplosionEffect(Clone)").transform.position);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ATapShootsTheNearestEnemyMinionOrIsBlockedByTheBoss()
+    {
+        Battle();
+        Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.6");
+        Assert.Contains("Block", Floating());
+        MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(3f, 0f, 0f));
+        Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
+        Assert.Equal(40f, grunt.currentHP);
+        Assert.Contains("!", Floating());
+        Game.AssertNoErrors();
+    }
+
+    static MinionBehaviour Troop(Vector3 at, BossBehaviour target)
+    {
+        MinionBehaviour m = MinionPoolManager.singleton.AddPool(BattlePrefabs.Troop(0)).SpawnAndReturnMinion(at, Quaternion.identity, target.transform.position);
+        m.SetTarget(target);
+        return m;
+    }
+
+    [Fact]
+    public void TheBossSummonsAttacksAndCastsWhileSubBossesShieldIt()
+    {
+        Battle(1, bossIndex: 1);
+        BossBehaviour main = Boss("MediumBoss"), left = Boss("MediumLeftBoss"), right = Boss("MediumRightBoss");
+        Until(() => MinionPoolManager.singleton.aliveUnFriendlyMinion.Count > 0);
+        main.TakeDamage(50);
+        Assert.Equal(550, main.bossHP);
+        Assert.Contains("Block", Floating());
+
+        MinionBehaviour atRight = Troop(new Vector3(12f, 0f, 4.2f), right), atLeft = Troop(new Vector3(-12f, 0f, 4.2f), left);
+        Game.Type("wait 3.5");
+        Assert.True(atRight.currentHP < atRight.maxHP, "the melee sub-boss hits");
+        Assert.True(atLeft.currentHP < atLeft.maxHP, "the ranged sub-boss's first shot hits");
+
+        float hp = PlayerStat.instance.health;
+        int troops = MinionPoolManager.singleton.aliveFriendlyMinion.Count;
+        BossSkillManager.instance.CastSkill1();
+        BossSkillManager.instance.CastSkill2();
+        Game.Type("wait 0.6");
+        Assert.Equal(hp - 120f, PlayerStat.instance.health);
+        Assert.Equal(troops + 1, MinionPoolManager.singleton.aliveFriendlyMinion.Count);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ABossCastsItsSecondDirectSkillAndItsSummonSkillAgainAndAgain()
+    {
+        Battle(bossIndex: 3);
+        float hp = PlayerStat.instance.health;
+        BossSkillManager.instance.CastSkill2();
+        Game.Type("wait 0.6");
+        Assert.Equal(hp - 120f, PlayerStat.instance.health);
+        Assert.True(MinionSpawner.singleton.stunned);
+        int troops = MinionPoolManager.singleton.aliveFriendlyMinion.Count;
+        for (int i = 0; i < 3; i++)
+        {
+            BossSkillManager.instance.CastSkill1();
+            Game.Type("wait 1.6");
+        }
+        Assert.Equal(troops + 3, MinionPoolManager.singleton.aliveFriendlyMinion.Count);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void EnemyMinionsHurtThePlayerAndTheBattleIsLostOnce()
+    {
+        Battle(setup: m => m.selectedSummoner.SetLevel(2));
+        PlayerStat player = PlayerStat.instance;
+        MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, -5f));
+        Until(() => player.health < player.maxHealth);
+        Assert.Equal(player.maxHealth - 8f, player.health);
+        grunt.ReceiveDamage(1000);
+        Game.Type("wait 2");
+        player.ConsumeMana(50);
+        float hp = player.health, mp = player.mana;
+        Game.Type("wait 1");
+        Assert.Equal(hp + 0.5f, player.health, 1);
+        Assert.Equal(mp + 2.5f, player.mana, 1);
+
+        // A suicide enemy's blast is the killing blow: one lose, one scene load.
+        player.health = 30f;
+        Spawn(BattlePrefabs.Bomber, new Vector3(0f, 0f, -5f));
+        Until(() => Host.Find("LosePanel").activeSelf);
+        Assert.True(player.gameEnded);
+        Until(() => Game.Scene == "Lose", 10f);
+        Game.Type("wait 2", "press LoseMenu currentSelectLevelNum Home", "wait 1");
+        Assert.Equal("Home", Game.Scene);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AnEnemysManaStarFliesToTheManaBarAndRestoresMana()
+    {
+        Battle();
+        MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(2f, 0f, 0f));
+        PlayerStat.instance.mana = 50f;
+        grunt.ReceiveDamage(1000);
+        ManaStarBehaviour star = UnityEngine.Object.FindObjectsOfType<ManaStarBehaviour>().Single();
+        Assert.Equal(grunt.transform.position, star.transform.position);
+        Until(() => UnityEngine.Object.FindObjectsOfType<ManaObjectBehaviour>().Length == 1);
+        Assert.False(star.gameObject.activeSelf);
+        ManaObjectBehaviour mana = UnityEngine.Object.FindObjectOfType<ManaObjectBehaviour>();
+        float before = 0f;
+        Until(() => { bool arrived = !mana.gameObject.activeSelf; if (!arrived) before = PlayerStat.instance.mana; return arrived; });
+        Assert.InRange(PlayerStat.instance.mana - before, 10f, 10.1f);
+        Assert.Contains("+10", Floating());
+        Game.AssertNoErrors();
+    }
+
+    static void Unlock(SummonerManager m, int summoner)
+    {
+        m.SelectSummoner(summoner);
+        SkillNEW ultimate = AllSummonerSkillHolder.instance.GetSkillFromSummoner(summoner, 1);
+        if (ultimate.level == 0) ultimate.ForceLevelUp(1);
+    }
+
+    [Fact]
+    public void ASkillIsAimedCastAndPaidForThenWaitsItsCooldown()
+    {
+        Battle();
+        Assert.Equal("LOCK", Game.Find<Text>("Skill2ButtonCost").text);
+        Assert.True(Host.Find("Skill2ButtonLock").activeSelf);
+        Assert.Equal("30", Game.Find<Text>("Skill1ButtonCost").text);
+        Game.Type("press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 0.6");
+        Assert.InRange(PlayerStat.instance.mana, 70f, 71f);
+        Until(() => Boss("EasyBoss").bossHP == 220, 2f);
+
+        Game.Type("press Skill1Button PrepareSkill");
+        Assert.Equal(new Vector2(0f, -354f), FloatingText("Not ready yet.").rectTransform.anchoredPosition);
+        Game.Type("wait 5");
+        PlayerStat.instance.mana = 10f;
+        Game.Type("press Skill1Button PrepareSkill");
+        Assert.Equal(new Vector2(0f, -354f), FloatingText("No mana.").rectTransform.anchoredPosition);
+        Assert.False(Game.Find<SkillButton>("Skill1Button").isOnStandby);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void DirectSummonBuffDebuffAreaAndWallSkillsReachTheirTargets()
+    {
+        // Borak: a direct hit on the touched boss, and the ultimate summons a minion.
+        Battle(setup: m => Unlock(m, 1));
+        Game.Type("press Skill1Button PrepareSkill");
+        Assert.True(Host.Find("directMidTarget").activeSelf);
+        Game.Type("wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 0.6");
+        Assert.Equal(180, Boss("EasyBoss").bossHP);
+        Assert.False(Host.Find("directMidTarget").activeSelf);
+        Game.Type("press Skill2Button PrepareSkill", "wait 1");
+        Assert.Equal(0f, Time.timeScale);
+        Game.Type("wait 0.6");
+        Assert.Contains(MinionPoolManager.singleton.aliveFriendlyMinion, m => m.isSkill);
+
+        // Cielo: a buff on the summoner, and the ultimate's area hits the boss.
+        Battle(setup: m => Unlock(m, 2));
+        Game.Type("press Skill1Button PrepareSkill", "wait 0.6");
+        Assert.Equal(0.2f, PlayerStat.instance.GetExtraSkillDmg());
+        Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 1.7");
+        Assert.Equal(220, Boss("EasyBoss").bossHP);
+
+        // Azura with its ally buff made a debuff on enemy minions, Cielo with its area made a wall.
+        Battle(setup: m =>
+        {
+            Unlock(m, 0);
+            SkillBuff buff = AllSummonerSkillHolder.instance.GetSkillFromSummoner(0, 1).GetComponent<SkillBuff>();
+            buff.isDebuff = true;
+            buff.target = BuffTarget.EnemyMinion;
+        });
+        MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
+        Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
+        Assert.Equal(3, grunt.damage);
+        Battle(setup: m =>
+        {
+            Unlock(m, 2);
+            SkillProjectileNEW area = AllSummonerSkillHolder.instance.GetSkillFromSummoner(2, 1).GetComponent<SkillProjectileNEW>();
+            area.isStatic = false;
+            area.isWall = true;
+        });
+        grunt = Spawn(BattlePrefabs.Grunt, new Vector3(5f, 0f, 3f));
+        Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 900 400", "touch 0 ended 900 400", "wait 4");
+        Assert.False(grunt.alive);
+        SkillProjectileNEW wall = UnityEngine.Object.FindObjectsOfType<SkillProjectileNEW>().Single();
+        Assert.Equal(0f, wall.transform.position.x);
+        Assert.Equal(1.11f, wall.transform.position.z, 2);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void SubSummonersShootInDefenceAndSummonInAttack()
+    {
+        Battle(setup: m =>
+        {
+            m.SelectSubSummonerLeft(1);
+            m.SwitchSubSummonerLeftMode();
+            m.SelectSubSummonerRight(2);
+            m.SwitchSubSummonerRightMode();
+        });
+        Assert.True(Host.Find("LeftSub1").activeSelf && Host.Find("RightSub2").activeSelf);
+        MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(-7f, 0f, 0f));
+        Game.Type("wait 1.5");
+        Assert.Equal(40f, grunt.currentHP);
+        Game.Type("wait 4");
+        MinionBehaviour troop = MinionPoolManager.singleton.aliveFriendlyMinion.Single();
+        Assert.InRange(troop.transform.position.x, 5f, 8f);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ASubCardRecoversHealthAndManaForItsCost()
+    {
+        Battle(setup: m => m.selectedSummoner.equippedSubCardID[0] = 3);
+        Assert.True(Game.Find<Button>("Card1Button").interactable);
+        Assert.False(Game.Find<Button>("Card2Button").interactable);
+        PlayerStat.instance.health = 500f;
+        PlayerStat.instance.mana = 50f;
+        Game.Type("press SubcardSkillCaster BtnCastSubcardSkill 0", "press SubcardSkillCaster BtnCastSubcardSkill 1");
+        Assert.Equal(700f, PlayerStat.instance.health);
+        Assert.Equal(40f, PlayerStat.instance.mana);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void PauseStopsTimeResumeGoesOnRetryReloadsAndQuitGoesHome()
+    {
+        Battle();
+        InGameTime clock = Game.Find<InGameTime>("HUDCanvas");
+        Game.Type("press UIController pausebtn");
+        float elapsed = Builder.Get<float>(clock, "elapsedTime");
+        Game.Type("wait 2");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Host.Find("PauseMenu").activeSelf);
+        Assert.Equal(elapsed, Builder.Get<float>(clock, "elapsedTime"));
+        Game.Type("press UIController resumeBtn", "wait 1");
+        Assert.False(Host.Find("PauseMenu").activeSelf);
+        Assert.True(Builder.Get<float>(clock, "elapsedTime") > elapsed);
+
+        PlayerStat before = PlayerStat.instance;
+        Game.Type("press UIController retryBtn", "wait 3.5");
+        Assert.Equal("U_Lv1", Game.Scene);
+        Assert.NotSame(before, PlayerStat.instance);
+        Assert.False(GameStarter.singleton.gameIsReady);
+        Game.Type("press UIController quitBtn", "wait 3.5");
+        Assert.Equal("Home", Game.Scene);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheMainBossDiesAndTheWinIsRecordedAndLoaded()
+    {
+        Battle();
+        PlayerStat.instance.health = 750f;
+        Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 3f));
+        Game.Type("wait 2", "key K", "wait 0.6");
+        Assert.True(Host.Find("WinPanel").activeSelf);
+        Assert.Empty(MinionPoolManager.singleton.aliveUnFriendlyMinion);
+        Assert.True(SelectedStage.instance.wonStage);
+        Assert.InRange(EndGameDetails.instance.useTime, 2.5f, 3f);
+        Assert.Equal(0.75f, EndGameDetails.instance.HPrate);
+        Assert.Contains("[PoolBoss] DespawnAllPrefabs", Host.log);
+        float time = EndGameDetails.instance.useTime;
+        Until(() => Game.Scene == "Win", 10f);
+        Assert.Equal(time, EndGameDetails.instance.useTime);
+    }
+}
