@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// The battle scenes that the home's stages name. The camera looks down on the field: the player
 /// stands at the bottom (z -8), the summoning ground ("Environment") covers the lower part (screen
 /// y below 432), the enemy field the upper part where the bosses stand (main boss at z 7). Easy has
-/// the main boss alone; normal and hard add a ranged left and a melee right sub-boss.
+/// the main boss alone; normal and hard add a ranged left and a melee right sub-boss (x -12, 12).
 /// </summary>
 public static class BattleScene
 {
@@ -89,7 +89,8 @@ public static class BattleScene
         player.tag = "Player";
         player.transform.position = BattlePrefabs.PlayerPosition;
         player.GetComponent<BoxCollider>().size = new Vector3(36f, 2f, 2f);
-        stat.CharacterMesh = Models("Summoner", player.transform, Vector3.zero);
+        stat.CharacterMesh = Models("Summoner", player.transform);
+        stat.summonerImage = Builder.Image("SummonerImage", hud);
         stat.healthBar = Builder.Image("HPBar", hud);
         stat.healthLabel = Builder.Text("HPText", hud);
         stat.manaBar = Builder.Image("MPBar", hud);
@@ -112,21 +113,21 @@ public static class BattleScene
         Builder.Set(spawner, "summonCircle", Enumerable.Range(0, 3).Select(w => Hidden("SummonCircle" + w, hud)).ToArray());
         var ghosts = new PreSpawnMinionBehaviour[2];
         var names = new Text[2];
-        string[] sides = { "left", "right" };
-        foreach (int s in new[] { 0, 1 })
+        foreach (string side in new[] { "Left", "Right" })
         {
-            string side = sides[s], Side = s == 0 ? "Left" : "Right";
-            RectTransform holder = Builder.Ui(Side + "CircleHolder", hud);
-            Builder.Set(spawner, side + "CircleHolder", holder);
-            Builder.Set(spawner, side + "Circle", Hidden(Side + "Circle", holder).transform);
-            Builder.Set(spawner, side + "FXTrans", Fx(Side + "ChargeFx", holder, "ChargeFx").transform);
-            Animator full = Fx(Side + "FullChargeFx", holder, "ChargeFxFull");
+            int s = side == "Left" ? 0 : 1;
+            string field = side.ToLower();
+            RectTransform holder = Builder.Ui(side + "CircleHolder", hud);
+            Builder.Set(spawner, field + "CircleHolder", holder);
+            Builder.Set(spawner, field + "Circle", Hidden(side + "Circle", holder).transform);
+            Builder.Set(spawner, field + "FXTrans", Fx(side + "ChargeFx", holder, "ChargeFx").transform);
+            Animator full = Fx(side + "FullChargeFx", holder, "ChargeFxFull");
             full.gameObject.SetActive(false);
-            Builder.Set(spawner, side + "FullChargeFx", full);
-            Builder.Set(spawner, side + "MinionIndicator", Enumerable.Range(0, 3).Select(t => Hidden(Side + "Indicator" + t, holder)).ToArray());
-            GameObject nameHolder = Hidden(Side + "NameHolder", hud);
-            names[s] = Builder.Text(Side + "Name", nameHolder.transform);
-            ghosts[s] = Builder.Add<PreSpawnMinionBehaviour>(Side + "Ghost");
+            Builder.Set(spawner, field + "FullChargeFx", full);
+            Builder.Set(spawner, field + "MinionIndicator", Enumerable.Range(0, 3).Select(t => Hidden(side + "Indicator" + t, holder)).ToArray());
+            GameObject nameHolder = Hidden(side + "NameHolder", hud);
+            names[s] = Builder.Text(side + "Name", nameHolder.transform);
+            ghosts[s] = Builder.Add<PreSpawnMinionBehaviour>(side + "Ghost");
             ghosts[s].gameObject.SetActive(false);
             Builder.Set(ghosts[s], "nameHolder", nameHolder.transform);
         }
@@ -139,8 +140,8 @@ public static class BattleScene
         for (int d = 0; d < 3; d++)
         {
             BossBehaviour main = Boss(levels[d] + "Boss", new Vector3(0f, 0f, 7f), true, false, 300 + 250 * d, bossLayer, null);
-            BossBehaviour left = d == 0 ? null : Boss(levels[d] + "LeftBoss", new Vector3(-9f, 0f, 6f), false, true, 150 * d, bossLayer, leftBossHP);
-            BossBehaviour right = d == 0 ? null : Boss(levels[d] + "RightBoss", new Vector3(9f, 0f, 6f), false, false, 150 * d, bossLayer, rightBossHP);
+            BossBehaviour left = d == 0 ? null : Boss(levels[d] + "LeftBoss", new Vector3(-12f, 0f, 6f), false, true, 150 * d, bossLayer, leftBossHP);
+            BossBehaviour right = d == 0 ? null : Boss(levels[d] + "RightBoss", new Vector3(12f, 0f, 6f), false, false, 150 * d, bossLayer, rightBossHP);
             Builder.Set(main, "subBoss", new[] { left, right });
             Builder.Set(bosses, levels[d].ToLower() + "Boss", main);
             Builder.Set(bosses, levels[d].ToLower() + "LeftBoss", left);
@@ -178,7 +179,7 @@ public static class BattleScene
             sub.GetComponent<SphereCollider>().isTrigger = true;
             sub.GetComponent<SphereCollider>().radius = 9f;
             var behaviour = sub.AddComponent<SubSummonerBehaviour>();
-            Builder.Set(behaviour, "summonerAnimator", Models(side + "Sub", sub.transform, Vector3.zero).Select(m => m.GetComponent<Animator>()).ToArray());
+            Builder.Set(behaviour, "summonerAnimator", Models(side + "Sub", sub.transform).Select(m => m.GetComponent<Animator>()).ToArray());
             Builder.Set(behaviour, "spawnPos", Point(side + "SubSpawn", sub.transform, new Vector3(0f, 0f, 1f)));
             Builder.Set(behaviour, "attackRate", 1f);
             Builder.Set(behaviour, "SummonRate", 5f);
@@ -234,10 +235,9 @@ public static class BattleScene
     }
 
     /// <summary>A summoner model per id (inactive): its "attack" state shoots (PlayerAttackAnimationBehaviour).</summary>
-    static GameObject[] Models(string prefix, Transform parent, Vector3 at) => Enumerable.Range(0, Summoners).Select(i =>
+    static GameObject[] Models(string prefix, Transform parent) => Enumerable.Range(0, Summoners).Select(i =>
     {
         GameObject model = Builder.Obj(prefix + i, parent, typeof(Animator));
-        model.transform.localPosition = at;
         model.GetComponent<Animator>().runtimeAnimatorController = Builder.Controller("idle", Builder.State("idle", 0f),
             Builder.State("attack", 0.5f, null, null, new PlayerAttackAnimationBehaviour()), Builder.State("skill1", 1f), Builder.State("skill2", 1f));
         model.SetActive(false);

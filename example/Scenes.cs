@@ -12,5 +12,6 @@ public static class Scenes
         foreach (string stage in BattleScene.StageScenes) Host.RegisterScene(stage, BattleScene.Build);
         Host.RegisterScene("Lose", LoseScene.Build);
         Host.RegisterScene("Win", WinScene.Build);
+        TutorialScenes.Register();
     }
 }

@@ -515,7 +515,6 @@ public class MinionBehaviour : MonoBehaviour
                             else if (hitCollider.CompareTag("Player"))
                             {
                                 PlayerStat.instance.ReduceHP(damage);
-                                PlayerStat.instance.CheckLose();
                             }
 
                         }

@@ -47,6 +47,21 @@ public class BattleTests
 
     static BossBehaviour Boss(string name) => Game.Find<BossBehaviour>(name);
 
+    static MinionBehaviour Troop(Vector3 at, BossBehaviour target)
+    {
+        MinionBehaviour m = MinionPoolManager.singleton.AddPool(BattlePrefabs.Troop(0)).SpawnAndReturnMinion(at, Quaternion.identity, target.transform.position);
+        m.SetTarget(target);
+        return m;
+    }
+
+    /// <summary>Selects the summoner and opens its ultimate (slot 1).</summary>
+    static void Unlock(SummonerManager m, int summoner)
+    {
+        m.SelectSummoner(summoner);
+        SkillNEW ultimate = AllSummonerSkillHolder.instance.GetSkillFromSummoner(summoner, 1);
+        if (ultimate.level == 0) ultimate.ForceLevelUp(1);
+    }
+
     [Fact]
     public void ABattleStartsFromTheMatchWithTheSummonersStatsAndTheDifficultysBosses()
     {
@@ -149,13 +164,6 @@ public class BattleTests
         Game.AssertNoErrors();
     }
 
-    static MinionBehaviour Troop(Vector3 at, BossBehaviour target)
-    {
-        MinionBehaviour m = MinionPoolManager.singleton.AddPool(BattlePrefabs.Troop(0)).SpawnAndReturnMinion(at, Quaternion.identity, target.transform.position);
-        m.SetTarget(target);
-        return m;
-    }
-
     [Fact]
     public void TheBossSummonsAttacksAndCastsWhileSubBossesShieldIt()
     {
@@ -244,13 +252,6 @@ public class BattleTests
         Assert.InRange(PlayerStat.instance.mana - before, 10f, 10.1f);
         Assert.Contains("+10", Floating());
         Game.AssertNoErrors();
-    }
-
-    static void Unlock(SummonerManager m, int summoner)
-    {
-        m.SelectSummoner(summoner);
-        SkillNEW ultimate = AllSummonerSkillHolder.instance.GetSkillFromSummoner(summoner, 1);
-        if (ultimate.level == 0) ultimate.ForceLevelUp(1);
     }
 
     [Fact]
@@ -396,6 +397,7 @@ public class BattleTests
         Assert.Equal(0.75f, EndGameDetails.instance.HPrate);
         Assert.Contains("[PoolBoss] DespawnAllPrefabs", Host.log);
         float time = EndGameDetails.instance.useTime;
+        Game.AssertNoErrors();
         Until(() => Game.Scene == "Win", 10f);
         Assert.Equal(time, EndGameDetails.instance.useTime);
     }

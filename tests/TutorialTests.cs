@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The tutorial (job 30), one scene a test, driven as the example drives it: the dialogue panel's
+/// next button, the tutorial managers' handlers, touches on the summoning ground ((400, 200) is
+/// ground on the left half) and on the boss ((640, 612)), and frames.
+/// </summary>
+public class TutorialTests
+{
+    static void Until(Func<bool> done, float seconds = 30f)
+    {
+        for (float t = 0f; !done(); t += Host.FrameTime)
+        {
+            Assert.True(t < seconds, "timed out");
+            Host.Frame();
+        }
+    }
+
+    static bool Shown(string name) => Host.Find(name).activeSelf;
+    static string Line() => Shown("DialoguePanel") ? Game.Find<Text>("DialogueText").text : null;
+    static void Next() => Game.Type("press DialogueManager BtnNextLine");
+    static void Summon(float hold) => Game.Type("touch 0 began 400 200", "wait " + hold, "touch 0 ended 400 200", "wait 0.05");
+    static int Troops() => UnityEngine.Object.FindObjectsOfType<MinionBehaviour>().Count(m => m.isFriendly && m.alive);
+
+    [Fact]
+    public void TheHomeTutorialShowsEachPointerWhenItsDialogueEndsThenLoadsTheBattle()
+    {
+        Game.Start("Tutorial_Home");
+        Host.Run(1.1f);
+        Assert.Equal("Welcome, summoner.", Line());
+        Next();
+        Assert.Equal("Press Battle to fight.", Line());
+        Assert.False(Shown("BattleIndicator"));
+        Next();
+        Assert.Null(Line());
+        Assert.True(Shown("BattleIndicator"));
+        foreach (string step in new[] { "World", "Stage", "Start" })
+        {
+            Game.Type("press HomeTutorialManager BtnShow" + step + "Indicator", "wait 0.6");
+            Assert.NotNull(Line());
+            Assert.False(Shown(step + "Indicator"));
+            Next();
+            Assert.True(Shown(step + "Indicator"));
+        }
+        Game.Type("press HomeTutorialManager BtnLoadBattleScene");
+        Assert.Contains("[Analytics] LevelCompleted(Tutorial_Home, 0)", Host.log);
+        Until(() => Game.Scene == "Tutorial_Battle");
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheBattleTutorialStepsThroughSpawningTheStrongMinionAndTheSkillToTheWin()
+    {
+        Game.Start("Tutorial_Home");
+        Host.Run(0.5f);
+        SceneLoader.singleton.LoadScene("Tutorial_Battle");
+        Until(() => Line() == "That is the boss.");
+        BattleTutorialManager tutorial = BattleTutorialManager.singleton;
+        Assert.True(tutorial.minionPause && Shown("BossIndicator"));
+        Assert.False(MinionSpawner.singleton.minionSpawnEnable || Shown("Skill2Button"));
+        Next();
+        Assert.Equal("Hold a finger on the ground to summon.", Line());
+        Assert.True(Shown("SpawnIndicator"));
+        Next();
+        Assert.True(MinionSpawner.singleton.minionSpawnEnable);
+        Assert.False(tutorial.minionPause);
+        Until(() => GameStarter.singleton.gameIsReady);
+
+        // The first minion is followed, and stands still while its dialogue is open.
+        Summon(1.05f);
+        Assert.Equal("Your minion walks to the boss.", Line());
+        Assert.True(tutorial.firstMinionSpawned && tutorial.minionPause && Shown("MinionIndicator") && Shown("MinionInfoIndicator"));
+        Assert.False(Shown("SpawnIndicator"));
+        Assert.NotNull(tutorial.mInfo);
+        Vector3 at = tutorial.mTransform.position;
+        Host.Run(0.5f);
+        Assert.Equal(at, tutorial.mTransform.position);
+        Assert.Equal(at, Host.Find("MinionIndicator").transform.position);
+        Next();
+        Next();
+        Assert.Equal("The boss sends a minion. Summon again.", Line());
+        Assert.True(Shown("EnemyIndicator") && tutorial.eTransform.gameObject.activeSelf);
+        Assert.False(Shown("MinionIndicator"));
+        Next();
+        Host.Run(0.3f);
+        Assert.True(tutorial.mTransform.position.z > at.z);
+
+        // The second summon unlocks minion 1; in the strong-minion step a stage-1 release only
+        // prompts, a stage-2 release summons it.
+        Summon(1.05f);
+        Assert.Equal("A new minion joins you.", Line());
+        Assert.True(tutorial.minionPause);
+        Next();
+        Assert.Equal("Hold longer for a strong minion.", Line());
+        Next();
+        Assert.True(tutorial.strongMinionTest);
+        int troops = Troops();
+        Summon(1.05f);
+        Assert.Equal("Hold longer!", Line());
+        Assert.Equal(troops, Troops());
+        Next();
+        Summon(2.05f);
+        Assert.Equal("A strong minion!", Line());
+        Assert.False(tutorial.strongMinionTest);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<MinionBehaviour>(), m => m.isFriendly && m.isRange);
+
+        // The skill: aimed at the boss, it hides the pointers; its hit shows the second skill.
+        Next();
+        Assert.Equal("Press the skill, then aim at the boss.", Line());
+        Next();
+        Assert.True(Shown("SkillIndicator") && Shown("BossIndicator"));
+        Game.Type("press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 0.05");
+        Assert.False(Shown("SkillIndicator") || Shown("BossIndicator"));
+        Until(() => Line() != null);
+        Assert.Equal("Your ultimate is ready.", Line());
+        Assert.True(Shown("Skill2Button"));
+        Assert.True(MinionSpawner.singleton.mainBoss.bossHP < 300);
+        Next();
+        Assert.Equal("Now defeat the boss!", Line());
+        Next();
+        Assert.False(tutorial.minionPause);
+
+        // Later summons and hits replay no step; the boss's death shows "Tutorial 15" and loads the win.
+        Summon(1.05f);
+        Assert.Null(Line());
+        Until(() => !MinionSpawner.singleton.mainBoss.alive);
+        Until(() => Line() == "Victory!", 1f);
+        Assert.Contains("[Analytics] LevelCompleted(Tutorial_Battle, 0)", Host.log);
+        Until(() => Game.Scene == "Tutorial_Win", 10f);
+        Game.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheTutorialWinAddsAndSavesTheFixedGoldAndSoulThenReturnsToTheSecondHome()
+    {
+        string save = Game.Start("Tutorial_Win");
+        Until(() => Line() != null, 5f);
+        Assert.Equal("Take your reward home.", Line());
+        Assert.Equal(("x 500", "x 100"), (Game.Find<Text>("Amount0").text, Game.Find<Text>("Amount1").text));
+        Assert.True(Game.Find<WinMenuController>("WinMenu").continueButton.interactable);
+        Next();
+        Game.Type("press WinMenu returnBtn", "wait 3");
+        Assert.Contains("[Analytics] LevelCompleted(Tutorial_Win, 0)", Host.log);
+        Assert.Equal("Tutorial_Home2", Game.Scene);
+        Game.AssertNoErrors();
+
+        Game.Start("Home", save);
+        Assert.Equal((TutorialScenes.Gold, TutorialScenes.Soul), (SaveDataManager.singleton.saveData.totalGold, SaveDataManager.singleton.saveData.totalSoul));
+    }
+
+    [Fact]
+    public void TheSecondHomePointsAtTheReadyFreeGoldThenAtAMinion()
+    {
+        Game.Start("Tutorial_Home2");
+        Host.Run(0.1f);
+        Assert.True(Shown("GoldArrow") && Shown("FreeGold0Coin"));
+        Assert.False(Shown("MinionIndicator"));
+        Game.Type("press FreeGold0 OnTab");
+        Assert.False(Shown("GoldArrow") || Shown("FreeGold0Coin"));
+        Assert.True(Shown("MinionIndicator"));
+        Host.Run(3f);
+        Assert.Equal(10, SaveDataManager.singleton.saveData.totalGold);
+        Game.Type("press SummonerUIManager BtnViewSummoner 0", "press MinionCard0 OnPointerClick x");
+        Assert.False(Shown("MinionIndicator"));
+        Assert.True(Shown("MinionDetailPanel"));
+        Game.AssertNoErrors();
+    }
+}
