@@ -36,7 +36,7 @@ public static class Roster
             holders[i] = Builder.Add<SummonerSkillHolder>("SkillHolder" + i, all.transform);
             var skills = new SkillNEW[4];
             for (int slot = 0; slot < 4; slot++)
-                skills[slot] = MakeSkill(summoner.name, slot, slot < 2 ? Actives[i % 4][slot] : SkillType.Passive, holders[i].transform);
+                skills[slot] = MakeSkill(summoner.name, slot, slot < 2 ? Actives[i % 4][slot] : SkillType.Passive, i >= 4, holders[i].transform);
             Builder.Set(holders[i], "summonerSkills", skills);
             BattlePrefabs.Equip(summoner, skills);
         }
@@ -80,7 +80,8 @@ public static class Roster
     // the second opens at level 3.
     static readonly int[] UnlockLevel = { 1, 2, 1, 3 };
 
-    static SkillNEW MakeSkill(string owner, int slot, SkillType type, Transform holder)
+    // From summoner 4 on, an ultimate buff is a debuff on enemy minions and an ultimate area is a wall.
+    static SkillNEW MakeSkill(string owner, int slot, SkillType type, bool variant, Transform holder)
     {
         GameObject go = Builder.Obj(owner + "Skill" + slot, holder);
         SkillNEW skill = go.AddComponent<SkillNEW>();
@@ -98,13 +99,14 @@ public static class Roster
                 var p = go.AddComponent<SkillProjectileNEW>();
                 p.manaCost = 30; p.manaCostIncrement = 2; p.manaCostMultiplier = 1f; p.cooldown = 5f;
                 p.damage = 80; p.damageIncrement = 10; p.damageMultiplier = 1f;
-                p.isMoving = slot == 0; p.travelSpeed = 20f; p.isStatic = slot != 0; p.duration = 2f; p.durationIncrement = 1; p.durationMultiplier = 0.5f; p.damageTick = 0.5f;
+                p.isMoving = slot == 0; p.travelSpeed = 20f; p.isWall = slot == 1 && variant; p.isStatic = slot == 1 && !variant; p.duration = 2f; p.durationIncrement = 1; p.durationMultiplier = 0.5f; p.damageTick = 0.5f;
                 break;
             case SkillType.Buff:
                 var b = go.AddComponent<SkillBuff>();
                 b.manaCost = 40; b.manaCostIncrement = 2; b.manaCostMultiplier = 1f; b.cooldown = 12f;
                 b.duration = 5f; b.durationIncrement = 0.5f; b.durationMultiplier = 1f;
-                b.target = slot == 1 ? BuffTarget.AllyMinion : BuffTarget.Summoner;
+                b.target = slot == 0 ? BuffTarget.Summoner : variant ? BuffTarget.EnemyMinion : BuffTarget.AllyMinion;
+                b.isDebuff = slot == 1 && variant;
                 b.minionAttackSpeed = 0.5f; b.minionAsIncrement = 0.1f; b.minionAsMultiplier = 1f;
                 b.minionDamage = 5f; b.minionDmgIncrement = 1f; b.minionDmgMultiplier = 1f;
                 b.skillDamageAmplification = 0.2f; b.skillDmgAmpIncrement = 0.05f; b.skillDmgAmpMultiplier = 1f;

@@ -297,24 +297,12 @@ public class BattleTests
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 1.7");
         Assert.Equal(220, Boss("EasyBoss").bossHP);
 
-        // Azura with its ally buff made a debuff on enemy minions, Cielo with its area made a wall.
-        Battle(setup: m =>
-        {
-            Unlock(m, 0);
-            SkillBuff buff = AllSummonerSkillHolder.instance.GetSkillFromSummoner(0, 1).GetComponent<SkillBuff>();
-            buff.isDebuff = true;
-            buff.target = BuffTarget.EnemyMinion;
-        });
+        // Summoner 4's ultimate is a debuff on enemy minions, summoner 6's a wall.
+        Battle(setup: m => Unlock(m, 4));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
         Assert.Equal(3, grunt.damage);
-        Battle(setup: m =>
-        {
-            Unlock(m, 2);
-            SkillProjectileNEW area = AllSummonerSkillHolder.instance.GetSkillFromSummoner(2, 1).GetComponent<SkillProjectileNEW>();
-            area.isStatic = false;
-            area.isWall = true;
-        });
+        Battle(setup: m => Unlock(m, 6));
         grunt = Spawn(BattlePrefabs.Grunt, new Vector3(5f, 0f, 3f));
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 900 400", "touch 0 ended 900 400", "wait 4");
         Assert.False(grunt.alive);
