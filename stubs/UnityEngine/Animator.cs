@@ -29,13 +29,11 @@ namespace UnityEngine
         internal string stateName;
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
-        public bool IsName(string name) => stateName == name;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -54,9 +52,6 @@ namespace UnityEngine
         AnimatorState Named(string name) => States.FirstOrDefault(s => s.name == name);
 
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetInteger(string name, int value) => ints[name] = value;
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetBool(string name, bool value)
         {
@@ -69,7 +64,6 @@ namespace UnityEngine
         {
             if (isActiveAndEnabled && States.FirstOrDefault(s => s.trigger == name) is AnimatorState s) Enter(s);
         }
-        public void ResetTrigger(string name) { }
         public void Stop() { }
         public void Play(string stateName) => Play(stateName, -1);
         public void Play(string stateName, int layer)
@@ -80,7 +74,6 @@ namespace UnityEngine
             else Enter(s);
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(current);
         AnimatorStateInfo Info(AnimatorState s) => new AnimatorStateInfo
         {
             stateName = s?.name, length = s?.length ?? 0f,

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Texture2D : Texture { }
     public class Sprite : Object
     {
-        public Texture2D texture;
         /// <summary>A blank placeholder sprite with a name.</summary>
         public static Sprite Blank(string name) => new Sprite { name = name };
     }
@@ -22,7 +21,6 @@ namespace UnityEngine
         public Vector2 mainTextureOffset;
         public Material() { }
         public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
-        public void SetColor(string name, Color value) => color = value;
         public void SetTextureOffset(string name, Vector2 value) => mainTextureOffset = value;
     }
 
@@ -31,8 +29,6 @@ namespace UnityEngine
         [SerializeField] internal bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public Material material;
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials = new Material[0];
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
@@ -53,9 +49,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;

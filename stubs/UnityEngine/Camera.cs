@@ -4,9 +4,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 10f;
-        public float fieldOfView = 60f;
         public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main
@@ -33,12 +31,5 @@ namespace UnityEngine
             (position.x - transform.position.x) / (2f * orthographicSize * aspect) + 0.5f,
             (position.z - transform.position.z) / (2f * orthographicSize) + 0.5f,
             transform.position.y - position.y);
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-        public Vector3 ViewportToWorldPoint(Vector3 position) => ViewportToGround(position);
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToGround(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
     }
 }

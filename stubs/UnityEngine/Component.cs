@@ -59,7 +59,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => Runtime.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Runtime.Invoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Runtime.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Runtime.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Runtime.IsInvoking(this, methodName);

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         /// <summary>A scene is a builder that makes its objects; they wake when it returns.</summary>
         public static void RegisterScene(string name, Action build) => Runtime.scenes[name] = build;
-        public static bool HasScene(string name) => Runtime.scenes.ContainsKey(name);
         public static void LoadScene(string name) => Runtime.LoadSceneNow(name);
 
         /// <summary>Takes an object out of the scene as a prefab: never woken, found or unloaded; Instantiate copies it.</summary>

@@ -30,10 +30,8 @@ namespace UnityEngine
         static Touch? Finger0 => touchList.Where(t => t.fingerId == 0).Select(t => (Touch?)t).FirstOrDefault();
         public static Vector3 mousePosition => Finger0?.position ?? Vector2.zero;
         public static bool GetMouseButton(int button) => button == 0 && Finger0 is Touch t && t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
-        public static bool GetMouseButtonDown(int button) => button == 0 && Finger0?.phase == TouchPhase.Began;
         public static bool GetMouseButtonUp(int button) => button == 0 && Finger0?.phase == TouchPhase.Ended;
 
-        public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keysNow.Contains(key);
 

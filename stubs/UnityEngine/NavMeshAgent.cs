@@ -7,7 +7,6 @@ namespace UnityEngine
     public class NavMeshAgent : Behaviour, IFrameStep
     {
         public float speed = 3.5f;
-        public float angularSpeed = 120f;
         public float acceleration = 8f;
         public float stoppingDistance;
         public float radius = 0.5f;
@@ -17,8 +16,6 @@ namespace UnityEngine
 
         public bool hasPath { get; private set; }
         public bool isStopped { get; set; }
-        public bool pathPending => false;
-        public bool isOnNavMesh => isActiveAndEnabled;
         public Vector3 velocity { get; private set; }
         public Vector3 destination { get => hasPath ? target : transform.position; set => SetDestination(value); }
         public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0f;
@@ -35,8 +32,6 @@ namespace UnityEngine
         }
         public void Stop() => isStopped = true;
         public void Resume() => isStopped = false;
-        public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
-        public bool Warp(Vector3 position) { transform.position = position; return true; }
 
         void IFrameStep.Step(float deltaTime)
         {

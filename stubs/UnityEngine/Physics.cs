@@ -21,8 +21,6 @@ namespace UnityEngine
             names.Add(layerName);
             return names.Count - 1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) => layerNames.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
     public struct RaycastHit
@@ -118,7 +116,6 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; }
-        public Vector3 extents => size * 0.5f;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
     }
 

@@ -7,9 +7,7 @@ namespace UnityEngine
     public class Canvas : Behaviour { }
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -29,16 +27,13 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public bool preserveAspect;
         [SerializeField] float m_FillAmount = 1f;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : Behaviour
@@ -65,8 +60,6 @@ namespace UnityEngine.Events
     {
         [System.NonSerialized] UnityAction calls;
         public void AddListener(UnityAction call) => calls += call;
-        public void RemoveListener(UnityAction call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
         public void Invoke() => calls?.Invoke();
     }
 }

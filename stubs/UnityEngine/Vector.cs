@@ -117,7 +117,6 @@ namespace UnityEngine
             }
         }
 
-        public void Normalize() => this = normalized;
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -161,12 +160,6 @@ namespace UnityEngine
             perp = perp.normalized;
             float angle = (float)Math.Acos(dot) * t;
             return (da * (float)Math.Cos(angle) + perp * (float)Math.Sin(angle)) * length;
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength) return vector.normalized * maxLength;
-            return vector;
         }
 
         public static float Angle(Vector3 from, Vector3 to)
