@@ -19,9 +19,7 @@ public static class BattleScene
         Persistent.Ensure();
         int land = LayerMask.NameToLayer("Land"), bossLayer = LayerMask.NameToLayer("Boss");
 
-        GameObject cam = Builder.Obj("Main Camera", null, typeof(Camera));
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0f, 20f, 0f);
+        Builder.MainCamera("Main Camera");
         Field("Ground", "Environment", land, new Vector3(0f, -0.5f, -4f), new Vector3(36f, 1f, 12f));
         Field("EnemyField", "Untagged", land, new Vector3(0f, -0.5f, 6f), new Vector3(36f, 1f, 8f));
         Field("OutOfMapTop", "OutOfMap", 0, new Vector3(0f, 0f, 12f), new Vector3(44f, 4f, 2f));
@@ -36,21 +34,16 @@ public static class BattleScene
         Builder.Add<SkillCasterNEW>("SkillCasterNEW");
 
         // The HUD: its centre is the origin of the canvas positions (reference 720 x 1280).
-        RectTransform hud = Builder.Obj("HUDCanvas", null, typeof(RectTransform), typeof(Canvas), typeof(InGameTime)).GetComponent<RectTransform>();
-        InGameTime clock = hud.GetComponent<InGameTime>();
+        RectTransform hud = Builder.Canvas("HUDCanvas");
+        InGameTime clock = hud.gameObject.AddComponent<InGameTime>();
         Builder.Image("BossHPBar", hud).type = Image.Type.Filled;
         Builder.Text("BossHPValue", hud);
-        GameObject leftBossHP = Hidden("LeftBossHP", hud), rightBossHP = Hidden("RightBossHP", hud);
+        GameObject leftBossHP = Builder.Hidden("LeftBossHP", hud), rightBossHP = Builder.Hidden("RightBossHP", hud);
 
         var managers = Builder.Obj("Managers").transform;
-        var uiPools = Builder.Add<UIPoolManager>("UIPoolManager", managers);
-        Builder.Set(uiPools, "uiParent", hud);
-        Builder.Set(uiPools, "audioSource", uiPools.gameObject.AddComponent<AudioSource>());
-        Builder.Set(uiPools, "poolList", new List<UIPool>
-        {
+        Builder.UiPools(managers, hud, new Vector2(720f, 1280f),
             new UIPool { name = "Text", prefab = BattlePrefabs.FloatingText, startingPoolSize = 10, yPosOffset = 40f },
-            new UIPool { name = "ManaObject", prefab = BattlePrefabs.ManaObject, startingPoolSize = 5 },
-        });
+            new UIPool { name = "ManaObject", prefab = BattlePrefabs.ManaObject, startingPoolSize = 5 });
         Builder.Set(Builder.Add<PoolManager>("PoolManager", managers), "poolList",
             new List<Pool> { new Pool { name = "MinionDie", prefab = BattlePrefabs.DieParticle, startingPoolSize = 5 } });
         Builder.Set(Builder.Add<ProjectilePoolManager>("ProjectilePoolManager", managers), "poolList", new List<ProjectilePool>
@@ -60,10 +53,8 @@ public static class BattleScene
         minionPools.minioninfo_e = BattlePrefabs.Info("EnemyInfo");
         minionPools.minioninfoCanvas = hud;
         Builder.Set(Builder.Add<MinionDieParticleSpawner>("MinionDieParticleSpawner", managers), "poolName", "MinionDie");
-        var texts = Builder.Add<UIElementSpawner>("UIElementSpawner", managers);
-        Builder.Set(texts, "referenceResolution", new Vector2(720f, 1280f));
-        Builder.Set(texts, "txtPoolName", "Text");
-        Dialogues(hud);
+        Builder.Dialogues(hud, new[] { "Bomoh", "Taoist", "Vampy", "Overlord" }.Select(boss =>
+            new DialogueManager.Dialogue { key = "Win " + boss, potrait = Builder.Sprite(boss), lines = new[] { boss + " falls." } }));
 
         // The battle's flow: the clock, the countdown, win, lose, pause.
         Builder.Set(clock, "timerText", Builder.Text("Timer", hud));
@@ -75,14 +66,14 @@ public static class BattleScene
         ui.winLoadLevel = "Win";
         ui.loseLoadLevel = "Lose";
         ui.GameTime = clock;
-        ui.Transition = Hidden("Transition", hud);
-        ui.WinPanel = Hidden("WinPanel", hud);
-        ui.LosePanel = Hidden("LosePanel", hud);
-        ui.pauseMenu = Hidden("PauseMenu", hud);
-        Wire("PauseButton", hud, ui.pausebtn);
-        Wire("ResumeButton", ui.pauseMenu.transform, ui.resumeBtn);
-        Wire("RetryButton", ui.pauseMenu.transform, ui.retryBtn);
-        Wire("QuitButton", ui.pauseMenu.transform, ui.quitBtn);
+        ui.Transition = Builder.Hidden("Transition", hud);
+        ui.WinPanel = Builder.Hidden("WinPanel", hud);
+        ui.LosePanel = Builder.Hidden("LosePanel", hud);
+        ui.pauseMenu = Builder.Hidden("PauseMenu", hud);
+        Builder.Button("PauseButton", hud, ui.pausebtn);
+        Builder.Button("ResumeButton", ui.pauseMenu.transform, ui.resumeBtn);
+        Builder.Button("RetryButton", ui.pauseMenu.transform, ui.retryBtn);
+        Builder.Button("QuitButton", ui.pauseMenu.transform, ui.quitBtn);
         Builder.Fill(ui);
 
         // The player: one model per summoner id, the selected one shown by PlayerStat.
@@ -110,7 +101,7 @@ public static class BattleScene
         spawner.gameObject.AddComponent<AudioSource>();
         Builder.Set(spawner, "rayCastMask", (LayerMask)(1 << land));
         Builder.Set(spawner, "projectilePoint", new[] { Point("ShotPointLeft", player.transform, new Vector3(-1f, 1f, 1f)), Point("ShotPointRight", player.transform, new Vector3(1f, 1f, 1f)) });
-        Builder.Set(spawner, "summonCircle", Enumerable.Range(0, 3).Select(w => Hidden("SummonCircle" + w, hud)).ToArray());
+        Builder.Set(spawner, "summonCircle", Enumerable.Range(0, 3).Select(w => Builder.Hidden("SummonCircle" + w, hud)).ToArray());
         var ghosts = new PreSpawnMinionBehaviour[2];
         var names = new Text[2];
         foreach (string side in new[] { "Left", "Right" })
@@ -119,16 +110,13 @@ public static class BattleScene
             string field = side.ToLower();
             RectTransform holder = Builder.Ui(side + "CircleHolder", hud);
             Builder.Set(spawner, field + "CircleHolder", holder);
-            Builder.Set(spawner, field + "Circle", Hidden(side + "Circle", holder).transform);
+            Builder.Set(spawner, field + "Circle", Builder.Hidden(side + "Circle", holder).transform);
             Builder.Set(spawner, field + "FXTrans", Fx(side + "ChargeFx", holder, "ChargeFx").transform);
-            Animator full = Fx(side + "FullChargeFx", holder, "ChargeFxFull");
-            full.gameObject.SetActive(false);
-            Builder.Set(spawner, field + "FullChargeFx", full);
-            Builder.Set(spawner, field + "MinionIndicator", Enumerable.Range(0, 3).Select(t => Hidden(side + "Indicator" + t, holder)).ToArray());
-            GameObject nameHolder = Hidden(side + "NameHolder", hud);
+            Builder.Set(spawner, field + "FullChargeFx", Builder.Hide(Fx(side + "FullChargeFx", holder, "ChargeFxFull")));
+            Builder.Set(spawner, field + "MinionIndicator", Enumerable.Range(0, 3).Select(t => Builder.Hidden(side + "Indicator" + t, holder)).ToArray());
+            GameObject nameHolder = Builder.Hidden(side + "NameHolder", hud);
             names[s] = Builder.Text(side + "Name", nameHolder.transform);
-            ghosts[s] = Builder.Add<PreSpawnMinionBehaviour>(side + "Ghost");
-            ghosts[s].gameObject.SetActive(false);
+            ghosts[s] = Builder.Hide(Builder.Add<PreSpawnMinionBehaviour>(side + "Ghost"));
             Builder.Set(ghosts[s], "nameHolder", nameHolder.transform);
         }
         Builder.Set(spawner, "preSpawnMinion", ghosts);
@@ -156,7 +144,7 @@ public static class BattleScene
         Builder.Set(skill2, "anotherButton", skill1);
         foreach (string field in new[] { "directLeftTarget", "directRightTarget", "directMidTarget", "pointTargetIndicator" })
         {
-            GameObject shared = Hidden(field, hud);
+            GameObject shared = Builder.Hidden(field, hud);
             Builder.Set(skill1, field, shared);
             Builder.Set(skill2, field, shared);
         }
@@ -190,13 +178,11 @@ public static class BattleScene
         var cards = Builder.Add<SubcardSkillCaster>("SubcardSkillCaster", hud);
         foreach (int n in new[] { 1, 2 })
         {
-            Button button = Builder.Button("Card" + n + "Button", hud);
-            button.interactable = false;
             int slot = n - 1;
-            button.onClick.AddListener(() => cards.BtnCastSubcardSkill(slot));
+            Button button = Builder.Button("Card" + n + "Button", hud, () => cards.BtnCastSubcardSkill(slot));
+            button.interactable = false;
             Builder.Set(cards, "card" + n + "Button", button);
-            Builder.Set(cards, "card" + n + "Image", Builder.Image("Card" + n + "Image", button.transform));
-            Builder.Get<Image>(cards, "card" + n + "Image").gameObject.SetActive(false);
+            Builder.Set(cards, "card" + n + "Image", Builder.Hide(Builder.Image("Card" + n + "Image", button.transform)));
             Builder.Set(cards, "card" + n + "Text", Builder.Text("Card" + n + "Text", button.transform, "Empty"));
         }
     }
@@ -210,22 +196,12 @@ public static class BattleScene
         go.GetComponent<BoxCollider>().size = size;
     }
 
-    static GameObject Hidden(string name, Transform parent)
-    {
-        GameObject go = Builder.Ui(name, parent).gameObject;
-        go.SetActive(false);
-        return go;
-    }
-
     static Transform Point(string name, Transform parent, Vector3 local)
     {
         Transform t = Builder.Obj(name, parent).transform;
         t.localPosition = local;
         return t;
     }
-
-    static void Wire(string name, Transform parent, UnityEngine.Events.UnityAction action) =>
-        Builder.Button(name, parent).onClick.AddListener(action);
 
     static Animator Fx(string name, Transform parent, string state)
     {
@@ -307,28 +283,15 @@ public static class BattleScene
         Builder.Set(b, "myButton", button);
         Builder.Set(b, "landMask", (LayerMask)(1 << land));
         Builder.Set(b, "bossMask", (LayerMask)(1 << bossLayer));
-        Builder.Set(b, "skillLock", Hidden(name + "Lock", button.transform));
-        Builder.Set(b, "readyParticle", Hidden(name + "Ready", button.transform));
-        Builder.Set(b, "castParticle", Hidden(name + "Cast", button.transform));
+        Builder.Set(b, "skillLock", Builder.Hidden(name + "Lock", button.transform));
+        Builder.Set(b, "readyParticle", Builder.Hidden(name + "Ready", button.transform));
+        Builder.Set(b, "castParticle", Builder.Hidden(name + "Cast", button.transform));
         Builder.Set(b, "manaCostText", Builder.Text(name + "Cost", button.transform));
         Builder.Set(b, "skillDarken", Builder.Image(name + "Darken", button.transform));
         Builder.Set(b, "effectPlayTime", 1f);
-        Animator portrait = Fx(name + "Portrait", hud, "SkillAnim");
-        portrait.gameObject.SetActive(false);
+        Animator portrait = Builder.Hide(Fx(name + "Portrait", hud, "SkillAnim"));
         Builder.Set(b, "playerPotraitAnimator", portrait);
         Builder.Set(b, "playerPotrait", Builder.Image(name + "PortraitImage", portrait.transform));
         return b;
-    }
-
-    static void Dialogues(Transform hud)
-    {
-        DialogueManager dialogue = Builder.Add<DialogueManager>("DialogueManager", hud);
-        GameObject panel = Hidden("DialoguePanel", hud);
-        Builder.Set(dialogue, "dialoguePanel", panel);
-        Builder.Set(dialogue, "dialogueText", Builder.Text("DialogueText", panel.transform));
-        Builder.Set(dialogue, "potraitImage", Builder.Image("DialoguePortrait", panel.transform));
-        Wire("DialogueNext", panel.transform, dialogue.BtnNextLine);
-        Builder.Set(dialogue, "dialogues", new[] { "Bomoh", "Taoist", "Vampy", "Overlord" }.Select(boss =>
-            new DialogueManager.Dialogue { key = "Win " + boss, potrait = Builder.Sprite(boss), lines = new[] { boss + " falls." } }).ToList());
     }
 }

@@ -58,7 +58,9 @@ public static class Commands
             MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == "" ? 0 : 1));
             if (m == null) continue;
             object[] args = m.GetParameters().Select(p => Argument(p.ParameterType, arg)).ToArray();
-            m.Invoke(c, args);
+            // As in Unity, a handler's exception is logged and the player carries on.
+            try { m.Invoke(c, args); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return;
         }
         output.WriteLine("nothing active named " + target + " has " + method + (arg == "" ? "()" : "(" + arg + ")"));

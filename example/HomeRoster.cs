@@ -13,7 +13,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class HomeRoster
 {
-    public static void Build(Transform canvas)
+    /// <summary>Builds the menus and returns the back key's manager with their panels set.</summary>
+    public static BackButtonManager Build(Transform canvas)
     {
         Summoner[] roster = Host.Find("SummonerManager").GetComponent<SummonerManager>().summonerList;
 
@@ -22,19 +23,19 @@ public static class HomeRoster
         Builder.Set(display, "goldText", Builder.Text("GoldText", currency, "0"));
         Builder.Set(display, "soulText", Builder.Text("SoulText", currency, "0"));
 
-        Transform menuUi = Panel("MenuUi", canvas, true);
-        Transform panelBg = Panel("SummonerPanelBg", canvas, true);
-        Transform summonerPanel = Panel("SummonerPanel", canvas, true);
-        Transform overall = Panel("SummonerOverallPanel", canvas, true);
-        Transform main = Panel("SummonerOverallMain", overall, true);
-        Transform description = Panel("SummonerDescription", main, true);
-        Transform stats = Panel("SummonerStats", main, false);
-        Transform detail = Panel("SummonerDetailPanel", overall, false);
-        Transform skillDetail = Panel("SkillDetailPanel", overall, false);
-        Transform minionDetail = Panel("MinionDetailPanel", overall, false);
-        Transform inventory = Panel("Inventory", overall, false);
-        Transform selection = Panel("SummonerSelection", canvas, true);
-        Transform quitPanel = Panel("QuitPanel", canvas, false);
+        Transform menuUi = Builder.Ui("MenuUi", canvas);
+        Transform panelBg = Builder.Ui("SummonerPanelBg", canvas);
+        Transform summonerPanel = Builder.Ui("SummonerPanel", canvas);
+        Transform overall = Builder.Ui("SummonerOverallPanel", canvas);
+        Transform main = Builder.Ui("SummonerOverallMain", overall);
+        Transform description = Builder.Ui("SummonerDescription", main);
+        Transform stats = Builder.Hidden("SummonerStats", main).transform;
+        Transform detail = Builder.Hidden("SummonerDetailPanel", overall).transform;
+        Transform skillDetail = Builder.Hidden("SkillDetailPanel", overall).transform;
+        Transform minionDetail = Builder.Hidden("MinionDetailPanel", overall).transform;
+        Transform inventory = Builder.Hidden("Inventory", overall).transform;
+        Transform selection = Builder.Ui("SummonerSelection", canvas);
+        Transform quitPanel = Builder.Hidden("QuitPanel", canvas).transform;
 
         // The skill panel, shared with SummonerUIManager's fields of the same names.
         var skillUi = Builder.Add<SkillUiManager>("SkillUiManager", canvas);
@@ -83,11 +84,12 @@ public static class HomeRoster
         Place(ui, stats, "HP", "MP", "add");
         Place(ui, minionDetail, "detailMinion");
         Place(ui, selection, "selected", "select", "switch");
-        foreach (string f in new[] { "subCard1Name", "subCard2Name", "selectLeftSummonerText", "selectRightSummonerText" })
-            Builder.Get<Text>(ui, f).text = f.StartsWith("sub") ? "[Empty]" : "Select";
+        foreach (string f in new[] { "subCard1Name", "subCard2Name" }) Builder.Get<Text>(ui, f).text = "[Empty]";
+        foreach (string f in new[] { "selectLeftSummonerText", "selectRightSummonerText" }) Builder.Get<Text>(ui, f).text = "Select";
 
-        Builder.Set(ui, "summonerPortraitsBtn", roster.Select((s, i) => Builder.Button("Portrait" + i, summonerPanel)).ToArray());
-        Builder.Set(ui, "summonerPortraitsImg", Builder.Get<Button[]>(ui, "summonerPortraitsBtn").Select((b, i) => Sprite(b.GetComponent<Image>(), roster[i].potrait)).ToArray());
+        Button[] portraits = roster.Select((s, i) => Builder.Button("Portrait" + i, summonerPanel)).ToArray();
+        Builder.Set(ui, "summonerPortraitsBtn", portraits);
+        Builder.Set(ui, "summonerPortraitsImg", portraits.Select((b, i) => Sprite(b.GetComponent<Image>(), roster[i].potrait)).ToArray());
         foreach (string side in new[] { "main", "left", "right" })
         {
             Transform picker = Builder.Ui(char.ToUpper(side[0]) + side.Substring(1) + "Picker", selection);
@@ -98,10 +100,10 @@ public static class HomeRoster
         }
 
         var minionCards = Enumerable.Range(0, 3).Select(j => Builder.Image("MinionCard" + j, main)).ToList();
-        foreach (Image card in minionCards)
+        for (int j = 0; j < minionCards.Count; j++)
         {
-            var view = card.gameObject.AddComponent<ViewMinionDetailButton>();
-            view.minionIndex = minionCards.IndexOf(card);
+            var view = minionCards[j].gameObject.AddComponent<ViewMinionDetailButton>();
+            view.minionIndex = j;
             view.minionDetailPanel = minionDetail.gameObject;
         }
         Builder.Set(ui, "minionIcon", minionCards);
@@ -123,16 +125,7 @@ public static class HomeRoster
         Builder.Set(back, "summonerDetailPanel", detail.gameObject);
         Builder.Set(back, "skillDetailPanel", skillDetail.gameObject);
         Builder.Set(back, "minionDetailPanel", minionDetail.gameObject);
-        // The world map's panels are HomeWorldMap's, which sets the real ones; placeholders until then.
-        Builder.Set(back, "worldStages", new GameObject[0]);
-        Builder.Fill(back);
-    }
-
-    static Transform Panel(string name, Transform parent, bool open)
-    {
-        Transform panel = Builder.Ui(name, parent);
-        panel.gameObject.SetActive(open);
-        return panel;
+        return back;
     }
 
     static Image Sprite(Image image, Sprite sprite)

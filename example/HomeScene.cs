@@ -8,8 +8,10 @@ public static class HomeScene
     public static void Build()
     {
         Persistent.Ensure();
-        Transform canvas = Builder.Obj("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;
-        HomeRoster.Build(canvas);
-        HomeWorldMap.Build(canvas);
+        Transform canvas = Builder.Canvas("Canvas");
+        // The back key walks through both builders' panels; what neither sets gets a placeholder.
+        BackButtonManager back = HomeRoster.Build(canvas);
+        HomeWorldMap.Build(canvas, back);
+        Builder.Fill(back);
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,41 +8,23 @@ using UnityEngine.UI;
 /// </summary>
 public static class HomeWorldMap
 {
-    public static void Build(Transform canvas)
+    /// <summary>Builds the map and its parts and sets the back key's map fields.</summary>
+    public static void Build(Transform canvas, BackButtonManager back)
     {
-        Camera camera = Builder.Add<Camera>("MainCamera");
-        camera.gameObject.tag = "MainCamera";
-        camera.transform.position = new Vector3(0f, 20f, 0f);
+        Camera camera = Builder.MainCamera("MainCamera");
 
         // Counters the rewards fly to: direct children of the canvas the pools spawn under.
         RectTransform gold = Counter("GoldCounter", canvas, -250f), soul = Counter("SoulCounter", canvas, 0f), diamond = Counter("DiamondCounter", canvas, 250f);
 
         RewardObject coin = Builder.Prefab(Builder.Obj("GoldCoin", null, typeof(RectTransform), typeof(Image), typeof(RewardObject)).GetComponent<RewardObject>());
         Builder.Set(coin, "speed", 600f);
-        TextPoolObject floating = Builder.Prefab(Builder.Obj("FloatingText", null, typeof(RectTransform), typeof(TextPoolObject)).GetComponent<TextPoolObject>());
-        Builder.Set(floating, "valueText", Builder.Text("Value", floating.transform));
-        UIPoolManager pools = Builder.Add<UIPoolManager>("UIPoolManager", canvas);
-        Builder.Set(pools, "poolList", new List<UIPool>
-        {
+        Builder.UiPools(canvas, (RectTransform)canvas, new Vector2(800f, 1280f),
             new UIPool { name = "Gold", prefab = coin, startingPoolSize = 2 },
-            new UIPool { name = "Text", prefab = floating, startingPoolSize = 4 },
-        });
-        Builder.Set(pools, "uiParent", canvas as RectTransform);
-        Builder.Fill(pools);
-
-        UIElementSpawner spawner = Builder.Add<UIElementSpawner>("UIElementSpawner", canvas);
-        Builder.Set(spawner, "referenceResolution", new Vector2(800f, 1280f));
-        Builder.Set(spawner, "txtPoolName", "Text");
-
-        DialogueManager dialogue = Builder.Add<DialogueManager>("DialogueManager", canvas);
-        Builder.Set(dialogue, "dialogues", new List<DialogueManager.Dialogue>
+            new UIPool { name = "Text", prefab = BattlePrefabs.FloatingText, startingPoolSize = 4 });
+        Builder.Dialogues(canvas, new[]
         {
             new DialogueManager.Dialogue { key = "Ending", potrait = Builder.Sprite("EndingPotrait"), lines = new[] { "The worlds are at peace.", "Thank you for playing." } },
         });
-        Builder.Set(dialogue, "dialoguePanel", Builder.Ui("DialoguePanel", canvas).gameObject);
-        Builder.Set(dialogue, "dialogueText", Builder.Text("DialogueText", Builder.Get<GameObject>(dialogue, "dialoguePanel").transform));
-        Builder.Fill(dialogue);
-        Builder.Get<GameObject>(dialogue, "dialoguePanel").SetActive(false);
 
         // Throne rooms: each room holds its summoners' models (shown once unlocked; each model
         // carries its summoner's free-gold spot) and its chest.
@@ -68,8 +49,7 @@ public static class HomeWorldMap
                 Text timer = Builder.Text("FreeGold" + ids[r][s] + "Timer", spot.transform);
                 Builder.Set(spot, "timerText", timer);
                 Builder.Set(spot, "textObject", timer.transform);
-                Builder.Set(spot, "goldObject", Builder.Image("FreeGold" + ids[r][s] + "Coin", spot.transform).gameObject);
-                Builder.Get<GameObject>(spot, "goldObject").SetActive(false);
+                Builder.Set(spot, "goldObject", Builder.Hide(Builder.Image("FreeGold" + ids[r][s] + "Coin", spot.transform)).gameObject);
                 model.SetActive(false);
                 summoners[r][s] = new ThroneSummoner { modelObj = model, summonerId = ids[r][s] };
             }
@@ -96,11 +76,9 @@ public static class HomeWorldMap
         Builder.Fill(rewards);
 
         // The throne room picker and the home buttons that open it (the chosen room's is shown).
-        RectTransform picker = Builder.Ui("ThroneRoomPanel", canvas);
-        var pickerButtons = new[] { Builder.Button("ThroneRoomPicker0", picker), Builder.Button("ThroneRoomPicker1", picker) };
-        picker.gameObject.SetActive(false);
-        var openButtons = new[] { Builder.Button("OpenThroneRoom0", canvas).gameObject, Builder.Button("OpenThroneRoom1", canvas).gameObject };
-        foreach (GameObject b in openButtons) b.SetActive(false);
+        GameObject picker = Builder.Hidden("ThroneRoomPanel", canvas);
+        var pickerButtons = new[] { Builder.Button("ThroneRoomPicker0", picker.transform), Builder.Button("ThroneRoomPicker1", picker.transform) };
+        var openButtons = new[] { Builder.Hide(Builder.Button("OpenThroneRoom0", canvas)).gameObject, Builder.Hide(Builder.Button("OpenThroneRoom1", canvas)).gameObject };
 
         // The world map: world icons, the castles and stage paths (hidden by the match panel), the
         // card lists and the match panel.
@@ -115,13 +93,10 @@ public static class HomeWorldMap
         {
             worldButtons[w] = Builder.Button("WorldButton" + w, map).GetComponent<Image>();
             icons[w] = Builder.Image("WorldIcon" + w, worldButtons[w].transform);
-            castles[w] = Builder.Ui("Castle" + w, castleHolder).gameObject;
-            paths[w] = Builder.Ui("WorldPath" + w, castleHolder).gameObject;
-            cards[w] = Builder.Ui("WorldCards" + w, map).gameObject;
+            castles[w] = Builder.Hidden("Castle" + w, castleHolder);
+            paths[w] = Builder.Hidden("WorldPath" + w, castleHolder);
+            cards[w] = Builder.Hidden("WorldCards" + w, map);
             Builder.Text("WorldCards" + w + "Title", cards[w].transform, w == 0 ? "Underworld cards" : "Hellfire cards");
-            castles[w].SetActive(false);
-            paths[w].SetActive(false);
-            cards[w].SetActive(false);
         }
         StageDetails u1 = Stage("U_Lv1", 0, paths[0]), u2 = Stage("U_Lv2", 1, paths[0]), u3 = Stage("U_Lv3", 2, paths[0]),
             u4 = Stage("U_Lv4", 3, paths[0]), u5 = Stage("U_Lv5", 4, paths[0]), h1 = Stage("H_Lv1", 0, paths[1]);
@@ -147,7 +122,7 @@ public static class HomeWorldMap
         // Three: the match panel's right sub summoner opens with world 2.
         Builder.Set(ui, "worldUnlocked", new[] { true, false, false });
         Builder.Set(ui, "worldPaths", paths);
-        Builder.Set(ui, "throneRoomUiParent", picker.gameObject);
+        Builder.Set(ui, "throneRoomUiParent", picker);
         Builder.Set(ui, "openThroneRoomUiButtons", openButtons);
         Builder.Set(ui, "throneRoomPickerButtons", pickerButtons);
         Builder.Set(ui, "throneRoomObject", rooms);
@@ -160,7 +135,7 @@ public static class HomeWorldMap
         Builder.Set(ui, "hellfireStages", new[] { h1 });
         foreach (string none in new[] { "earthStages", "freezeStages", "celestialStages" }) Builder.Set(ui, none, new StageDetails[0]);
 
-        RectTransform panel = Builder.Ui("MatchPanel", map);
+        Transform panel = Builder.Hidden("MatchPanel", map).transform;
         Builder.Set(ui, "matchPanel", panel.gameObject);
         Builder.Set(ui, "CastleHolder", castleHolder.gameObject);
         Builder.Set(ui, "matchName", Builder.Text("MatchName", panel));
@@ -178,16 +153,14 @@ public static class HomeWorldMap
         Builder.Set(ui, "buttonRightSub", Builder.Button("RightSubButton", panel));
         Builder.Set(ui, "buttonLeftMode", Builder.Button("LeftModeButton", panel));
         Builder.Set(ui, "buttonRightMode", Builder.Button("RightModeButton", panel));
-        Builder.Set(ui, "lockGO", new[] { Lock("LeftSubLock", panel), Lock("RightSubLock", panel) });
+        Builder.Set(ui, "lockGO", new[] { Marker("LeftSubLock", panel, "locked").gameObject, Marker("RightSubLock", panel, "locked").gameObject });
         Builder.Set(ui, "stars", new[] { Builder.Image("Star1", panel), Builder.Image("Star2", panel), Builder.Image("Star3", panel) });
         Builder.Set(ui, "loadLevel", Builder.Add<LoadLevel>("LoadLevel", canvas));
         ui.FadeScreenEffect = Builder.Image("FadeScreen", canvas).gameObject.AddComponent<Animator>();
         ui.FadeScreenEffect.runtimeAnimatorController = Builder.Controller("Idle", Builder.State("Idle", 1f), Builder.State("BlackFadeOUt", 0.5f));
         Builder.Fill(ui);
-        panel.gameObject.SetActive(false);
 
-        // The back key's world map and home fields (HomeRoster leaves them to this builder).
-        BackButtonManager back = Host.Find("BackButtonManager").GetComponent<BackButtonManager>();
+        // The back key's world map and home fields.
         Builder.Set(back, "world", map.gameObject);
         Builder.Set(back, "castleHolder", castleHolder.gameObject);
         Builder.Set(back, "underworldCards", cards[0]);
@@ -214,24 +187,16 @@ public static class HomeWorldMap
         stage.stageDescription = "The boss of " + scene + " waits.";
         stage.linkedStage = new StageDetails[0];
         stage.nextStage = new StageDetails[0];
-        stage.isNextImage = Marker(scene + "Next", stage.transform, "next");
-        stage.completedGreenImage = Marker(scene + "Done", stage.transform, "done");
+        stage.isNextImage = Builder.Hide(Marker(scene + "Next", stage.transform, "next")).gameObject;
+        stage.completedGreenImage = Builder.Hide(Marker(scene + "Done", stage.transform, "done")).gameObject;
         Builder.Fill(stage);
         return stage;
     }
 
-    static GameObject Lock(string name, Transform parent)
-    {
-        GameObject marker = Marker(name, parent, "locked");
-        marker.SetActive(true);
-        return marker;
-    }
-
-    static GameObject Marker(string name, Transform parent, string label)
+    static Image Marker(string name, Transform parent, string label)
     {
         Image marker = Builder.Image(name, parent);
         Builder.Text(name + "Label", marker.transform, label);
-        marker.gameObject.SetActive(false);
-        return marker.gameObject;
+        return marker;
     }
 }

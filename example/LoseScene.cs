@@ -9,9 +9,9 @@ public static class LoseScene
     public static void Build()
     {
         Persistent.Ensure();
-        Transform canvas = Builder.Obj("LoseCanvas", null, typeof(RectTransform), typeof(Canvas)).transform;
+        Transform canvas = Builder.Canvas("LoseCanvas");
         Builder.Text("LoseText", canvas, "Defeat");
         LoadLevel loader = Builder.Add<LoadLevel>("LoseMenu", canvas);
-        Builder.Button("HomeButton", canvas).onClick.AddListener(() => loader.currentSelectLevelNum("Home"));
+        Builder.Button("HomeButton", canvas, () => loader.currentSelectLevelNum("Home"));
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The tutorial's scenes, each the scene it teaches with the tutorial's parts added: "Tutorial_Home"
@@ -47,10 +46,8 @@ public static class TutorialScenes
     {
         HomeScene.Build();
         Transform canvas = Host.Find("Canvas").transform;
-        Dialogues(Host.Find("DialogueManager").GetComponent<DialogueManager>(), canvas, 1, 4);
-        var tutorial = Builder.Add<HomeTutorialManager>("HomeTutorialManager", canvas);
-        foreach (string pointer in new[] { "battle", "world", "stage", "start" })
-            Builder.Set(tutorial, pointer + "Indicator", Hidden(char.ToUpper(pointer[0]) + pointer.Substring(1) + "Indicator", canvas));
+        AddDialogues(Tutorial(1, 4));
+        Pointers(Builder.Add<HomeTutorialManager>("HomeTutorialManager", canvas), canvas, "battle", "world", "stage", "start");
     }
 
     /// <summary>The free gold of summoner 0 (throne room 0) is the one the arrow points at.</summary>
@@ -61,8 +58,8 @@ public static class TutorialScenes
         Host.Find("SummonerUIManager").GetComponent<SummonerUIManager>().isTutorial = true;
         var tutorial = Builder.Add<Home2TutorialManager>("Home2TutorialManager", canvas);
         Builder.Set(tutorial, "rewardObject", Host.Find("FreeGold0").GetComponent<RewardObjectBehaviour>());
-        Builder.Set(tutorial, "goldArrow", Hidden("GoldArrow", canvas));
-        Builder.Set(tutorial, "minionIndicator", Hidden("MinionIndicator", canvas));
+        Builder.Set(tutorial, "goldArrow", Builder.Hidden("GoldArrow", canvas));
+        Builder.Set(tutorial, "minionIndicator", Builder.Hidden("MinionIndicator", canvas));
     }
 
     /// <summary>
@@ -78,10 +75,9 @@ public static class TutorialScenes
         Builder.Set(Host.Find("Skill1Button").GetComponent<SkillButton>(), "istutorial", true);
         GameObject skill2 = Host.Find("Skill2Button");
         skill2.SetActive(false);
-        Dialogues(Host.Find("DialogueManager").GetComponent<DialogueManager>(), hud, 5, 15, "Tutorial Hold");
+        AddDialogues(Tutorial(5, 15, "Tutorial Hold"));
         var tutorial = Builder.Add<BattleTutorialManager>("BattleTutorialManager", hud);
-        foreach (string pointer in new[] { "boss", "spawn", "minion", "minionInfo", "enemy", "skill" })
-            Builder.Set(tutorial, pointer + "Indicator", Hidden(char.ToUpper(pointer[0]) + pointer.Substring(1) + "Indicator", hud));
+        Pointers(tutorial, hud, "boss", "spawn", "minion", "minionInfo", "enemy", "skill");
         Builder.Set(tutorial, "skill2Button", skill2);
         tutorial.playerPotrait = Builder.Sprite("TutorialPlayerPotrait");
         tutorial.castUltiVoice = Builder.Clip("TutorialUltiVoice");
@@ -96,35 +92,22 @@ public static class TutorialScenes
         win.soulAmount = Soul;
         win.goldSprite = Builder.Sprite("TutorialGold");
         win.soulSprite = Builder.Sprite("TutorialSoul");
-        Transform canvas = win.transform.parent;
-        var dialogue = Builder.Add<DialogueManager>("DialogueManager", canvas);
-        GameObject panel = Builder.Ui("DialoguePanel", canvas).gameObject;
-        Builder.Set(dialogue, "dialoguePanel", panel);
-        Builder.Set(dialogue, "dialogueText", Builder.Text("DialogueText", panel.transform));
-        Builder.Set(dialogue, "potraitImage", Builder.Image("DialoguePortrait", panel.transform));
-        Builder.Set(dialogue, "dialogues", new List<DialogueManager.Dialogue>());
-        Dialogues(dialogue, canvas, 16, 16);
+        Builder.Dialogues(win.transform.parent, Tutorial(16, 16));
     }
 
-    /// <summary>
-    /// Adds the dialogues "Tutorial first".."Tutorial last" to the scene's DialogueManager and, when
-    /// its panel has none, the next button; the panel starts closed.
-    /// </summary>
-    static void Dialogues(DialogueManager dialogue, Transform canvas, int first, int last, params string[] more)
-    {
-        var list = Builder.Get<List<DialogueManager.Dialogue>>(dialogue, "dialogues");
-        foreach (string key in Enumerable.Range(first, last - first + 1).Select(n => "Tutorial " + n).Concat(more))
-            list.Add(new DialogueManager.Dialogue { key = key, potrait = Builder.Sprite(key + "Potrait"), lines = Lines[key] });
-        GameObject panel = Builder.Get<GameObject>(dialogue, "dialoguePanel");
-        if (panel.transform.Find("DialogueNext") == null)
-            Builder.Button("DialogueNext", panel.transform).onClick.AddListener(dialogue.BtnNextLine);
-        panel.SetActive(false);
-    }
+    /// <summary>The dialogues "Tutorial first".."Tutorial last" and the other keys given, with their placeholder lines.</summary>
+    static IEnumerable<DialogueManager.Dialogue> Tutorial(int first, int last, params string[] more) =>
+        Enumerable.Range(first, last - first + 1).Select(n => "Tutorial " + n).Concat(more)
+            .Select(key => new DialogueManager.Dialogue { key = key, potrait = Builder.Sprite(key + "Potrait"), lines = Lines[key] });
 
-    static GameObject Hidden(string name, Transform parent)
+    /// <summary>Adds the dialogues to the scene's DialogueManager (the scene the tutorial teaches builds it).</summary>
+    static void AddDialogues(IEnumerable<DialogueManager.Dialogue> dialogues) =>
+        Builder.Get<List<DialogueManager.Dialogue>>(Host.Find("DialogueManager").GetComponent<DialogueManager>(), "dialogues").AddRange(dialogues);
+
+    /// <summary>Gives each pointer field ("boss" -> bossIndicator) a hidden object named after it ("BossIndicator").</summary>
+    static void Pointers(Component tutorial, Transform parent, params string[] pointers)
     {
-        GameObject go = Builder.Ui(name, parent).gameObject;
-        go.SetActive(false);
-        return go;
+        foreach (string pointer in pointers)
+            Builder.Set(tutorial, pointer + "Indicator", Builder.Hidden(char.ToUpper(pointer[0]) + pointer.Substring(1) + "Indicator", parent));
     }
 }

@@ -15,7 +15,7 @@ public static class WinScene
     public static void Build()
     {
         Persistent.Ensure();
-        Transform canvas = Builder.Obj("WinCanvas", null, typeof(RectTransform), typeof(Canvas)).transform;
+        Transform canvas = Builder.Canvas("WinCanvas");
         WinMenuController win = Builder.Add<WinMenuController>("WinMenu", canvas);
         Builder.Set(win, "doubleRewardChance", 1f);
         win.star2HpRate = 0.5f; win.star2Time = 180f;   // HP share 0-1, seconds
@@ -27,36 +27,24 @@ public static class WinScene
         win.newLoot = new Animator[3]; win.oldLoot = new Animator[3]; win.newCardIndicator = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            win.stars[i] = Hidden(Builder.Image("Star" + i, win.transform).gameObject);
-            Transform slot = Hidden(Builder.Ui("Slot" + i, win.transform).gameObject).transform;
-            win.lootPic[i] = Builder.Image("LootPic" + i, slot);
-            win.lootPic[i].gameObject.SetActive(false);
-            win.amountText[i] = Builder.Text("Amount" + i, slot);
-            win.amountText[i].gameObject.SetActive(false);
-            win.newCardIndicator[i] = Hidden(Builder.Ui("NewCard" + i, slot).gameObject);
-            win.newLoot[i] = Builder.Obj("NewLoot" + i, win.transform, typeof(Animator)).GetComponent<Animator>();
-            win.oldLoot[i] = Builder.Obj("OldLoot" + i, win.transform, typeof(Animator)).GetComponent<Animator>();
-            Hidden(win.newLoot[i].gameObject); Hidden(win.oldLoot[i].gameObject);
+            win.stars[i] = Builder.Hide(Builder.Image("Star" + i, win.transform)).gameObject;
+            Transform slot = Builder.Hidden("Slot" + i, win.transform).transform;
+            win.lootPic[i] = Builder.Hide(Builder.Image("LootPic" + i, slot));
+            win.amountText[i] = Builder.Hide(Builder.Text("Amount" + i, slot));
+            win.newCardIndicator[i] = Builder.Hidden("NewCard" + i, slot);
+            win.newLoot[i] = Builder.Hide(Builder.Add<Animator>("NewLoot" + i, win.transform));
+            win.oldLoot[i] = Builder.Hide(Builder.Add<Animator>("OldLoot" + i, win.transform));
         }
 
-        Button doubleButton = Builder.Button("DoubleButton", win.transform);
+        Button doubleButton = Builder.Button("DoubleButton", win.transform, win.BtnDoubleReward);
         Builder.Set(win, "doubleButton", doubleButton);
-        doubleButton.onClick.AddListener(win.BtnDoubleReward);
-        win.retryButton = Builder.Button("RetryButton", win.transform);
-        win.retryButton.onClick.AddListener(win.retryBtn);
-        win.continueButton = Builder.Button("ContinueButton", win.transform);
-        win.continueButton.onClick.AddListener(win.returnBtn);
+        win.retryButton = Builder.Button("RetryButton", win.transform, win.retryBtn);
+        win.continueButton = Builder.Button("ContinueButton", win.transform, win.returnBtn);
         foreach (Button b in new[] { doubleButton, win.retryButton, win.continueButton }) b.interactable = false;
         Builder.Fill(win);
         win.Transition.SetActive(false);
 
         BuildLootTable();
-    }
-
-    static GameObject Hidden(GameObject go)
-    {
-        go.SetActive(false);
-        return go;
     }
 
     static Loot Card(string sprite, Loot.LootType type, int summoner, int minion, int enhancement, int amount, int weight) =>

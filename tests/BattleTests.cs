@@ -14,28 +14,16 @@ public class BattleTests
     /// <summary>The home loads the roster; setup may change it; then the stage loads as StartMatch loads it.</summary>
     static void Battle(int difficulty = 0, int bossIndex = -1, Action<SummonerManager> setup = null)
     {
-        Game.Start("Home");
-        Host.Run(0.5f);
+        Game.StartHome();
         setup?.Invoke(SummonerManager.singleton);
-        SelectedStage stage = SelectedStage.instance;
-        stage.selectedDifficulty = difficulty;
+        SelectedStage stage = Game.SelectStage(0, difficulty);
         stage.selectedBossIndex = bossIndex;
         stage.selectedBossSkillLevel = 1;
         SceneLoader.singleton.LoadScene("U_Lv1");
-        Until(() => Game.Scene == "U_Lv1");
-        Until(() => GameStarter.singleton.gameIsReady);
+        Game.Until(() => Game.Scene == "U_Lv1");
+        Game.Until(() => GameStarter.singleton.gameIsReady);
     }
 
-    static void Until(Func<bool> done, float seconds = 20f)
-    {
-        for (float t = 0f; !done(); t += Host.FrameTime)
-        {
-            Assert.True(t < seconds, "timed out");
-            Host.Frame();
-        }
-    }
-
-    static string[] Floating() => UnityEngine.Object.FindObjectsOfType<TextPoolObject>().Select(t => Builder.Get<Text>(t, "valueText").text).ToArray();
     static TextPoolObject FloatingText(string text) => UnityEngine.Object.FindObjectsOfType<TextPoolObject>().First(t => Builder.Get<Text>(t, "valueText").text == text);
 
     static MinionBehaviour Spawn(MinionBehaviour prefab, Vector3 at)
@@ -58,25 +46,24 @@ public class BattleTests
     static void Unlock(SummonerManager m, int summoner)
     {
         m.SelectSummoner(summoner);
-        SkillNEW ultimate = AllSummonerSkillHolder.instance.GetSkillFromSummoner(summoner, 1);
+        SkillNEW ultimate = Game.Skill(summoner, 1);
         if (ultimate.level == 0) ultimate.ForceLevelUp(1);
     }
 
     [Fact]
     public void ABattleStartsFromTheMatchWithTheSummonersStatsAndTheDifficultysBosses()
     {
-        Game.Start("Home");
-        Host.Run(0.5f);
-        AllSummonerSkillHolder.instance.GetSkillFromSummoner(0, 2).ForceLevelUp(1);
+        Game.StartHome();
+        Game.Skill(0, 2).ForceLevelUp(1);
         Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenMatchPanel U_Lv1", "press StageSelectionUI ChangeDifficulty 1",
             "press StageSelectionUI StartMatch", "wait 1");
         Assert.Equal("U_Lv1", Game.Scene);
         Assert.False(GameStarter.singleton.gameIsReady);
-        Assert.Equal("3", Game.Find<Text>("Countdown").text);
+        Assert.Equal("3", Game.Text("Countdown"));
         Assert.Equal(1100f, PlayerStat.instance.maxHealth);
-        Assert.Equal("1100/1100", Game.Find<Text>("HPText").text);
-        Assert.True(Host.Find("MediumBoss").activeSelf && Host.Find("MediumLeftBoss").activeSelf && Host.Find("MediumRightBoss").activeSelf);
-        Assert.False(Host.Find("EasyBoss").activeSelf || Host.Find("HardBoss").activeSelf);
+        Assert.Equal("1100/1100", Game.Text("HPText"));
+        Assert.True(Game.Shown("MediumBoss") && Game.Shown("MediumLeftBoss") && Game.Shown("MediumRightBoss"));
+        Assert.False(Game.Shown("EasyBoss") || Game.Shown("HardBoss"));
         Assert.Same(Boss("MediumBoss"), MinionSpawner.singleton.mainBoss);
         Game.Type("wait 3");
         Assert.True(GameStarter.singleton.gameIsReady);
@@ -92,12 +79,12 @@ public class BattleTests
         Boss("MediumRightBoss").TakeDamage(25);
         Boss("MediumBoss").TakeDamage(25);
         PlayerStat.instance.StarRestoreMana(10);
-        Assert.Equal(new[] { "25", "Block", "+10" }, Floating());
+        Assert.Equal(new[] { "25", "Block", "+10" }, Game.FloatingTexts());
         Assert.Equal(PlayerStat.instance.mpBar.anchoredPosition, FloatingText("+10").rectTransform.anchoredPosition);
         Vector2 block = FloatingText("Block").rectTransform.anchoredPosition;
         Assert.Equal(new Vector2(0f, 17f / 20f * 1280f - 640f + 40f), block);
         Game.Type("wait 1.1");
-        Assert.Empty(Floating());
+        Assert.Empty(Game.FloatingTexts());
     }
 
     [Fact]
@@ -105,26 +92,26 @@ public class BattleTests
     {
         Battle(setup: m => m.selectedSummoner.minion[1].unlocked = true);
         Game.Type("touch 0 began 400 200", "wait 1.05");
-        Assert.True(Host.Find("LeftGhost").activeSelf);
-        Assert.Equal("10 Azura Minion 1", Game.Find<Text>("LeftName").text);
+        Assert.True(Game.Shown("LeftGhost"));
+        Assert.Equal("10 Azura Minion 1", Game.Text("LeftName"));
         Game.Type("wait 1");
-        Assert.Equal("20 Azura Minion 2", Game.Find<Text>("LeftName").text);
+        Assert.Equal("20 Azura Minion 2", Game.Text("LeftName"));
         Game.Type("touch 0 ended 400 200", "wait 0.02");
         Assert.Equal(80, (int)PlayerStat.instance.mana);
         MinionBehaviour troop = MinionPoolManager.singleton.aliveFriendlyMinion.Single();
         Assert.Equal("Troop1(Clone)", troop.name);
         Assert.InRange(Vector3.Distance(troop.transform.position, new Vector3(-6.67f, 0f, -4.44f)), 0f, 0.2f);
-        Assert.False(Host.Find("LeftGhost").activeSelf);
+        Assert.False(Game.Shown("LeftGhost"));
 
         // Released off the ground: nothing is summoned.
         Game.Type("touch 1 began 900 200", "wait 1.05", "touch 1 moved 900 600", "touch 1 ended 900 600", "wait 0.05");
         Assert.Single(MinionPoolManager.singleton.aliveFriendlyMinion);
-        Assert.False(Host.Find("RightGhost").activeSelf);
+        Assert.False(Game.Shown("RightGhost"));
 
         PlayerStat.instance.mana = 5;
         Game.Type("touch 0 began 400 200", "wait 1.05", "touch 0 ended 400 200", "wait 0.02");
         Assert.Single(MinionPoolManager.singleton.aliveFriendlyMinion);
-        Assert.Contains("No mana", Floating());
+        Assert.Contains("No mana", Game.FloatingTexts());
         Game.AssertNoErrors();
     }
 
@@ -136,17 +123,17 @@ public class BattleTests
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(-5f, 0f, 2f));
         Game.Type("touch 0 began 400 200", "wait 1.05", "touch 0 ended 400 200", "wait 0.05");
         MinionBehaviour troop = MinionPoolManager.singleton.aliveFriendlyMinion.Single();
-        Until(() => troop.state == MinionBehaviour.MinionStateMachine.AttackMinion);
-        Until(() => !grunt.alive);
-        Until(() => troop.state == MinionBehaviour.MinionStateMachine.AttackBoss);
-        Until(() => boss.bossHP < 300);
-        Assert.Equal(boss.bossHP + "/300", Game.Find<Text>("BossHPValue").text);
+        Game.Until(() => troop.state == MinionBehaviour.MinionStateMachine.AttackMinion);
+        Game.Until(() => !grunt.alive);
+        Game.Until(() => troop.state == MinionBehaviour.MinionStateMachine.AttackBoss);
+        Game.Until(() => boss.bossHP < 300);
+        Assert.Equal(boss.bossHP + "/300", Game.Text("BossHPValue"));
         Assert.Equal(boss.bossHP / 300f, Game.Find<Image>("BossHPBar").fillAmount, 3);
 
         Game.Type("touch 0 began 400 200", "wait 3.05", "touch 0 ended 400 200", "wait 0.05");
         MinionBehaviour bomber = MinionPoolManager.singleton.aliveFriendlyMinion.Single(m => m.isSuicider);
-        Until(() => !bomber.alive);
-        Assert.True(Host.Find("ExplosionEffect(Clone)").activeSelf);
+        Game.Until(() => !bomber.alive);
+        Assert.True(Game.Shown("ExplosionEffect(Clone)"));
         Assert.Equal(bomber.transform.position, Host.Find("ExplosionEffect(Clone)").transform.position);
         Game.AssertNoErrors();
     }
@@ -156,11 +143,11 @@ public class BattleTests
     {
         Battle();
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.6");
-        Assert.Contains("Block", Floating());
+        Assert.Contains("Block", Game.FloatingTexts());
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(3f, 0f, 0f));
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
         Assert.Equal(40f, grunt.currentHP);
-        Assert.Contains("!", Floating());
+        Assert.Contains("!", Game.FloatingTexts());
         Game.AssertNoErrors();
     }
 
@@ -169,10 +156,10 @@ public class BattleTests
     {
         Battle(1, bossIndex: 1);
         BossBehaviour main = Boss("MediumBoss"), left = Boss("MediumLeftBoss"), right = Boss("MediumRightBoss");
-        Until(() => MinionPoolManager.singleton.aliveUnFriendlyMinion.Count > 0);
+        Game.Until(() => MinionPoolManager.singleton.aliveUnFriendlyMinion.Count > 0);
         main.TakeDamage(50);
         Assert.Equal(550, main.bossHP);
-        Assert.Contains("Block", Floating());
+        Assert.Contains("Block", Game.FloatingTexts());
 
         MinionBehaviour atRight = Troop(new Vector3(12f, 0f, 4.2f), right), atLeft = Troop(new Vector3(-12f, 0f, 4.2f), left);
         Game.Type("wait 3.5");
@@ -214,7 +201,7 @@ public class BattleTests
         Battle(setup: m => m.selectedSummoner.SetLevel(2));
         PlayerStat player = PlayerStat.instance;
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, -5f));
-        Until(() => player.health < player.maxHealth);
+        Game.Until(() => player.health < player.maxHealth);
         Assert.Equal(player.maxHealth - 8f, player.health);
         grunt.ReceiveDamage(1000);
         Game.Type("wait 2");
@@ -227,9 +214,9 @@ public class BattleTests
         // A suicide enemy's blast is the killing blow: one lose, one scene load.
         player.health = 30f;
         Spawn(BattlePrefabs.Bomber, new Vector3(0f, 0f, -5f));
-        Until(() => Host.Find("LosePanel").activeSelf);
+        Game.Until(() => Game.Shown("LosePanel"));
         Assert.True(player.gameEnded);
-        Until(() => Game.Scene == "Lose", 10f);
+        Game.Until(() => Game.Scene == "Lose", 10f);
         Game.Type("wait 2", "press LoseMenu currentSelectLevelNum Home", "wait 1");
         Assert.Equal("Home", Game.Scene);
         Game.AssertNoErrors();
@@ -244,13 +231,13 @@ public class BattleTests
         grunt.ReceiveDamage(1000);
         ManaStarBehaviour star = UnityEngine.Object.FindObjectsOfType<ManaStarBehaviour>().Single();
         Assert.Equal(grunt.transform.position, star.transform.position);
-        Until(() => UnityEngine.Object.FindObjectsOfType<ManaObjectBehaviour>().Length == 1);
+        Game.Until(() => UnityEngine.Object.FindObjectsOfType<ManaObjectBehaviour>().Length == 1);
         Assert.False(star.gameObject.activeSelf);
         ManaObjectBehaviour mana = UnityEngine.Object.FindObjectOfType<ManaObjectBehaviour>();
         float before = 0f;
-        Until(() => { bool arrived = !mana.gameObject.activeSelf; if (!arrived) before = PlayerStat.instance.mana; return arrived; });
+        Game.Until(() => { bool arrived = !mana.gameObject.activeSelf; if (!arrived) before = PlayerStat.instance.mana; return arrived; });
         Assert.InRange(PlayerStat.instance.mana - before, 10f, 10.1f);
-        Assert.Contains("+10", Floating());
+        Assert.Contains("+10", Game.FloatingTexts());
         Game.AssertNoErrors();
     }
 
@@ -258,12 +245,12 @@ public class BattleTests
     public void ASkillIsAimedCastAndPaidForThenWaitsItsCooldown()
     {
         Battle();
-        Assert.Equal("LOCK", Game.Find<Text>("Skill2ButtonCost").text);
-        Assert.True(Host.Find("Skill2ButtonLock").activeSelf);
-        Assert.Equal("30", Game.Find<Text>("Skill1ButtonCost").text);
+        Assert.Equal("LOCK", Game.Text("Skill2ButtonCost"));
+        Assert.True(Game.Shown("Skill2ButtonLock"));
+        Assert.Equal("30", Game.Text("Skill1ButtonCost"));
         Game.Type("press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 0.6");
         Assert.InRange(PlayerStat.instance.mana, 70f, 71f);
-        Until(() => Boss("EasyBoss").bossHP == 220, 2f);
+        Game.Until(() => Boss("EasyBoss").bossHP == 220, 2f);
 
         Game.Type("press Skill1Button PrepareSkill");
         Assert.Equal(new Vector2(0f, -354f), FloatingText("Not ready yet.").rectTransform.anchoredPosition);
@@ -281,10 +268,10 @@ public class BattleTests
         // Borak: a direct hit on the touched boss, and the ultimate summons a minion.
         Battle(setup: m => Unlock(m, 1));
         Game.Type("press Skill1Button PrepareSkill");
-        Assert.True(Host.Find("directMidTarget").activeSelf);
+        Assert.True(Game.Shown("directMidTarget"));
         Game.Type("wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 0.6");
         Assert.Equal(180, Boss("EasyBoss").bossHP);
-        Assert.False(Host.Find("directMidTarget").activeSelf);
+        Assert.False(Game.Shown("directMidTarget"));
         Game.Type("press Skill2Button PrepareSkill", "wait 1");
         Assert.Equal(0f, Time.timeScale);
         Game.Type("wait 0.6");
@@ -322,7 +309,7 @@ public class BattleTests
             m.SelectSubSummonerRight(2);
             m.SwitchSubSummonerRightMode();
         });
-        Assert.True(Host.Find("LeftSub1").activeSelf && Host.Find("RightSub2").activeSelf);
+        Assert.True(Game.Shown("LeftSub1") && Game.Shown("RightSub2"));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(-7f, 0f, 0f));
         Game.Type("wait 1.5");
         Assert.Equal(40f, grunt.currentHP);
@@ -336,8 +323,8 @@ public class BattleTests
     public void ASubCardRecoversHealthAndManaForItsCost()
     {
         Battle(setup: m => m.selectedSummoner.equippedSubCardID[0] = 3);
-        Assert.True(Game.Find<Button>("Card1Button").interactable);
-        Assert.False(Game.Find<Button>("Card2Button").interactable);
+        Assert.True(Game.Interactable("Card1Button"));
+        Assert.False(Game.Interactable("Card2Button"));
         PlayerStat.instance.health = 500f;
         PlayerStat.instance.mana = 50f;
         Game.Type("press SubcardSkillCaster BtnCastSubcardSkill 0", "press SubcardSkillCaster BtnCastSubcardSkill 1");
@@ -355,10 +342,10 @@ public class BattleTests
         float elapsed = Builder.Get<float>(clock, "elapsedTime");
         Game.Type("wait 2");
         Assert.Equal(0f, Time.timeScale);
-        Assert.True(Host.Find("PauseMenu").activeSelf);
+        Assert.True(Game.Shown("PauseMenu"));
         Assert.Equal(elapsed, Builder.Get<float>(clock, "elapsedTime"));
         Game.Type("press UIController resumeBtn", "wait 1");
-        Assert.False(Host.Find("PauseMenu").activeSelf);
+        Assert.False(Game.Shown("PauseMenu"));
         Assert.True(Builder.Get<float>(clock, "elapsedTime") > elapsed);
 
         PlayerStat before = PlayerStat.instance;
@@ -378,7 +365,7 @@ public class BattleTests
         PlayerStat.instance.health = 750f;
         Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 3f));
         Game.Type("wait 2", "key K", "wait 0.6");
-        Assert.True(Host.Find("WinPanel").activeSelf);
+        Assert.True(Game.Shown("WinPanel"));
         Assert.Empty(MinionPoolManager.singleton.aliveUnFriendlyMinion);
         Assert.True(SelectedStage.instance.wonStage);
         Assert.InRange(EndGameDetails.instance.useTime, 2.5f, 3f);
@@ -386,7 +373,7 @@ public class BattleTests
         Assert.Contains("[PoolBoss] DespawnAllPrefabs", Host.log);
         float time = EndGameDetails.instance.useTime;
         Game.AssertNoErrors();
-        Until(() => Game.Scene == "Win", 10f);
+        Game.Until(() => Game.Scene == "Win", 10f);
         Assert.Equal(time, EndGameDetails.instance.useTime);
     }
 }

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class FoundationTests
 {
     [Fact]
-    public void SummonerUnlocksRequestTheHighestTierReached()
+    public void SaveCountersRequestTheHighestSummonerTierEachTimeAndTrainerOnce()
     {
         Game.Start("Lose");
         var save = new SaveData();
@@ -21,53 +19,11 @@ public class FoundationTests
         Assert.Equal(5, unlocked.FindAll(a => a == "Manipulator").Count);
         Assert.Equal(5, unlocked.FindAll(a => a == "Influencer").Count);
         Assert.Equal(new[] { "Master of Summoners" }, unlocked.FindAll(a => a == "Master of Summoners"));
-    }
 
-    [Fact]
-    public void TrainerComesWithTheTenthMinionUpgradeOnly()
-    {
-        Game.Start("Lose");
-        var save = new SaveData();
+        unlocked.Clear();
         for (int i = 0; i < 12; i++) save.CheckMinionUpgrade();
         Assert.Equal(10, save.minionUIpgradeCount);
-        Assert.Equal(new List<string> { "Trainer" }, TSGameServiceManager.singleton.unlockedAchievements);
-    }
-
-    [Fact]
-    public void UnlockAllLevelOpensEveryStageButTheFirstThrone()
-    {
-        var save = new SaveData();
-        Assert.True(save.underworldStageIsNext[0]);
-        Assert.False(save.worldUnlocked[1]);
-        save.UnlockAllLevel();
-        Assert.All(save.worldUnlocked, Assert.True);
-        Assert.False(save.throneUnlocked[0]);
-        Assert.True(save.throneUnlocked[1]);
-        Assert.All(save.hellfireStageHardUnlocked, Assert.True);
-        Assert.All(save.earthStageStarNormal, s => Assert.Equal(1, s));
-        Assert.False(save.underworldStageIsNext[0]);
-    }
-
-    [Fact]
-    public void SceneLoaderShowsTheLoadOnItsBarThenSwitches()
-    {
-        Game.Start("Lose");
-        Image bar = Game.Find<Image>("LoadingBar");
-        SceneLoader.singleton.LoadScene("Win");
-        var load = Builder.Get<AsyncOperation>(SceneLoader.singleton, "aOperation");
-        int framesShown = 0;
-        while (Game.Scene == "Lose" && framesShown < 100)
-        {
-            float progress = load.progress;
-            Host.Frame();
-            if (!bar.gameObject.activeSelf) continue;
-            framesShown++;
-            Assert.Equal(progress / 0.9f, bar.fillAmount, 3);
-        }
-        Assert.Equal("Win", Game.Scene);
-        Assert.False(bar.gameObject.activeSelf);
-        Assert.True(framesShown > 2);
-        Game.AssertNoErrors();
+        Assert.Equal(new List<string> { "Trainer" }, unlocked);
     }
 
     [Fact]

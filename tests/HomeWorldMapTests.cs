@@ -10,26 +10,7 @@ using Xunit;
 /// </summary>
 public class HomeWorldMapTests
 {
-    static SaveData Save => SaveDataManager.singleton.saveData;
     static StageDetails Stage(string name) => Game.Find<StageDetails>(name);
-    static bool Active(string name) => Host.Find(name).activeInHierarchy;
-    static string Text(string name) => Game.Find<Text>(name).text;
-    static bool Interactable(string name) => Game.Find<Button>(name).interactable;
-
-    /// <summary>Starts the game on Home (a new save unless a folder is given) and lets the roster load.</summary>
-    static string Home(string folder = null)
-    {
-        folder = Game.Start("Home", folder);
-        Host.Run(0.5f);
-        return folder;
-    }
-
-    /// <summary>Writes the save and starts the game again on it.</summary>
-    static void Restart(string folder)
-    {
-        SaveDataManager.singleton.SaveFile();
-        Home(folder);
-    }
 
     /// <summary>
     /// A won match as the win scene leaves it (the choice, the win and its stars, the save), then
@@ -37,11 +18,7 @@ public class HomeWorldMapTests
     /// </summary>
     static void WinAndReturn(int stage, int difficulty, int stars)
     {
-        SelectedStage selected = SelectedStage.instance;
-        selected.selectedWorld = 0;
-        selected.selectedStage = stage;
-        selected.selectedDifficulty = difficulty;
-        selected.stageSceneName = "U_Lv" + (stage + 1);
+        SelectedStage selected = Game.SelectStage(stage, difficulty);
         selected.wonStage = true;
         selected.wonStarRank = stars;
         SaveDataManager.singleton.SaveFile();
@@ -55,35 +32,35 @@ public class HomeWorldMapTests
     [Fact]
     public void Job08_BrowseTheWorldMapWithLockedWorldAndDifficultiesClosed()
     {
-        Home();
+        Game.StartHome();
         Game.Type("press StageSelectionUI BattleButton");
-        Assert.True(Active("Castle0"));
-        Assert.Equal("Underworld", Text("WorldName"));
-        Assert.Equal("Stage U_Lv1", Text("NextStageName"));
-        Assert.False(Active("WorldIcon1"));
+        Assert.True(Game.Shown("Castle0"));
+        Assert.Equal("Underworld", Game.Text("WorldName"));
+        Assert.Equal("Stage U_Lv1", Game.Text("NextStageName"));
+        Assert.False(Game.Shown("WorldIcon1"));
         Assert.False(Game.Find<Image>("WorldButton1").raycastTarget);
 
         Game.Type("press StageSelectionUI OpenCardList");
-        Assert.True(Active("WorldCards0"));
+        Assert.True(Game.Shown("WorldCards0"));
         Game.Type("press StageSelectionUI CloseCardList");
-        Assert.False(Active("WorldCards0"));
+        Assert.False(Game.Shown("WorldCards0"));
 
         Game.Type("press StageSelectionUI OpenWorldPath");
-        Assert.True(Active("WorldPath0"));
-        Assert.True(Interactable("U_Lv1"));
+        Assert.True(Game.Shown("WorldPath0"));
+        Assert.True(Game.Interactable("U_Lv1"));
         Assert.True(Stage("U_Lv1").isNextImage.activeSelf);
-        Assert.False(Interactable("U_Lv2"));
+        Assert.False(Game.Interactable("U_Lv2"));
 
         Game.Type("press StageSelectionUI OpenMatchPanel U_Lv1");
-        Assert.True(Active("MatchPanel"));
-        Assert.False(Active("CastleHolder"));
-        Assert.Equal("Stage U_Lv1", Text("MatchName"));
-        Assert.Equal("The boss of U_Lv1 waits.", Text("MatchDescription"));
+        Assert.True(Game.Shown("MatchPanel"));
+        Assert.False(Game.Shown("CastleHolder"));
+        Assert.Equal("Stage U_Lv1", Game.Text("MatchName"));
+        Assert.Equal("The boss of U_Lv1 waits.", Game.Text("MatchDescription"));
         Assert.Same(Stage("U_Lv1").easyDrop1Icon, Builder.Get<Image>(StageSelectionUI.instance, "drop1Icon").sprite);
-        Assert.False(Interactable("ButtonMedium"));
-        Assert.False(Interactable("ButtonHard"));
-        Assert.False(Interactable("LeftSubButton"));
-        Assert.True(Active("LeftSubLock"));
+        Assert.False(Game.Interactable("ButtonMedium"));
+        Assert.False(Game.Interactable("ButtonHard"));
+        Assert.False(Game.Interactable("LeftSubButton"));
+        Assert.True(Game.Shown("LeftSubLock"));
 
         Game.Type("press StageSelectionUI ChangeDifficulty 2");
         Assert.Same(Stage("U_Lv1").hardDrop2Icon, Builder.Get<Image>(StageSelectionUI.instance, "drop2Icon").sprite);
@@ -94,9 +71,9 @@ public class HomeWorldMapTests
     [Fact]
     public void Job09_StartMatchFillsTheSelectionAndLoadsTheStageThroughTheBar()
     {
-        string folder = Home();
-        Save.UnlockAllLevel();
-        Restart(folder);
+        string folder = Game.StartHome();
+        Game.Save.UnlockAllLevel();
+        Game.SaveAndRestart(folder);
         Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenWorldPath",
                   "press StageSelectionUI OpenMatchPanel U_Lv5", "press StageSelectionUI ChangeDifficulty 2",
                   "press StageSelectionUI StartMatch");
@@ -105,14 +82,22 @@ public class HomeWorldMapTests
             selected.stageSceneName, selected.selectedBossIndex, selected.selectedBossSkillLevel));
         Image bar = Game.Find<Image>("LoadingBar");
         Assert.True(bar.gameObject.activeSelf);
+        // While shown, the bar shows the load's progress (not divided by 0.9 twice).
+        var load = Builder.Get<AsyncOperation>(SceneLoader.singleton, "aOperation");
         float last = -1f;
+        int framesShown = 0;
         for (int frame = 0; frame < 60 && Game.Scene == "Home"; frame++)
         {
             Assert.True(bar.fillAmount >= last);
             last = bar.fillAmount;
+            float progress = load.progress;
             Game.AssertNoErrors();
             Host.Frame();
+            if (!bar.gameObject.activeSelf) continue;
+            framesShown++;
+            Assert.Equal(progress / 0.9f, bar.fillAmount, 3);
         }
+        Assert.True(framesShown > 2);
         Assert.Equal("U_Lv5", Game.Scene);
         Assert.False(bar.gameObject.activeSelf);
     }
@@ -120,17 +105,17 @@ public class HomeWorldMapTests
     [Fact]
     public void Job10_WinsCompleteStagesUnlockTheNextOnesAndTheNextWorldAndAreSaved()
     {
-        string folder = Home();
+        string folder = Game.StartHome();
         WinAndReturn(0, 0, 2);
         Assert.True(Stage("U_Lv1").completed);
         Assert.Equal(2, Stage("U_Lv1").highestStarEasy);
         Assert.True(Stage("U_Lv2").isNext);
-        Assert.True(Save.underworldStageMediumUnlocked[0]);
-        Assert.False(Save.underworldStageHardUnlocked[0]);
+        Assert.True(Game.Save.underworldStageMediumUnlocked[0]);
+        Assert.False(Game.Save.underworldStageHardUnlocked[0]);
 
         WinAndReturn(0, 1, 3);
         WinAndReturn(0, 0, 1);
-        Assert.Equal((2, 3, true), (Save.underworldStageStarEasy[0], Save.underworldStageStarNormal[0], Save.underworldStageHardUnlocked[0]));
+        Assert.Equal((2, 3, true), (Game.Save.underworldStageStarEasy[0], Game.Save.underworldStageStarNormal[0], Game.Save.underworldStageHardUnlocked[0]));
 
         WinAndReturn(1, 0, 3);
         Assert.True(Stage("U_Lv3").isNext && Stage("U_Lv4").isNext);
@@ -138,27 +123,27 @@ public class HomeWorldMapTests
         Assert.False(Stage("U_Lv5").isNext);   // linked: U_Lv4 is still to win
         WinAndReturn(3, 0, 3);
         Assert.True(Stage("U_Lv5").isNext);
-        Assert.True(Save.underworldStageIsNext[4]);
-        Assert.False(Save.underworldStageIsNext[2] || Save.underworldStageIsNext[3]);
+        Assert.True(Game.Save.underworldStageIsNext[4]);
+        Assert.False(Game.Save.underworldStageIsNext[2] || Game.Save.underworldStageIsNext[3]);
 
         WinAndReturn(4, 0, 1);
-        Assert.True(Save.worldUnlocked[1] && Save.throneUnlocked[1] && Save.hellfireStageIsNext[0]);
+        Assert.True(Game.Save.worldUnlocked[1] && Game.Save.throneUnlocked[1] && Game.Save.hellfireStageIsNext[0]);
         Assert.Equal(1, SelectedStage.instance.selectedWorld);
-        Assert.True(Interactable("ThroneRoomPicker1"));
+        Assert.True(Game.Interactable("ThroneRoomPicker1"));
         Assert.False(SelectedStage.instance.wonStage);
         Game.AssertNoErrors();
 
-        Home(folder);
+        Game.StartHome(folder);
         Assert.True(Stage("U_Lv5").completed);
         Assert.Equal(3, Stage("U_Lv4").highestStarEasy);
         Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenWorld 1");
-        Assert.True(Active("WorldIcon1"));
-        Assert.True(Active("Castle1"));
-        Assert.False(Active("Castle0"));
-        Assert.Equal("Hellfire", Text("WorldName"));
-        Assert.Equal("Stage H_Lv1", Text("NextStageName"));
+        Assert.True(Game.Shown("WorldIcon1"));
+        Assert.True(Game.Shown("Castle1"));
+        Assert.False(Game.Shown("Castle0"));
+        Assert.Equal("Hellfire", Game.Text("WorldName"));
+        Assert.Equal("Stage H_Lv1", Game.Text("NextStageName"));
         Game.Type("press StageSelectionUI OpenWorld 0", "press StageSelectionUI OpenWorldPath", "press StageSelectionUI OpenMatchPanel U_Lv1");
-        Assert.True(Interactable("ButtonMedium") && Interactable("ButtonHard") && Interactable("LeftSubButton"));
+        Assert.True(Game.Interactable("ButtonMedium") && Game.Interactable("ButtonHard") && Game.Interactable("LeftSubButton"));
         Assert.True(Stage("U_Lv1").completedGreenImage.activeSelf);
         Game.AssertNoErrors();
     }
@@ -166,28 +151,28 @@ public class HomeWorldMapTests
     [Fact]
     public void Job11_OnlyUnlockedThroneRoomsAreChosenWithTheirSummonersAndTheChoiceIsKept()
     {
-        string folder = Home();
-        Assert.True(Active("ThroneRoom0") && Active("OpenThroneRoom0"));
-        Assert.False(Active("ThroneRoom1"));
-        Assert.True(Active("Summoner0Model"));
-        Assert.False(Active("Summoner1Model"));
-        Assert.False(Interactable("ThroneRoomPicker1"));
+        string folder = Game.StartHome();
+        Assert.True(Game.Shown("ThroneRoom0") && Game.Shown("OpenThroneRoom0"));
+        Assert.False(Game.Shown("ThroneRoom1"));
+        Assert.True(Game.Shown("Summoner0Model"));
+        Assert.False(Game.Shown("Summoner1Model"));
+        Assert.False(Game.Interactable("ThroneRoomPicker1"));
 
-        Save.throneUnlocked[1] = true;
-        Save.summonerData[3].unlocked = true;
-        Restart(folder);
+        Game.Save.throneUnlocked[1] = true;
+        Game.Save.summonerData[3].unlocked = true;
+        Game.SaveAndRestart(folder);
         Game.Type("press StageSelectionUI OpenThroneRoomSelectionPanel");
-        Assert.True(Active("ThroneRoomPanel"));
-        Assert.True(Interactable("ThroneRoomPicker1"));
+        Assert.True(Game.Shown("ThroneRoomPanel"));
+        Assert.True(Game.Interactable("ThroneRoomPicker1"));
         Game.Type("press StageSelectionUI ChooseThroneRoom 1");
-        Assert.False(Active("ThroneRoomPanel"));
-        Assert.True(Active("ThroneRoom1") && Active("OpenThroneRoom1") && Active("Summoner3Model"));
-        Assert.False(Active("ThroneRoom0") || Active("OpenThroneRoom0") || Active("Summoner4Model"));
+        Assert.False(Game.Shown("ThroneRoomPanel"));
+        Assert.True(Game.Shown("ThroneRoom1") && Game.Shown("OpenThroneRoom1") && Game.Shown("Summoner3Model"));
+        Assert.False(Game.Shown("ThroneRoom0") || Game.Shown("OpenThroneRoom0") || Game.Shown("Summoner4Model"));
         Assert.Same(Game.Find<RewardObjectBehaviour>("ThroneChest1"), Builder.Get<RewardObjectBehaviour>(RewardManager.singleton, "currentChest"));
 
-        Home(folder);
-        Assert.True(Active("ThroneRoom1"));
-        Assert.False(Active("ThroneRoom0"));
+        Game.StartHome(folder);
+        Assert.True(Game.Shown("ThroneRoom1"));
+        Assert.False(Game.Shown("ThroneRoom0"));
         Assert.Same(Game.Find<RewardObjectBehaviour>("ThroneChest1"), Builder.Get<RewardObjectBehaviour>(RewardManager.singleton, "currentChest"));
         Game.AssertNoErrors();
     }
@@ -195,54 +180,53 @@ public class HomeWorldMapTests
     [Fact]
     public void Job12_FreeGoldFliesToTheCounterAndTheChestGrantsItsReward()
     {
-        string folder = Home();
-        Assert.False(Active("FreeGold0Coin"));
-        Assert.Matches(@"^0:0[23]$", Text("FreeGold0Timer"));
-        Save.summonerData[0].startTime = Ago(61);
-        Restart(folder);
-        Assert.Equal("0:01", Text("FreeGold0Timer"));
+        string folder = Game.StartHome();
+        Assert.False(Game.Shown("FreeGold0Coin"));
+        Assert.Matches(@"^0:0[23]$", Game.Text("FreeGold0Timer"));
+        Game.Save.summonerData[0].startTime = Ago(61);
+        Game.SaveAndRestart(folder);
+        Assert.Equal("0:01", Game.Text("FreeGold0Timer"));
 
-        Save.summonerData[0].startTime = Ago(121);
-        Save.chestRewardTime = Ago(181);
-        Restart(folder);
-        Assert.True(Active("FreeGold0Coin"));
-        Assert.False(Active("FreeGold0Timer"));
-        int gold = Save.totalGold, soul = Save.totalSoul;
+        Game.Save.summonerData[0].startTime = Ago(121);
+        Game.Save.chestRewardTime = Ago(181);
+        Game.SaveAndRestart(folder);
+        Assert.True(Game.Shown("FreeGold0Coin"));
+        Assert.False(Game.Shown("FreeGold0Timer"));
+        int gold = Game.Save.totalGold, soul = Game.Save.totalSoul;
         Game.Type("press FreeGold0 OnTab");
         RewardObject coin = UnityEngine.Object.FindObjectsOfType<RewardObject>().Single();
-        Assert.Equal(gold, Save.totalGold);
-        Assert.True(Active("FreeGold0Timer"));
+        Assert.Equal(gold, Game.Save.totalGold);
+        Assert.True(Game.Shown("FreeGold0Timer"));
         for (int frame = 0; frame < 180 && coin.gameObject.activeSelf; frame++) Host.Frame();
         Assert.False(coin.gameObject.activeSelf);
-        Assert.Equal(gold + 10, Save.totalGold);
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType<TextPoolObject>(), t => t.GetComponentInChildren<Text>().text == "+10");
-        Assert.Matches(@"^0:0[23]$", Text("FreeGold0Timer"));
+        Assert.Equal(gold + 10, Game.Save.totalGold);
+        Assert.Contains("+10", Game.FloatingTexts());
+        Assert.Matches(@"^0:0[23]$", Game.Text("FreeGold0Timer"));
         Game.Type("press FreeGold0 OnTab");
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<RewardObject>());
 
-        Assert.False(Active("ThroneChest0Timer"));
+        Assert.False(Game.Shown("ThroneChest0Timer"));
         Game.Type("press ThroneChest0 OnTab");
-        Assert.Equal((gold + 110, soul + 20), (Save.totalGold, Save.totalSoul));
+        Assert.Equal((gold + 110, soul + 20), (Game.Save.totalGold, Game.Save.totalSoul));
         Host.Run(0.1f);
-        Assert.Matches(@"^0:0[34]$", Text("ThroneChest0Timer"));
+        Assert.Matches(@"^0:0[34]$", Game.Text("ThroneChest0Timer"));
         Game.Type("press ThroneChest0 OnTab");
-        Assert.Equal(gold + 110, Save.totalGold);
+        Assert.Equal(gold + 110, Game.Save.totalGold);
 
-        Home(folder);
-        Assert.Equal((gold + 110, soul + 20), (Save.totalGold, Save.totalSoul));
+        Game.StartHome(folder);
+        Assert.Equal((gold + 110, soul + 20), (Game.Save.totalGold, Game.Save.totalSoul));
         Game.AssertNoErrors();
     }
 
     [Fact]
     public void TheEndingDialoguePlaysAfterAWinOnceTheLastEarthStageIsDone()
     {
-        Home();
-        Save.earthStageCompleted[7] = true;
+        Game.StartHome();
+        Game.Save.earthStageCompleted[7] = true;
         WinAndReturn(0, 0, 3);
-        Assert.False(Active("DialoguePanel"));
+        Assert.Null(Game.DialogueLine());
         Host.Run(1f);
-        Assert.True(Active("DialoguePanel"));
-        Assert.Equal("The worlds are at peace.", Text("DialogueText"));
+        Assert.Equal("The worlds are at peace.", Game.DialogueLine());
         Game.AssertNoErrors();
     }
 }

@@ -1,7 +1,5 @@
-using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -11,17 +9,6 @@ using Xunit;
 /// </summary>
 public class TutorialTests
 {
-    static void Until(Func<bool> done, float seconds = 30f)
-    {
-        for (float t = 0f; !done(); t += Host.FrameTime)
-        {
-            Assert.True(t < seconds, "timed out");
-            Host.Frame();
-        }
-    }
-
-    static bool Shown(string name) => Host.Find(name).activeSelf;
-    static string Line() => Shown("DialoguePanel") ? Game.Find<Text>("DialogueText").text : null;
     static void Next() => Game.Type("press DialogueManager BtnNextLine");
     static void Summon(float hold) => Game.Type("touch 0 began 400 200", "wait " + hold, "touch 0 ended 400 200", "wait 0.05");
     static int Troops() => UnityEngine.Object.FindObjectsOfType<MinionBehaviour>().Count(m => m.isFriendly && m.alive);
@@ -31,24 +18,24 @@ public class TutorialTests
     {
         Game.Start("Tutorial_Home");
         Host.Run(1.1f);
-        Assert.Equal("Welcome, summoner.", Line());
+        Assert.Equal("Welcome, summoner.", Game.DialogueLine());
         Next();
-        Assert.Equal("Press Battle to fight.", Line());
-        Assert.False(Shown("BattleIndicator"));
+        Assert.Equal("Press Battle to fight.", Game.DialogueLine());
+        Assert.False(Game.Shown("BattleIndicator"));
         Next();
-        Assert.Null(Line());
-        Assert.True(Shown("BattleIndicator"));
+        Assert.Null(Game.DialogueLine());
+        Assert.True(Game.Shown("BattleIndicator"));
         foreach (string step in new[] { "World", "Stage", "Start" })
         {
             Game.Type("press HomeTutorialManager BtnShow" + step + "Indicator", "wait 0.6");
-            Assert.NotNull(Line());
-            Assert.False(Shown(step + "Indicator"));
+            Assert.NotNull(Game.DialogueLine());
+            Assert.False(Game.Shown(step + "Indicator"));
             Next();
-            Assert.True(Shown(step + "Indicator"));
+            Assert.True(Game.Shown(step + "Indicator"));
         }
         Game.Type("press HomeTutorialManager BtnLoadBattleScene");
         Assert.Contains("[Analytics] LevelCompleted(Tutorial_Home, 0)", Host.log);
-        Until(() => Game.Scene == "Tutorial_Battle");
+        Game.Until(() => Game.Scene == "Tutorial_Battle");
         Game.AssertNoErrors();
     }
 
@@ -58,23 +45,23 @@ public class TutorialTests
         Game.Start("Tutorial_Home");
         Host.Run(0.5f);
         SceneLoader.singleton.LoadScene("Tutorial_Battle");
-        Until(() => Line() == "That is the boss.");
+        Game.Until(() => Game.DialogueLine() == "That is the boss.");
         BattleTutorialManager tutorial = BattleTutorialManager.singleton;
-        Assert.True(tutorial.minionPause && Shown("BossIndicator"));
-        Assert.False(MinionSpawner.singleton.minionSpawnEnable || Shown("Skill2Button"));
+        Assert.True(tutorial.minionPause && Game.Shown("BossIndicator"));
+        Assert.False(MinionSpawner.singleton.minionSpawnEnable || Game.Shown("Skill2Button"));
         Next();
-        Assert.Equal("Hold a finger on the ground to summon.", Line());
-        Assert.True(Shown("SpawnIndicator"));
+        Assert.Equal("Hold a finger on the ground to summon.", Game.DialogueLine());
+        Assert.True(Game.Shown("SpawnIndicator"));
         Next();
         Assert.True(MinionSpawner.singleton.minionSpawnEnable);
         Assert.False(tutorial.minionPause);
-        Until(() => GameStarter.singleton.gameIsReady);
+        Game.Until(() => GameStarter.singleton.gameIsReady);
 
         // The first minion is followed, and stands still while its dialogue is open.
         Summon(1.05f);
-        Assert.Equal("Your minion walks to the boss.", Line());
-        Assert.True(tutorial.firstMinionSpawned && tutorial.minionPause && Shown("MinionIndicator") && Shown("MinionInfoIndicator"));
-        Assert.False(Shown("SpawnIndicator"));
+        Assert.Equal("Your minion walks to the boss.", Game.DialogueLine());
+        Assert.True(tutorial.firstMinionSpawned && tutorial.minionPause && Game.Shown("MinionIndicator") && Game.Shown("MinionInfoIndicator"));
+        Assert.False(Game.Shown("SpawnIndicator"));
         Assert.NotNull(tutorial.mInfo);
         Vector3 at = tutorial.mTransform.position;
         Host.Run(0.5f);
@@ -82,9 +69,9 @@ public class TutorialTests
         Assert.Equal(at, Host.Find("MinionIndicator").transform.position);
         Next();
         Next();
-        Assert.Equal("The boss sends a minion. Summon again.", Line());
-        Assert.True(Shown("EnemyIndicator") && tutorial.eTransform.gameObject.activeSelf);
-        Assert.False(Shown("MinionIndicator"));
+        Assert.Equal("The boss sends a minion. Summon again.", Game.DialogueLine());
+        Assert.True(Game.Shown("EnemyIndicator") && tutorial.eTransform.gameObject.activeSelf);
+        Assert.False(Game.Shown("MinionIndicator"));
         Next();
         Host.Run(0.3f);
         Assert.True(tutorial.mTransform.position.z > at.z);
@@ -92,45 +79,45 @@ public class TutorialTests
         // The second summon unlocks minion 1; in the strong-minion step a stage-1 release only
         // prompts, a stage-2 release summons it.
         Summon(1.05f);
-        Assert.Equal("A new minion joins you.", Line());
+        Assert.Equal("A new minion joins you.", Game.DialogueLine());
         Assert.True(tutorial.minionPause);
         Next();
-        Assert.Equal("Hold longer for a strong minion.", Line());
+        Assert.Equal("Hold longer for a strong minion.", Game.DialogueLine());
         Next();
         Assert.True(tutorial.strongMinionTest);
         int troops = Troops();
         Summon(1.05f);
-        Assert.Equal("Hold longer!", Line());
+        Assert.Equal("Hold longer!", Game.DialogueLine());
         Assert.Equal(troops, Troops());
         Next();
         Summon(2.05f);
-        Assert.Equal("A strong minion!", Line());
+        Assert.Equal("A strong minion!", Game.DialogueLine());
         Assert.False(tutorial.strongMinionTest);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<MinionBehaviour>(), m => m.isFriendly && m.isRange);
 
         // The skill: aimed at the boss, it hides the pointers; its hit shows the second skill.
         Next();
-        Assert.Equal("Press the skill, then aim at the boss.", Line());
+        Assert.Equal("Press the skill, then aim at the boss.", Game.DialogueLine());
         Next();
-        Assert.True(Shown("SkillIndicator") && Shown("BossIndicator"));
+        Assert.True(Game.Shown("SkillIndicator") && Game.Shown("BossIndicator"));
         Game.Type("press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 0.05");
-        Assert.False(Shown("SkillIndicator") || Shown("BossIndicator"));
-        Until(() => Line() != null);
-        Assert.Equal("Your ultimate is ready.", Line());
-        Assert.True(Shown("Skill2Button"));
+        Assert.False(Game.Shown("SkillIndicator") || Game.Shown("BossIndicator"));
+        Game.Until(() => Game.DialogueLine() != null);
+        Assert.Equal("Your ultimate is ready.", Game.DialogueLine());
+        Assert.True(Game.Shown("Skill2Button"));
         Assert.True(MinionSpawner.singleton.mainBoss.bossHP < 300);
         Next();
-        Assert.Equal("Now defeat the boss!", Line());
+        Assert.Equal("Now defeat the boss!", Game.DialogueLine());
         Next();
         Assert.False(tutorial.minionPause);
 
         // Later summons and hits replay no step; the boss's death shows "Tutorial 15" and loads the win.
         Summon(1.05f);
-        Assert.Null(Line());
-        Until(() => !MinionSpawner.singleton.mainBoss.alive);
-        Until(() => Line() == "Victory!", 1f);
+        Assert.Null(Game.DialogueLine());
+        Game.Until(() => !MinionSpawner.singleton.mainBoss.alive);
+        Game.Until(() => Game.DialogueLine() == "Victory!", 1f);
         Assert.Contains("[Analytics] LevelCompleted(Tutorial_Battle, 0)", Host.log);
-        Until(() => Game.Scene == "Tutorial_Win", 10f);
+        Game.Until(() => Game.Scene == "Tutorial_Win", 10f);
         Game.AssertNoErrors();
     }
 
@@ -138,9 +125,9 @@ public class TutorialTests
     public void TheTutorialWinAddsAndSavesTheFixedGoldAndSoulThenReturnsToTheSecondHome()
     {
         string save = Game.Start("Tutorial_Win");
-        Until(() => Line() != null, 5f);
-        Assert.Equal("Take your reward home.", Line());
-        Assert.Equal(("x 500", "x 100"), (Game.Find<Text>("Amount0").text, Game.Find<Text>("Amount1").text));
+        Game.Until(() => Game.DialogueLine() != null, 5f);
+        Assert.Equal("Take your reward home.", Game.DialogueLine());
+        Assert.Equal(("x 500", "x 100"), (Game.Text("Amount0"), Game.Text("Amount1")));
         Assert.True(Game.Find<WinMenuController>("WinMenu").continueButton.interactable);
         Next();
         Game.Type("press WinMenu returnBtn", "wait 3");
@@ -149,7 +136,7 @@ public class TutorialTests
         Game.AssertNoErrors();
 
         Game.Start("Home", save);
-        Assert.Equal((TutorialScenes.Gold, TutorialScenes.Soul), (SaveDataManager.singleton.saveData.totalGold, SaveDataManager.singleton.saveData.totalSoul));
+        Assert.Equal((TutorialScenes.Gold, TutorialScenes.Soul), (Game.Save.totalGold, Game.Save.totalSoul));
     }
 
     [Fact]
@@ -157,16 +144,16 @@ public class TutorialTests
     {
         Game.Start("Tutorial_Home2");
         Host.Run(0.1f);
-        Assert.True(Shown("GoldArrow") && Shown("FreeGold0Coin"));
-        Assert.False(Shown("MinionIndicator"));
+        Assert.True(Game.Shown("GoldArrow") && Game.Shown("FreeGold0Coin"));
+        Assert.False(Game.Shown("MinionIndicator"));
         Game.Type("press FreeGold0 OnTab");
-        Assert.False(Shown("GoldArrow") || Shown("FreeGold0Coin"));
-        Assert.True(Shown("MinionIndicator"));
+        Assert.False(Game.Shown("GoldArrow") || Game.Shown("FreeGold0Coin"));
+        Assert.True(Game.Shown("MinionIndicator"));
         Host.Run(3f);
-        Assert.Equal(10, SaveDataManager.singleton.saveData.totalGold);
+        Assert.Equal(10, Game.Save.totalGold);
         Game.Type("press SummonerUIManager BtnViewSummoner 0", "press MinionCard0 OnPointerClick x");
-        Assert.False(Shown("MinionIndicator"));
-        Assert.True(Shown("MinionDetailPanel"));
+        Assert.False(Game.Shown("MinionIndicator"));
+        Assert.True(Game.Shown("MinionDetailPanel"));
         Game.AssertNoErrors();
     }
 }

@@ -12,14 +12,6 @@ using Xunit;
 /// </summary>
 public class WinTests
 {
-    static string StartHome()
-    {
-        string folder = Game.Start("Home");
-        Host.Run(0.5f);
-        Assert.True(SummonerManager.singleton.firstTimeLoaded);
-        return folder;
-    }
-
     /// <summary>
     /// What UIController.CheckWin leaves: the stage won, the HP share (0-1, through the field
     /// CalculateHPRate writes) and the time; then the load. Returns once the scene is in, before
@@ -27,12 +19,7 @@ public class WinTests
     /// </summary>
     static WinMenuController LoadWin(int stage, int difficulty, float hpRate, float seconds)
     {
-        SelectedStage selected = SelectedStage.instance;
-        selected.selectedWorld = 0;
-        selected.selectedStage = stage;
-        selected.selectedDifficulty = difficulty;
-        selected.stageSceneName = "U_Lv" + (stage + 1);
-        selected.wonStage = true;
+        Game.SelectStage(stage, difficulty).wonStage = true;
         Builder.Set(EndGameDetails.instance, "<HPrate>k__BackingField", hpRate);
         EndGameDetails.instance.useTime = seconds;
         LootTable before = LootTable.singleton;
@@ -75,8 +62,8 @@ public class WinTests
     [Fact]
     public void VictoryRatesStarsDropsOneLootPerStarAndSavesIt()
     {
-        string folder = StartHome();
-        int[] before = Totals(SaveDataManager.singleton.saveData);
+        string folder = Game.StartHome();
+        int[] before = Totals(Game.Save);
         WinMenuController win = LoadWin(4, 0, 0.9f, 100f);
         Host.Run(5f);
 
@@ -103,17 +90,17 @@ public class WinTests
     [Fact]
     public void TheAdDoublesTheLootOnlyWhenItFinishes()
     {
-        string folder = StartHome();
+        string folder = Game.StartHome();
         WinMenuController win = LoadWin(0, 0, 0.9f, 100f);
         Host.Run(5f);
         int[] won = Totals(ReadSave(folder));
         string[] labels = win.amountText.Select(t => t.text).ToArray();
         Game.Type("press WinMenu BtnDoubleReward");
-        Assert.Equal(won, Totals(SaveDataManager.singleton.saveData));
+        Assert.Equal(won, Totals(Game.Save));
         Assert.Equal(labels, win.amountText.Select(t => t.text));
-        Assert.False(Host.Find("DoubleButton").activeSelf);
+        Assert.False(Game.Shown("DoubleButton"));
 
-        folder = StartHome();
+        folder = Game.StartHome();
         win = LoadWin(0, 0, 0.9f, 100f);
         Host.Run(5f);
         won = Totals(ReadSave(folder));
@@ -128,7 +115,7 @@ public class WinTests
     [Fact]
     public void RetryReloadsTheStageAndReturnGoesHomeWhereTheWinCounts()
     {
-        StartHome();
+        Game.StartHome();
         WinMenuController win = LoadWin(0, 0, 0.9f, 100f);
         Host.Run(5f);
         Game.Type("press WinMenu retryBtn", "wait 2");
@@ -137,13 +124,13 @@ public class WinTests
         Game.Type("wait 1.5");
         Assert.Equal("U_Lv1", Game.Scene);
 
-        StartHome();
+        Game.StartHome();
         LoadWin(0, 0, 0.6f, 100f);
         Host.Run(5f);
         Game.Type("press WinMenu returnBtn", "wait 4");
         Assert.Equal("Home", Game.Scene);
         Host.Run(0.5f);
-        SaveData save = SaveDataManager.singleton.saveData;
+        SaveData save = Game.Save;
         Assert.True(save.underworldStageCompleted[0]);
         Assert.Equal(2, save.underworldStageStarEasy[0]);
         Assert.False(SelectedStage.instance.wonStage);
@@ -152,7 +139,7 @@ public class WinTests
     [Fact]
     public void EachExtraStarNeedsBothItsHpShareAndItsTime()
     {
-        StartHome();
+        Game.StartHome();
         foreach (var (hp, time, stars) in new[] { (0.9f, 150f, 2), (0.6f, 60f, 2), (0.4f, 60f, 1), (0.9f, 200f, 1), (0.8f, 120f, 3) })
         {
             WinMenuController win = LoadWin(0, 1, hp, time);
@@ -168,7 +155,7 @@ public class WinTests
     [Fact]
     public void TheStageBonusWeighsOnThisDropOnly()
     {
-        StartHome();
+        Game.StartHome();
         WinMenuController win = LoadWin(1, 0, 0.9f, 100f);
         Host.Frame();
         List<Loot> pool = Builder.Get<List<Loot>>(win, "lootList");
@@ -181,8 +168,8 @@ public class WinTests
     [Fact]
     public void LockedCardsUnlockWithOneOfTheirPiecesAndOnlyTheFirstIsNew()
     {
-        StartHome();
-        SaveData save = SaveDataManager.singleton.saveData;
+        Game.StartHome();
+        SaveData save = Game.Save;
         int summoner = WinScene.SummonerCards[0];
         Assert.False(save.summonerData[summoner].unlocked);
         Assert.False(save.summonerData[WinScene.MinionCardOwner].minionData[1].unlocked);
@@ -215,8 +202,8 @@ public class WinTests
     [Fact]
     public void BossAndPerfectScoreAchievementsComeOnlyOnce()
     {
-        StartHome();
-        SaveData save = SaveDataManager.singleton.saveData;
+        Game.StartHome();
+        SaveData save = Game.Save;
         foreach (bool[] world in new[] { save.underworldStagePerfectScore, save.hellfireStagePerfectScore, save.earthStagePerfectScore })
             for (int i = 0; i < world.Length; i++) world[i] = true;
         save.underworldStagePerfectScore[4] = false;
