@@ -56,9 +56,9 @@ public static class BattleScene
         Builder.Dialogues(hud, new[] { "Bomoh", "Taoist", "Vampy", "Overlord" }.Select(boss =>
             new DialogueManager.Dialogue { key = "Win " + boss, potrait = Builder.Sprite(boss), lines = new[] { boss + " falls." } }));
 
-        // The battle's flow: the clock, the countdown, win, lose, pause.
+        // The battle's flow: the clock, the start wait, win, lose, pause.
         Builder.Set(clock, "timerText", Builder.Text("Timer", hud));
-        Builder.Set(Builder.Add<GameStarter>("GameStarter", managers), "countdownText", Builder.Text("Countdown", hud));
+        Builder.Add<GameStarter>("GameStarter", managers);
         UIController ui = Builder.Add<UIController>("UIController", managers);
         ui.BossPic = Builder.Image("BossPic", hud);
         ui.StageBoard = Builder.Text("StageBoard", hud);

@@ -1,17 +1,14 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// Runs the battle's start sequence: a countdown on the HUD while the bosses play their intro.
-/// Minions, bosses and sub summoners wait for gameIsReady, which turns on when the countdown ends.
+/// Runs the battle's start wait while the bosses play their intro.
+/// Minions, bosses and sub summoners wait for gameIsReady, which turns on when the wait ends.
 /// </summary>
 public class GameStarter : MonoBehaviour
 {
     [SerializeField]
-    private int countdownSeconds = 3;
-    [SerializeField]
-    private Text countdownText;
+    private float startSeconds = 3f;
 
     public static GameStarter singleton;
 
@@ -22,26 +19,12 @@ public class GameStarter : MonoBehaviour
         singleton = this;
     }
 
-    void Start()
-    {
-        StartCoroutine(IEnCountdown());
-    }
-
     /// <summary>
-    /// Shows each number for one second of scaled time, so a pause also holds the countdown.
+    /// Waits in scaled time, so a pause also holds the start.
     /// </summary>
-    IEnumerator IEnCountdown()
+    IEnumerator Start()
     {
-        countdownText.gameObject.SetActive(true);
-
-        for (int i = countdownSeconds; i > 0; i--)
-        {
-            countdownText.text = i.ToString();
-
-            yield return new WaitForSeconds(1f);
-        }
-
-        countdownText.gameObject.SetActive(false);
+        yield return new WaitForSeconds(startSeconds);
 
         gameIsReady = true;
     }

@@ -59,7 +59,6 @@ public class BattleTests
             "press StageSelectionUI StartMatch", "wait 1");
         Assert.Equal("U_Lv1", Game.Scene);
         Assert.False(GameStarter.singleton.gameIsReady);
-        Assert.Equal("3", Game.Text("Countdown"));
         Assert.Equal(1100f, PlayerStat.instance.maxHealth);
         Assert.Equal("1100/1100", Game.Text("HPText"));
         Assert.True(Game.Shown("MediumBoss") && Game.Shown("MediumLeftBoss") && Game.Shown("MediumRightBoss"));
