@@ -3,7 +3,6 @@
 namespace UnityEngine
 {
     public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class Sprite : Object
     {
         /// <summary>A blank placeholder sprite with a name.</summary>
@@ -31,32 +30,24 @@ namespace UnityEngine
         public Material material;
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool isPlaying { get; private set; }
         public void Simulate(float t, bool withChildren = true, bool restart = true) { }
-        public void Play() => isPlaying = true;
-        public void Play(bool withChildren) => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Stop(bool withChildren) => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 }
 

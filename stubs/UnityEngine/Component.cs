@@ -59,11 +59,7 @@ namespace UnityEngine
         public void StopAllCoroutines() => Runtime.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time, -1f);
-        public void CancelInvoke() => Runtime.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Runtime.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Runtime.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object { }

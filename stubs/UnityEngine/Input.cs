@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -25,7 +24,6 @@ namespace UnityEngine
 
         public static int touchCount => touchList.Count;
         public static Touch GetTouch(int index) => touchList[index];
-        public static Touch[] touches => touchList.ToArray();
 
         static Touch? Finger0 => touchList.Where(t => t.fingerId == 0).Select(t => (Touch?)t).FirstOrDefault();
         public static Vector3 mousePosition => Finger0?.position ?? Vector2.zero;
@@ -55,7 +53,7 @@ namespace UnityEngine
                 queued.Remove(q);
                 Touch n = q;
                 if (i >= 0) { n.deltaPosition = q.position - touchList[i].position; touchList[i] = n; }
-                else { n.tapCount = 1; touchList.Add(n); }
+                else touchList.Add(n);
             }
             keysNow.UnionWith(keysQueued);
             keysQueued.Clear();

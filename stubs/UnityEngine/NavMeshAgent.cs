@@ -7,9 +7,7 @@ namespace UnityEngine
     public class NavMeshAgent : Behaviour, IFrameStep
     {
         public float speed = 3.5f;
-        public float acceleration = 8f;
         public float stoppingDistance;
-        public float radius = 0.5f;
         public bool updateRotation = true;
         public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         Vector3 target;

@@ -40,7 +40,6 @@ namespace UnityEngine
         internal abstract Vector3 HalfExtents { get; }   // a box's; zero for a sphere
         internal virtual float WorldRadius => 0f;
         internal bool IsBox => WorldRadius == 0f;
-        public Bounds bounds => new Bounds(WorldCenter, IsBox ? HalfExtents * 2f : Vector3.one * WorldRadius * 2f);
         internal float MaxScale { get { Vector3 s = transform.lossyScale; return Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
 
         internal Vector3 ClosestPoint(Vector3 p)
@@ -100,23 +99,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         internal override Vector3 WorldCenter => transform.TransformPoint(center);
         internal override Vector3 HalfExtents { get { Vector3 s = Vector3.Scale(size, transform.lossyScale) * 0.5f; return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
-    }
-
-    /// <summary>Taken as the box around it, upright.</summary>
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        internal override Vector3 WorldCenter => transform.TransformPoint(center);
-        internal override Vector3 HalfExtents { get { Vector3 s = transform.lossyScale; return new Vector3(Mathf.Abs(radius * s.x), Mathf.Abs(height * s.y / 2f), Mathf.Abs(radius * s.z)); } }
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; }
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
     }
 
     public static class Physics

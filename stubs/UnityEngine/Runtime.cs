@@ -199,7 +199,6 @@ namespace UnityEngine
                 co.wait = y;
                 co.frame = Time.frameCount;
                 if (y is WaitForSeconds w) co.until = Time.time + w.seconds;
-                else if (y is WaitForSecondsRealtime r) co.until = Time.realtimeSinceStartup + r.waitTime;
                 return;
             }
         }
@@ -212,10 +211,8 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds _: return Time.time >= co.until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= co.until;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction custom: return !custom.keepWaiting;
                 default: return Time.frameCount > co.frame;
             }
         }
@@ -230,9 +227,7 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
             invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            invocations.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invocations.Any(i => i.owner == (object)owner && i.method == method);
+            invocations.RemoveAll(i => i.owner == (object)owner && i.method == method);
 
         static void RunInvokes()
         {
@@ -319,7 +314,6 @@ namespace UnityEngine
     internal interface IFrameStep { void Step(float deltaTime); }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction { public virtual bool keepWaiting => false; }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -337,11 +331,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

@@ -5,10 +5,6 @@ using UnityEngine.Events;
 namespace UnityEngine
 {
     public class Canvas : Behaviour { }
-    public class CanvasGroup : Behaviour
-    {
-        public bool interactable = true;
-    }
 }
 
 namespace UnityEngine.UI
