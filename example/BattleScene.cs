@@ -54,7 +54,7 @@ public static class BattleScene
         minionPools.minioninfoCanvas = hud;
         Builder.Set(Builder.Add<MinionDieParticleSpawner>("MinionDieParticleSpawner", managers), "poolName", "MinionDie");
         Builder.Dialogues(hud, new[] { "Bomoh", "Taoist", "Vampy", "Overlord" }.Select(boss =>
-            new DialogueManager.Dialogue { key = "Win " + boss, potrait = Builder.Sprite(boss), lines = new[] { boss + " falls." } }));
+            new DialogueManager.Dialogue { key = "Win " + boss, lines = new[] { boss + " falls." } }));
 
         // The battle's flow: the clock, the start wait, win, lose, pause.
         Builder.Set(clock, "timerText", Builder.Text("Timer", hud));

@@ -23,7 +23,7 @@ public static class HomeWorldMap
             new UIPool { name = "Text", prefab = BattlePrefabs.FloatingText, startingPoolSize = 4 });
         Builder.Dialogues(canvas, new[]
         {
-            new DialogueManager.Dialogue { key = "Ending", potrait = Builder.Sprite("EndingPotrait"), lines = new[] { "The worlds are at peace.", "Thank you for playing." } },
+            new DialogueManager.Dialogue { key = "Ending", lines = new[] { "The worlds are at peace.", "Thank you for playing." } },
         });
 
         // Throne rooms: each room holds its summoners' models (shown once unlocked; each model

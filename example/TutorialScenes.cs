@@ -98,7 +98,7 @@ public static class TutorialScenes
     /// <summary>The dialogues "Tutorial first".."Tutorial last" and the other keys given, with their placeholder lines.</summary>
     static IEnumerable<DialogueManager.Dialogue> Tutorial(int first, int last, params string[] more) =>
         Enumerable.Range(first, last - first + 1).Select(n => "Tutorial " + n).Concat(more)
-            .Select(key => new DialogueManager.Dialogue { key = key, potrait = Builder.Sprite(key + "Potrait"), lines = Lines[key] });
+            .Select(key => new DialogueManager.Dialogue { key = key, lines = Lines[key] });
 
     /// <summary>Adds the dialogues to the scene's DialogueManager (the scene the tutorial teaches builds it).</summary>
     static void AddDialogues(IEnumerable<DialogueManager.Dialogue> dialogues) =>

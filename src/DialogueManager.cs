@@ -11,13 +11,12 @@ using UnityEngine.UI;
 public class DialogueManager : MonoBehaviour
 {
     /// <summary>
-    /// One dialogue: the key callers start it by, the speaker's portrait and the lines in order.
+    /// One dialogue: the key callers start it by and the lines in order.
     /// </summary>
     [System.Serializable]
     public class Dialogue
     {
         public string key;
-        public Sprite potrait;
         public string[] lines;
     }
 
@@ -27,8 +26,6 @@ public class DialogueManager : MonoBehaviour
     private GameObject dialoguePanel;
     [SerializeField]
     private Text dialogueText;
-    [SerializeField]
-    private Image potraitImage;
 
     public static DialogueManager instance;
 
@@ -50,7 +47,6 @@ public class DialogueManager : MonoBehaviour
         currentDialogue = dialogues.Find(d => d.key == key);
         currentLine = 0;
 
-        potraitImage.sprite = currentDialogue.potrait;
         dialogueText.text = currentDialogue.lines[0];
         dialoguePanel.SetActive(true);
     }

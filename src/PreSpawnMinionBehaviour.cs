@@ -11,8 +11,6 @@ public class PreSpawnMinionBehaviour : MonoBehaviour
     private RectTransform nameHolder;
     [SerializeField]
     private Vector2 canvasReferenceResolution = new Vector2(720f, 1280f);
-    [SerializeField]
-    private float nameYOffset = 0f;
 
     private Transform[] models;
 
@@ -44,9 +42,7 @@ public class PreSpawnMinionBehaviour : MonoBehaviour
     /// </summary>
     public void SetNamePosition(Vector3 _worldPos)
     {
-        Vector2 canvasPos = UsefulFunction.WorldPosToCanvasPos(_worldPos, canvasReferenceResolution);
-        canvasPos.y += nameYOffset;
-        nameHolder.anchoredPosition = canvasPos;
+        nameHolder.anchoredPosition = UsefulFunction.WorldPosToCanvasPos(_worldPos, canvasReferenceResolution);
     }
 
     /// <summary>

@@ -23,10 +23,6 @@ public class RewardManager : MonoBehaviour
     [SerializeField] private RectTransform soulCounter;
     [SerializeField] private RectTransform diamondCounter;
 
-    [SerializeField] private Color goldTextColor = Color.white;
-    [SerializeField] private Color soulTextColor = Color.white;
-    [SerializeField] private Color diamondTextColor = Color.white;
-
     [Header("Sounds")]
     [SerializeField] private AudioSource audioSource;
     // 0 gold, 1 soul and diamond.
@@ -157,7 +153,7 @@ public class RewardManager : MonoBehaviour
             SaveDataManager.singleton.SaveFile();
         }
 
-        SpawnRewardText(goldCounter, _amount, goldTextColor);
+        SpawnRewardText(goldCounter, _amount);
     }
 
     public void SpawnRewardSoulText(int _amount, bool _isPurchase)
@@ -168,7 +164,7 @@ public class RewardManager : MonoBehaviour
             SaveDataManager.singleton.SaveFile();
         }
 
-        SpawnRewardText(soulCounter, _amount, soulTextColor);
+        SpawnRewardText(soulCounter, _amount);
     }
 
     /// <summary>
@@ -182,15 +178,15 @@ public class RewardManager : MonoBehaviour
             SaveDataManager.singleton.SaveFile();
         }
 
-        SpawnRewardText(diamondCounter, _amount, diamondTextColor);
+        SpawnRewardText(diamondCounter, _amount);
     }
 
     /// <summary>
     /// A zero amount shows as blank (IntToString).
     /// </summary>
-    private void SpawnRewardText(RectTransform _counter, int _amount, Color _color)
+    private void SpawnRewardText(RectTransform _counter, int _amount)
     {
-        UIElementSpawner.singleton.SpawnText(_counter.anchoredPosition, UsefulFunction.IntToString(_amount, "+"), _color);
+        UIElementSpawner.singleton.SpawnText(_counter.anchoredPosition, UsefulFunction.IntToString(_amount, "+"), Color.white);
     }
 
     public void PlayResourceGetSound(int _index)

@@ -57,14 +57,12 @@ namespace UnityEngine.Analytics
 
     public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
 
-    /// <summary>Records each event instead of sending it, and logs it.</summary>
+    /// <summary>Logs each event instead of sending it.</summary>
     public static class Analytics
     {
-        public static readonly List<KeyValuePair<string, IDictionary<string, object>>> sent = new List<KeyValuePair<string, IDictionary<string, object>>>();
         public static AnalyticsResult CustomEvent(string customEventName) => CustomEvent(customEventName, new Dictionary<string, object>());
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            sent.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
             Debug.Log("[Analytics] " + customEventName + (eventData == null ? "" : " " + string.Join(", ", System.Linq.Enumerable.Select(eventData, e => e.Key + "=" + e.Value))));
             return AnalyticsResult.Ok;
         }
