@@ -12,7 +12,7 @@ public class EndGameDetails : MonoBehaviour
     /// The player's HP share at the end, from 0 to 1, the scale of WinMenuController's star2HpRate
     /// and star3HpRate.
     /// </summary>
-    public float HPrate { get; private set; }
+    public float HPrate;
 
     /// <summary>
     /// Seconds from the battle's start to the stop of the clock.

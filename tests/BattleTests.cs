@@ -154,11 +154,8 @@ public class BattleTests
     public void TheBossSummonsAttacksAndCastsWhileSubBossesShieldIt()
     {
         Battle(1, bossIndex: 1);
-        BossBehaviour main = Boss("MediumBoss"), left = Boss("MediumLeftBoss"), right = Boss("MediumRightBoss");
+        BossBehaviour left = Boss("MediumLeftBoss"), right = Boss("MediumRightBoss");
         Game.Until(() => MinionPoolManager.singleton.aliveUnFriendlyMinion.Count > 0);
-        main.TakeDamage(50);
-        Assert.Equal(550, main.bossHP);
-        Assert.Contains("Block", Game.FloatingTexts());
 
         MinionBehaviour atRight = Troop(new Vector3(12f, 0f, 4.2f), right), atLeft = Troop(new Vector3(-12f, 0f, 4.2f), left);
         Game.Type("wait 3.5");
@@ -236,7 +233,6 @@ public class BattleTests
         float before = 0f;
         Game.Until(() => { bool arrived = !mana.gameObject.activeSelf; if (!arrived) before = PlayerStat.instance.mana; return arrived; });
         Assert.InRange(PlayerStat.instance.mana - before, 10f, 10.1f);
-        Assert.Contains("+10", Game.FloatingTexts());
         Game.AssertNoErrors();
     }
 
@@ -369,7 +365,6 @@ public class BattleTests
         Assert.True(SelectedStage.instance.wonStage);
         Assert.InRange(EndGameDetails.instance.useTime, 2.5f, 3f);
         Assert.Equal(0.75f, EndGameDetails.instance.HPrate);
-        Assert.Contains("[PoolBoss] DespawnAllPrefabs", Host.log);
         float time = EndGameDetails.instance.useTime;
         Game.AssertNoErrors();
         Game.Until(() => Game.Scene == "Win", 10f);

@@ -13,14 +13,13 @@ using Xunit;
 public class WinTests
 {
     /// <summary>
-    /// What UIController.CheckWin leaves: the stage won, the HP share (0-1, through the field
-    /// CalculateHPRate writes) and the time; then the load. Returns once the scene is in, before
-    /// WinMenuController.Start (the next frame).
+    /// What UIController.CheckWin leaves: the stage won, the HP share (0-1) and the time; then the
+    /// load. Returns once the scene is in, before WinMenuController.Start (the next frame).
     /// </summary>
     static WinMenuController LoadWin(int stage, int difficulty, float hpRate, float seconds)
     {
         Game.SelectStage(stage, difficulty).wonStage = true;
-        Builder.Set(EndGameDetails.instance, "<HPrate>k__BackingField", hpRate);
+        EndGameDetails.instance.HPrate = hpRate;
         EndGameDetails.instance.useTime = seconds;
         LootTable before = LootTable.singleton;
         SceneLoader.singleton.LoadScene("Win");
