@@ -46,7 +46,7 @@ public class SummonerManager : MonoBehaviour
 
     void Start()
     {
-        // Both helper sides start empty each time: left in attack mode, right not.
+        // Both helper sides start empty, left in attack mode; IEnLoadSummonerList then puts back the saved sub summoners.
         subSummonerLeft = null;
         subSummonerRight = null;
         subSummonerLeftInAttackMode = true;
