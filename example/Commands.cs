@@ -12,10 +12,13 @@ using UnityEngine.UI;
 ///   press OBJECT METHOD [ARG]   calls public METHOD on a component of the active object named
 ///                               OBJECT (or the active component of that type), as a Button would;
 ///                               ARG is an int, a string, or the name of an object
+///   tap OBJECT                  a finger on the Button of the object named OBJECT: runs its onClick
+///                               if it can be pressed, else says it can't
 ///   touch FINGER PHASE X Y      a finger at a screen point (began, moved, stationary, ended)
-///   key NAME                    a key pressed and released (e.g. Escape)
+///   key NAME                    a key pressed and released in a frame of its own (e.g. Escape)
 ///   wait SECONDS                runs the frames
-///   show OBJECT                 whether it is active, and each Text and Image under it
+///   show OBJECT                 whether it is active, and each Text and Image under it and each
+///                               Button that can't be pressed
 ///   quit
 /// </summary>
 public static class Commands
@@ -30,11 +33,12 @@ public static class Commands
             switch (words[0])
             {
                 case "press": Press(words[1], words[2], string.Join(" ", words.Skip(3)), output); break;
+                case "tap": Tap(words[1], output); break;
                 case "touch":
                     var phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), words[2], true);
                     Host.Touch(int.Parse(words[1]), phase, new Vector2(Number(words[3]), Number(words[4])));
                     break;
-                case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+                case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); Host.Frame(); break;
                 case "wait": Host.Run(Number(words[1])); break;
                 case "show": Show(words[1], output); break;
                 case "quit": return false;
@@ -66,6 +70,21 @@ public static class Commands
         output.WriteLine("nothing active named " + target + " has " + method + (arg == "" ? "()" : "(" + arg + ")"));
     }
 
+    static void Tap(string name, TextWriter output)
+    {
+        Button button = (GameObject.Find(name) ?? Host.Find(name))?.GetComponent<Button>();
+        if (button == null) output.WriteLine("no button named " + name);
+        else if (!button.gameObject.activeInHierarchy || !Pressable(button)) output.WriteLine(name + " can't be pressed");
+        else
+        {
+            try { button.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+    }
+
+    /// <summary>Whether a finger reaches the button: enabled, interactable, and its picture takes touches.</summary>
+    static bool Pressable(Button b) => b.enabled && b.interactable && b.GetComponent<Graphic>()?.raycastTarget != false;
+
     static object Argument(Type type, string arg)
     {
         if (type == typeof(string)) return arg;
@@ -88,6 +107,7 @@ public static class Commands
             string state = c.gameObject.activeInHierarchy ? "" : " (inactive)";
             if (c is Text t) output.WriteLine("  " + Path(c.transform, go.transform) + " \"" + t.text + "\"" + state);
             else if (c is Image i) output.WriteLine("  " + Path(c.transform, go.transform) + " fill " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + state);
+            else if (c is Button b && !Pressable(b)) output.WriteLine("  " + Path(c.transform, go.transform) + " can't be pressed" + state);
         }
     }
 

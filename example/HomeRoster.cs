@@ -39,7 +39,7 @@ public static class HomeRoster
 
         // The skill panel, shared with SummonerUIManager's fields of the same names.
         var skillUi = Builder.Add<SkillUiManager>("SkillUiManager", canvas);
-        Builder.Set(skillUi, "upgradeButton", Builder.Button("SkillUpgradeButton", skillDetail).gameObject);
+        Builder.Set(skillUi, "upgradeButton", Builder.Button("SkillUpgradeButton", skillDetail, skillUi.LevelUpSkill).gameObject);
         Builder.Set(skillUi, "detailSkillUpgradeText", Builder.Text("SkillUpgradeText", skillDetail, "Buy"));
         Place(skillUi, skillDetail, "detail");
         Place(skillUi, detail, "fullPassive");
@@ -76,10 +76,12 @@ public static class HomeRoster
         Builder.Set(ui, "summonerDescription", description.gameObject);
         Builder.Set(ui, "summonerDetail", stats.gameObject);
         Builder.Set(ui, "summonerDescriptionText", Builder.Text("SummonerDescriptionText", description));
-        Builder.Set(ui, "upgradeButton", Builder.Button("MinionUpgradeButton", minionDetail));
+        Builder.Set(ui, "upgradeButton", Builder.Button("MinionUpgradeButton", minionDetail, ui.BtnUnlockMinion));
         // Awake keeps the left icon's sprite as the "no sub summoner" picture.
         Builder.Set(ui, "selectedLeftSummonerIcon", Sprite(Builder.Image("selectedLeftSummonerIcon", selection), Builder.Sprite("NoSubSummoner")));
         Place(ui, detail, "summonerImageFull", "summonerNameFull", "summonerUpgrade");
+        Builder.Get<Button>(ui, "summonerUpgradeButton").onClick.AddListener(ui.BtnUpgradeSummoner);
+        Builder.Button("SummonerDetailButton", main, () => { detail.gameObject.SetActive(true); main.gameObject.SetActive(false); ui.BtnViewSummonerDetail(); });
         Place(ui, main, "summonerImage", "summonerName", "summonerEXP", "summonerLevel", "subCard");
         Place(ui, stats, "HP", "MP", "add");
         Place(ui, minionDetail, "detailMinion");
@@ -87,13 +89,14 @@ public static class HomeRoster
         foreach (string f in new[] { "subCard1Name", "subCard2Name" }) Builder.Get<Text>(ui, f).text = "[Empty]";
         foreach (string f in new[] { "selectLeftSummonerText", "selectRightSummonerText" }) Builder.Get<Text>(ui, f).text = "Select";
 
-        Button[] portraits = roster.Select((s, i) => Builder.Button("Portrait" + i, summonerPanel)).ToArray();
+        Button[] portraits = roster.Select((s, i) => Builder.Button("Portrait" + i, summonerPanel, () => ui.BtnViewSummoner(i))).ToArray();
         Builder.Set(ui, "summonerPortraitsBtn", portraits);
         Builder.Set(ui, "summonerPortraitsImg", portraits.Select((b, i) => Sprite(b.GetComponent<Image>(), roster[i].potrait)).ToArray());
         foreach (string side in new[] { "main", "left", "right" })
         {
             Transform picker = Builder.Ui(char.ToUpper(side[0]) + side.Substring(1) + "Picker", selection);
-            var buttons = roster.Select((s, i) => Builder.Button(picker.name + i, picker)).ToList();
+            System.Action<int> select = side == "main" ? ui.BtnSelectMainSummoner : side == "left" ? (System.Action<int>)ui.BtnSelectLeftSubSummoner : ui.BtnSelectRightSubSummoner;
+            var buttons = roster.Select((s, i) => Builder.Button(picker.name + i, picker, () => select(i))).ToList();
             Builder.Set(ui, side + "SummonerSelectionButton", buttons);
             Builder.Set(ui, side + "SummonerSelectionButtonBlocker", buttons.Select(b => Builder.Image(b.name + "Blocker", b.transform)).ToList());
             Builder.Set(ui, side + "SummonerSelectionSummonerIcon", buttons.Select((b, i) => Sprite(Builder.Image(b.name + "Icon", b.transform), roster[i].summonerImage)).ToList());

@@ -12,6 +12,7 @@ public static class HomeWorldMap
     public static void Build(Transform canvas, BackButtonManager back)
     {
         Camera camera = Builder.MainCamera("MainCamera");
+        SummonerUIManager roster = Host.Find("SummonerUIManager").GetComponent<SummonerUIManager>();
 
         // Counters the rewards fly to: direct children of the canvas the pools spawn under.
         RectTransform gold = Counter("GoldCounter", canvas, -250f), soul = Counter("SoulCounter", canvas, 0f), diamond = Counter("DiamondCounter", canvas, 250f);
@@ -145,20 +146,30 @@ public static class HomeWorldMap
         Builder.Set(ui, "drop2Icon", Builder.Image("Drop2Icon", panel));
         foreach (string b in new[] { "Easy", "Medium", "Hard" })
         {
-            Button button = Builder.Button("Button" + b, panel);
+            int difficulty = b == "Easy" ? 0 : b == "Medium" ? 1 : 2;
+            Button button = Builder.Button("Button" + b, panel, () => ui.ChangeDifficulty(difficulty));
             Builder.Set(ui, "button" + b, button);
             Builder.Set(ui, "button" + b + "Img", button.GetComponent<Image>());
         }
-        Builder.Set(ui, "buttonLeftSub", Builder.Button("LeftSubButton", panel));
-        Builder.Set(ui, "buttonRightSub", Builder.Button("RightSubButton", panel));
-        Builder.Set(ui, "buttonLeftMode", Builder.Button("LeftModeButton", panel));
-        Builder.Set(ui, "buttonRightMode", Builder.Button("RightModeButton", panel));
+        Builder.Set(ui, "buttonLeftSub", Builder.Button("LeftSubButton", panel, roster.BtnOpenLeftSubSummonerPanel));
+        Builder.Set(ui, "buttonRightSub", Builder.Button("RightSubButton", panel, roster.BtnOpenRightSubSummonerPanel));
+        Builder.Set(ui, "buttonLeftMode", Builder.Button("LeftModeButton", panel, roster.BtnSwitchSummonerLeftMode));
+        Builder.Set(ui, "buttonRightMode", Builder.Button("RightModeButton", panel, roster.BtnSwitchSummonerRightMode));
         Builder.Set(ui, "lockGO", new[] { Marker("LeftSubLock", panel, "locked").gameObject, Marker("RightSubLock", panel, "locked").gameObject });
         Builder.Set(ui, "stars", new[] { Builder.Image("Star1", panel), Builder.Image("Star2", panel), Builder.Image("Star3", panel) });
         Builder.Set(ui, "loadLevel", Builder.Add<LoadLevel>("LoadLevel", canvas));
         ui.FadeScreenEffect = Builder.Image("FadeScreen", canvas).gameObject.AddComponent<Animator>();
         ui.FadeScreenEffect.runtimeAnimatorController = Builder.Controller("Idle", Builder.State("Idle", 1f), Builder.State("BlackFadeOUt", 0.5f));
         Builder.Fill(ui);
+        // The clicks of the stage, world and throne room buttons.
+        foreach (StageDetails stage in new[] { u1, u2, u3, u4, u5, h1 }) stage.GetComponent<Button>().onClick.AddListener(() => ui.OpenMatchPanel(stage));
+        for (int i = 0; i < 2; i++)
+        {
+            int n = i;
+            worldButtons[i].GetComponent<Button>().onClick.AddListener(() => ui.OpenWorld(n));
+            pickerButtons[i].onClick.AddListener(() => ui.ChooseThroneRoom(n));
+            openButtons[i].GetComponent<Button>().onClick.AddListener(ui.OpenThroneRoomSelectionPanel);
+        }
 
         // The back key's world map and home fields.
         Builder.Set(back, "world", map.gameObject);

@@ -37,6 +37,9 @@ public static class Game
         return output.ToString();
     }
 
+    /// <summary>Taps the button so named; whether it could be pressed.</summary>
+    public static bool Tap(string name) => !Type("tap " + name).Contains("can't be pressed");
+
     /// <summary>Starts on Home (a new save unless a folder is given) and lets the roster load; returns the folder.</summary>
     public static string StartHome(string saveFolder = null)
     {

@@ -77,7 +77,7 @@ public class HomeRosterTests
             save.enhancementData[1] = new EnhancementData { unLocked = true, level = 2 };
             save.summonerEquippedEnhancement[0].slot1EnhancementId = 1;
         });
-        Press("press SummonerUIManager BtnViewSummoner 0", "press SummonerUIManager BtnViewSummonerDetail", "press SummonerUIManager BtnSwitchSummonerInfo");
+        Press("press SummonerUIManager BtnViewSummoner 0", "press SummonerUIManager BtnSwitchSummonerInfo");
 
         Assert.Equal("Azura", Game.Text("summonerName"));
         Assert.Equal("Level: 01", Game.Text("summonerLevel"));
@@ -91,6 +91,8 @@ public class HomeRosterTests
         Assert.Same(Game.Skill(0, 2).icon, Game.Find<Image>("SkillCard2").sprite);
         Assert.Equal((false, true, true, true), (Game.Shown("SkillLock0"), Game.Shown("SkillLock1"), Game.Shown("SkillLock2"), Game.Shown("SkillLock3")));
         Assert.Equal(("Guard", "Lv.2", "[Empty]"), (Game.Text("EnhancementSlot0Name"), Game.Text("EnhancementSlot0Level"), Game.Text("EnhancementSlot1Name")));
+        Press("tap SummonerDetailButton");
+        Assert.True(Game.Shown("SummonerDetailPanel") && !Game.Shown("SummonerOverallMain"));
         // The upgrade is out of reach: 100 gold asked, 50 held.
         Assert.Equal("100", Game.Text("summonerUpgradeGoldValue"));
         Assert.Equal(Color.red, Game.Find<Text>("summonerUpgradeGoldValue").color);
@@ -197,12 +199,11 @@ public class HomeRosterTests
         Press("press SummonerUIManager BtnViewSummoner 2", "press SummonerUIManager BtnSelectSummoner",
             "press SummonerUIManager BtnOpenLeftSubSummonerPanel");
         Assert.Same(Summoner(2), Manager.selectedSummoner);
-        Assert.False(Game.Interactable("LeftPicker2"));
-        Assert.True(Game.Interactable("LeftPicker1"));
+        Assert.False(Game.Tap("LeftPicker2"));
+        Assert.Null(Manager.subSummonerLeft);
         Assert.False(Game.Interactable("LeftPicker4"));
 
-        Press("press SummonerUIManager BtnSelectLeftSubSummoner 1", "press SummonerUIManager BtnOpenRightSubSummonerPanel",
-            "press SummonerUIManager BtnSelectRightSubSummoner 3", "press SummonerUIManager BtnSwitchSummonerLeftMode",
+        Press("tap LeftPicker1", "press SummonerUIManager BtnOpenRightSubSummonerPanel", "tap RightPicker3", "press SummonerUIManager BtnSwitchSummonerLeftMode",
             "press SummonerUIManager BtnSwitchSummonerRightMode", "press SummonerUIManager BtnSavedata");
         Assert.False(Game.Interactable("RightPicker1"));
         Assert.Equal(("DEFENSE", "OFFENSE"), (Game.Text("switchLeftModeButtnText"), Game.Text("switchRightModeButtnText")));
@@ -273,9 +274,7 @@ public class HomeRosterTests
     public void Job13_EscapeWalksBackThenOffersToQuit()
     {
         Game.StartHome();
-        Press("press BackButtonManager OpenSummonerPanel", "press SummonerUIManager BtnViewSummoner 0",
-            "press SummonerUIManager BtnViewSummonerDetail");
-        Host.Find("SummonerDetailPanel").SetActive(true);
+        Press("press BackButtonManager OpenSummonerPanel", "press SummonerUIManager BtnViewSummoner 0", "tap SummonerDetailButton");
         Assert.Equal(MenuState.summonerDetail, State);
 
         Escape(MenuState.summonerOverall);

@@ -38,7 +38,7 @@ public class HomeWorldMapTests
         Assert.Equal("Underworld", Game.Text("WorldName"));
         Assert.Equal("Stage U_Lv1", Game.Text("NextStageName"));
         Assert.False(Game.Shown("WorldIcon1"));
-        Assert.False(Game.Find<Image>("WorldButton1").raycastTarget);
+        Assert.False(Game.Tap("WorldButton1"));
 
         Game.Type("press StageSelectionUI OpenCardList");
         Assert.True(Game.Shown("WorldCards0"));
@@ -49,22 +49,21 @@ public class HomeWorldMapTests
         Assert.True(Game.Shown("WorldPath0"));
         Assert.True(Game.Interactable("U_Lv1"));
         Assert.True(Stage("U_Lv1").isNextImage.activeSelf);
-        Assert.False(Game.Interactable("U_Lv2"));
+        Assert.False(Game.Tap("U_Lv2"));
+        Assert.False(Game.Shown("MatchPanel"));
 
-        Game.Type("press StageSelectionUI OpenMatchPanel U_Lv1");
+        Assert.True(Game.Tap("U_Lv1"));
         Assert.True(Game.Shown("MatchPanel"));
         Assert.False(Game.Shown("CastleHolder"));
         Assert.Equal("Stage U_Lv1", Game.Text("MatchName"));
         Assert.Equal("The boss of U_Lv1 waits.", Game.Text("MatchDescription"));
         Assert.Same(Stage("U_Lv1").easyDrop1Icon, Builder.Get<Image>(StageSelectionUI.instance, "drop1Icon").sprite);
         Assert.False(Game.Interactable("ButtonMedium"));
-        Assert.False(Game.Interactable("ButtonHard"));
         Assert.False(Game.Interactable("LeftSubButton"));
         Assert.True(Game.Shown("LeftSubLock"));
 
-        Game.Type("press StageSelectionUI ChangeDifficulty 2");
-        Assert.Same(Stage("U_Lv1").hardDrop2Icon, Builder.Get<Image>(StageSelectionUI.instance, "drop2Icon").sprite);
-        Assert.Equal(Color.white, Game.Find<Image>("ButtonHard").color);
+        Assert.False(Game.Tap("ButtonHard"));
+        Assert.Same(Stage("U_Lv1").easyDrop2Icon, Builder.Get<Image>(StageSelectionUI.instance, "drop2Icon").sprite);
         Game.AssertNoErrors();
     }
 
