@@ -13,7 +13,7 @@ using UnityEngine.UI;
 ///                               OBJECT (or the active component of that type), as a Button would;
 ///                               ARG is an int, a string, or the name of an object
 ///   tap OBJECT                  a finger on the Button of the object named OBJECT: runs its onClick
-///                               if it can be pressed, else says it can't
+///                               and a frame if it can be pressed, else says it can't
 ///   touch FINGER PHASE X Y      a finger at a screen point (began, moved, stationary, ended)
 ///   key NAME                    a key pressed and released in a frame of its own (e.g. Escape)
 ///   wait SECONDS                runs the frames
@@ -79,6 +79,7 @@ public static class Commands
         {
             try { button.onClick.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }
+            Host.Frame();
         }
     }
 

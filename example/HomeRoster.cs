@@ -89,7 +89,7 @@ public static class HomeRoster
         foreach (string f in new[] { "subCard1Name", "subCard2Name" }) Builder.Get<Text>(ui, f).text = "[Empty]";
         foreach (string f in new[] { "selectLeftSummonerText", "selectRightSummonerText" }) Builder.Get<Text>(ui, f).text = "Select";
 
-        Button[] portraits = roster.Select((s, i) => Builder.Button("Portrait" + i, summonerPanel, () => ui.BtnViewSummoner(i))).ToArray();
+        Button[] portraits = roster.Select((s, i) => Builder.Button("Portrait" + i, summonerPanel, () => { summonerPanel.gameObject.SetActive(false); overall.gameObject.SetActive(true); ui.BtnViewSummoner(i); })).ToArray();
         Builder.Set(ui, "summonerPortraitsBtn", portraits);
         Builder.Set(ui, "summonerPortraitsImg", portraits.Select((b, i) => Sprite(b.GetComponent<Image>(), roster[i].potrait)).ToArray());
         foreach (string side in new[] { "main", "left", "right" })
@@ -116,6 +116,9 @@ public static class HomeRoster
         Builder.Set(ui, "minionProgressText", minionCards.Select(c => Builder.Text(c.name + "ProgressText", c.transform)).ToArray());
         Builder.Set(ui, "inventorySlot", Enumerable.Range(0, 12).Select(i => Builder.Image("InventorySlot" + i, inventory)).ToList());
         Builder.Fill(ui);
+
+        // A portrait opens the overview, and the overview is shut until then.
+        Builder.Hide(overall);
 
         var back = Builder.Add<BackButtonManager>("BackButtonManager", canvas);
         Builder.Set(back, "quitPanel", quitPanel.gameObject);

@@ -94,7 +94,7 @@ public static class HomeWorldMap
         {
             worldButtons[w] = Builder.Button("WorldButton" + w, map).GetComponent<Image>();
             icons[w] = Builder.Image("WorldIcon" + w, worldButtons[w].transform);
-            castles[w] = Builder.Hidden("Castle" + w, castleHolder);
+            castles[w] = Builder.Hide(Builder.Button("Castle" + w, castleHolder)).gameObject;
             paths[w] = Builder.Hidden("WorldPath" + w, castleHolder);
             cards[w] = Builder.Hidden("WorldCards" + w, map);
             Builder.Text("WorldCards" + w + "Title", cards[w].transform, w == 0 ? "Underworld cards" : "Hellfire cards");
@@ -137,6 +137,7 @@ public static class HomeWorldMap
         foreach (string none in new[] { "earthStages", "freezeStages", "celestialStages" }) Builder.Set(ui, none, new StageDetails[0]);
 
         Transform panel = Builder.Hidden("MatchPanel", map).transform;
+        Builder.Button("StartMatchButton", panel, ui.StartMatch);
         Builder.Set(ui, "matchPanel", panel.gameObject);
         Builder.Set(ui, "CastleHolder", castleHolder.gameObject);
         Builder.Set(ui, "matchName", Builder.Text("MatchName", panel));
@@ -161,11 +162,21 @@ public static class HomeWorldMap
         ui.FadeScreenEffect = Builder.Image("FadeScreen", canvas).gameObject.AddComponent<Animator>();
         ui.FadeScreenEffect.runtimeAnimatorController = Builder.Controller("Idle", Builder.State("Idle", 1f), Builder.State("BlackFadeOUt", 0.5f));
         Builder.Fill(ui);
-        // The clicks of the stage, world and throne room buttons.
+        // The clicks of the castle, stage, world and throne room buttons; the home's battle button
+        // opens the world map as the back key's CloseBattlePanel closes it.
+        Builder.Button("BattleButton", Builder.Get<GameObject>(back, "menuUi").transform, () =>
+        {
+            foreach (string shown in new[] { "currency", "throneHolder", "menuUi" }) Builder.Get<GameObject>(back, shown).SetActive(false);
+            map.gameObject.SetActive(true);
+            castleHolder.gameObject.SetActive(true);
+            ui.BattleButton();
+        });
+        Builder.Hide(map);
         foreach (StageDetails stage in new[] { u1, u2, u3, u4, u5, h1 }) stage.GetComponent<Button>().onClick.AddListener(() => ui.OpenMatchPanel(stage));
         for (int i = 0; i < 2; i++)
         {
             int n = i;
+            castles[i].GetComponent<Button>().onClick.AddListener(ui.OpenWorldPath);
             worldButtons[i].GetComponent<Button>().onClick.AddListener(() => ui.OpenWorld(n));
             pickerButtons[i].onClick.AddListener(() => ui.ChooseThroneRoom(n));
             openButtons[i].GetComponent<Button>().onClick.AddListener(ui.OpenThroneRoomSelectionPanel);

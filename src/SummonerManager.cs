@@ -129,13 +129,13 @@ public class SummonerManager : MonoBehaviour
         while(AllSummonerSkillHolder.instance == null || SummonerUIManager.singleton == null || EquippedEnhancementHolder.instance == null){
             yield return null;
         }
-        SummonerUIManager.singleton.CheckEnableSummoner();
 
         if(!SaveDataManager.singleton.unlockAll){
             for (int i = 0; i < SaveDataManager.singleton.saveData.summonerData.Length; i++)
             {
                 summonerList[i].ApplyNewSummonerData();
             }
+            SummonerUIManager.singleton.CheckEnableSummoner();
             EnhancementData[] eData = SaveDataManager.singleton.saveData.enhancementData;
             for (int i = 0; i < eData.Length; i++)
             {

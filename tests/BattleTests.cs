@@ -55,8 +55,8 @@ public class BattleTests
     {
         Game.StartHome();
         Game.Skill(0, 2).ForceLevelUp(1);
-        Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenMatchPanel U_Lv1", "press StageSelectionUI ChangeDifficulty 1",
-            "press StageSelectionUI StartMatch", "wait 1");
+        Game.Type("tap BattleButton", "press StageSelectionUI OpenMatchPanel U_Lv1", "press StageSelectionUI ChangeDifficulty 1",
+            "tap StartMatchButton", "wait 1");
         Assert.Equal("U_Lv1", Game.Scene);
         Assert.False(GameStarter.singleton.gameIsReady);
         Assert.Equal(1100f, PlayerStat.instance.maxHealth);

@@ -33,7 +33,7 @@ public class HomeWorldMapTests
     public void Job08_BrowseTheWorldMapWithLockedWorldAndDifficultiesClosed()
     {
         Game.StartHome();
-        Game.Type("press StageSelectionUI BattleButton");
+        Game.Type("tap BattleButton");
         Assert.True(Game.Shown("Castle0"));
         Assert.Equal("Underworld", Game.Text("WorldName"));
         Assert.Equal("Stage U_Lv1", Game.Text("NextStageName"));
@@ -45,7 +45,7 @@ public class HomeWorldMapTests
         Game.Type("press StageSelectionUI CloseCardList");
         Assert.False(Game.Shown("WorldCards0"));
 
-        Game.Type("press StageSelectionUI OpenWorldPath");
+        Game.Type("tap Castle0");
         Assert.True(Game.Shown("WorldPath0"));
         Assert.True(Game.Interactable("U_Lv1"));
         Assert.True(Stage("U_Lv1").isNextImage.activeSelf);
@@ -73,9 +73,9 @@ public class HomeWorldMapTests
         string folder = Game.StartHome();
         Game.Save.UnlockAllLevel();
         Game.SaveAndRestart(folder);
-        Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenWorldPath",
-                  "press StageSelectionUI OpenMatchPanel U_Lv5", "press StageSelectionUI ChangeDifficulty 2",
-                  "press StageSelectionUI StartMatch");
+        Game.Type("tap BattleButton", "tap Castle0",
+                  "tap U_Lv5", "tap ButtonHard",
+                  "tap StartMatchButton");
         SelectedStage selected = SelectedStage.instance;
         Assert.Equal((0, 4, 2, "U_Lv5", 1, 3), (selected.selectedWorld, selected.selectedStage, selected.selectedDifficulty,
             selected.stageSceneName, selected.selectedBossIndex, selected.selectedBossSkillLevel));
@@ -135,13 +135,13 @@ public class HomeWorldMapTests
         Game.StartHome(folder);
         Assert.True(Stage("U_Lv5").completed);
         Assert.Equal(3, Stage("U_Lv4").highestStarEasy);
-        Game.Type("press StageSelectionUI BattleButton", "press StageSelectionUI OpenWorld 1");
+        Game.Type("tap BattleButton", "tap WorldButton1");
         Assert.True(Game.Shown("WorldIcon1"));
         Assert.True(Game.Shown("Castle1"));
         Assert.False(Game.Shown("Castle0"));
         Assert.Equal("Hellfire", Game.Text("WorldName"));
         Assert.Equal("Stage H_Lv1", Game.Text("NextStageName"));
-        Game.Type("press StageSelectionUI OpenWorld 0", "press StageSelectionUI OpenWorldPath", "press StageSelectionUI OpenMatchPanel U_Lv1");
+        Game.Type("tap WorldButton0", "tap Castle0", "tap U_Lv1");
         Assert.True(Game.Interactable("ButtonMedium") && Game.Interactable("ButtonHard") && Game.Interactable("LeftSubButton"));
         Assert.True(Stage("U_Lv1").completedGreenImage.activeSelf);
         Game.AssertNoErrors();

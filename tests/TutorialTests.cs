@@ -151,7 +151,7 @@ public class TutorialTests
         Assert.True(Game.Shown("MinionIndicator"));
         Host.Run(3f);
         Assert.Equal(10, Game.Save.totalGold);
-        Game.Type("press SummonerUIManager BtnViewSummoner 0", "press MinionCard0 OnPointerClick x");
+        Game.Type("tap Portrait0", "press MinionCard0 OnPointerClick x");
         Assert.False(Game.Shown("MinionIndicator"));
         Assert.True(Game.Shown("MinionDetailPanel"));
         Game.AssertNoErrors();
