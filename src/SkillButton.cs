@@ -168,7 +168,7 @@ public class SkillButton : MonoBehaviour
         {
             projectile = skill.GetComponent<SkillProjectileNEW>();
             isProjectile = true;
-            if (skill.unlocked)
+            if (skill.unlocked || MinionSpawner.singleton.isTutorial)
             {
 
                 currentManacost = projectile.currentManaCost;
@@ -212,7 +212,7 @@ public class SkillButton : MonoBehaviour
         {
             buff = skill.GetComponent<SkillBuff>();
             isBuff = true;
-            if (skill.unlocked)
+            if (skill.unlocked || MinionSpawner.singleton.isTutorial)
             {
 
                 currentManacost = buff.currentManaCost;
@@ -302,7 +302,7 @@ public class SkillButton : MonoBehaviour
         {
             directTarget = skill.GetComponent<SkillDirectTarget>();
             isDirectTarget = true;
-            if (skill.unlocked)
+            if (skill.unlocked || MinionSpawner.singleton.isTutorial)
             {
                 currentManacost = directTarget.currentManaCost;
                 manaCostText.text = directTarget.currentManaCost.ToString();
@@ -330,7 +330,7 @@ public class SkillButton : MonoBehaviour
         {
             spawnMinion = skill.GetComponent<SkillSpawnMinion>();
             isSpawnMinion = true;
-            if (skill.unlocked)
+            if (skill.unlocked || MinionSpawner.singleton.isTutorial)
             {
                 currentManacost = spawnMinion.currentManaCost;
                 manaCostText.text = spawnMinion.currentManaCost.ToString();

@@ -111,6 +111,13 @@ public class TutorialTests
         Next();
         Assert.False(tutorial.minionPause);
 
+        // The ultimate, locked on a new save, casts here (its mana spent, its cooldown on) and stays locked.
+        float mana = PlayerStat.instance.mana;
+        Game.Type("wait 0.05", "press Skill2Button PrepareSkill");
+        Game.Until(() => Game.Find<SkillButton>("Skill2Button").isOnCooldown, 5f);
+        Assert.InRange(mana - PlayerStat.instance.mana, 38f, 40f);
+        Assert.False(Game.Skill(0, 1).unlocked);
+
         // Later summons and hits replay no step; the boss's death shows "Tutorial 15" and loads the win.
         Summon(1.05f);
         Assert.Null(Game.DialogueLine());
