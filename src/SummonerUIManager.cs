@@ -351,6 +351,14 @@ public class SummonerUIManager : MonoBehaviour {
         summonerName.text = viewingSummoner.name;
         summonerNameFull.text = viewingSummoner.name;
         summonerDescriptionText.text = viewingSummoner.description;
+        SubCard subCard1 = ItemManager.singleton.GetSubCard(viewingSummoner.equippedSubCardID[0]);
+        SubCard subCard2 = ItemManager.singleton.GetSubCard(viewingSummoner.equippedSubCardID[1]);
+        subCard1Name.text = subCard1 != null ? subCard1.name : "[Empty]";
+        subCard1Icon.sprite = subCard1 != null ? subCard1.icon : null;
+        subCard1Icon.enabled = subCard1 != null;
+        subCard2Name.text = subCard2 != null ? subCard2.name : "[Empty]";
+        subCard2Icon.sprite = subCard2 != null ? subCard2.icon : null;
+        subCard2Icon.enabled = subCard2 != null;
 
         // At max level the bar shows full and "MAX" instead of the card count.
         // GetCurrentLevel().ToString("00") pads to two digits, so level 7 shows as "Level: 07".

@@ -260,8 +260,12 @@ public class HomeRosterTests
         Press("press SummonerUIManager BtnUnEquipSubcard");
         Assert.Equal(("[Empty]", 100, 0), (Game.Text("subCard2Name"), Summoner(0).GetCurrentBaseMP(), Summoner(0).equippedSubCardID[1]));
         Assert.False(Game.Save.itemInventory[1].equiped);
+        Press("press SummonerUIManager BtnViewSummoner 1");
+        Assert.Equal(("[Empty]", false), (Game.Text("subCard1Name"), Game.Find<Image>("subCard1Icon").enabled));
 
         Game.StartHome(folder);
+        Press("press SummonerUIManager BtnViewSummoner 0");
+        Assert.Equal(("Vigor Card", "[Empty]"), (Game.Text("subCard1Name"), Game.Text("subCard2Name")));
         Assert.Equal(new[] { 1, 0 }, Summoner(0).equippedSubCardID);
         Assert.Equal(new[] { 0, 255 }, Summoner(0).equippedSubCardSlot);
         Assert.Equal(1100, Summoner(0).GetCurrentBaseHP());
