@@ -42,6 +42,7 @@ public class PlayerStat : MonoBehaviour
     private float mpRecover;
     private int unitDeadHealAmount;
     private Coroutine cameraShakeroutine;
+    private Vector3 cameraOriPos;
 
     public bool gameEnded { get; set; }
     public float cameraShakeDuration = 0.5f;
@@ -69,6 +70,11 @@ public class PlayerStat : MonoBehaviour
         audioSource = GetComponent<AudioSource>();
 
         Initialize();
+    }
+
+    void Start()
+    {
+        cameraOriPos = Camera.main.transform.localPosition;
     }
 
     void Update()
@@ -345,12 +351,11 @@ public class PlayerStat : MonoBehaviour
 
     /// <summary>
     /// Uses unscaled time so the shake still ends when the time scale is zero; the camera is
-    /// restored to its starting local position.
+    /// restored to its local position taken at Start.
     /// </summary>
     IEnumerator IEnShakeCamera()
     {
         float timer = cameraShakeDuration;
-        Vector3 cameraOriPos = Camera.main.transform.localPosition;
         while (timer > 0f)
         {
             timer -= Time.unscaledDeltaTime;
@@ -363,7 +368,6 @@ public class PlayerStat : MonoBehaviour
     IEnumerator IEnShakeCamera(float _shakeDuration, float _shakeAmount)
     {
         float timer = _shakeDuration;
-        Vector3 cameraOriPos = Camera.main.transform.localPosition;
         while (timer > 0f)
         {
             timer -= Time.unscaledDeltaTime;

@@ -203,8 +203,13 @@ public class BattleTests
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, -5f));
         Game.Until(() => player.health < player.maxHealth);
         Assert.Equal(player.maxHealth - 8f, player.health);
+        // A second grunt's hits overlap the first's shakes; the camera ends at rest all the same.
+        MinionBehaviour second = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, -5f));
+        Game.Type("wait 3");
         grunt.ReceiveDamage(1000);
+        second.ReceiveDamage(1000);
         Game.Type("wait 2");
+        Assert.Equal(new Vector3(0f, 20f, 0f), Camera.main.transform.localPosition);
         player.ConsumeMana(50);
         float hp = player.health, mp = player.mana;
         Game.Type("wait 1");
