@@ -643,7 +643,6 @@ public class BossBehaviour : MonoBehaviour
 
         //to update hp that can be displayed on bar
         int hpToDisplay = Mathf.Clamp(bossHP - damage, 0, bossMaxHP);
-        bossHPBar.fillAmount = (float)hpToDisplay / (float)bossMaxHP;
 
         //if this is main boss
         if (isMainBoss)
@@ -658,6 +657,7 @@ public class BossBehaviour : MonoBehaviour
             else
             {
                 bossCurValue.text = hpToDisplay.ToString() + "/" + bossMaxHP.ToString();
+                bossHPBar.fillAmount = (float)hpToDisplay / (float)bossMaxHP;
 
                 if (isMainBoss)
                     RefreshActionChance();
@@ -672,6 +672,7 @@ public class BossBehaviour : MonoBehaviour
             //display boss hp bar
             if (!hpBarGO.activeInHierarchy)
                 hpBarGO.SetActive(true);
+            bossHPBar.fillAmount = (float)hpToDisplay / (float)bossMaxHP;
         }
 
         // Not clamped here, so bossHP can go negative after this overload.

@@ -158,7 +158,8 @@ public class BattleTests
         BossBehaviour main = Boss("MediumBoss"), left = Boss("MediumLeftBoss"), right = Boss("MediumRightBoss");
         Game.Until(() => MinionPoolManager.singleton.aliveUnFriendlyMinion.Count > 0);
         main.TakeDamage(50);
-        Assert.Equal(550, main.bossHP);
+        main.TakeDamage(true, 50);
+        Assert.Equal((550, 1f), (main.bossHP, Game.Find<Image>("BossHPBar").fillAmount));
         Assert.Contains("Block", Game.FloatingTexts());
 
         MinionBehaviour atRight = Troop(new Vector3(12f, 0f, 4.2f), right), atLeft = Troop(new Vector3(-12f, 0f, 4.2f), left);
