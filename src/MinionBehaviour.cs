@@ -1135,7 +1135,8 @@ public class MinionBehaviour : MonoBehaviour
         }
         minionInfo.SetHpBarFill((float)currentHP / (isFriendly ? maxHP : e_maxHP));
         UIElementSpawner.singleton.SpawnTextWithSound(transform.position, 10f, "!", Color.red, takeDamageSound);
-        if (currentHP <= 0)
+        // Under a thousandth of a touch left is float rounding, so the touchEndurance-th touch kills.
+        if (currentHP <= touchDamage * 0.001f)
         {
             Despawn();
         }

@@ -148,6 +148,11 @@ public class BattleTests
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
         Assert.Equal(40f, grunt.currentHP);
         Assert.Contains("!", Game.FloatingTexts());
+        // An archer (40 HP, 3 touches) falls on its third touch.
+        grunt.ReceiveDamage(1000);
+        MinionBehaviour archer = Spawn(BattlePrefabs.Archer, new Vector3(3f, 0f, 0f));
+        for (int i = 0; i < 3; i++) Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
+        Assert.False(archer.alive);
         Game.AssertNoErrors();
     }
 
