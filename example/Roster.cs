@@ -80,7 +80,7 @@ public static class Roster
     // the second opens at level 3.
     static readonly int[] UnlockLevel = { 1, 2, 1, 3 };
 
-    // From summoner 4 on, an ultimate buff is a debuff on enemy minions and an ultimate area is a wall.
+    // From summoner 4 on, an ultimate buff is a debuff on enemy minions (summoner 8's on the enemy boss) and an ultimate area is a wall.
     static SkillNEW MakeSkill(string owner, int slot, SkillType type, bool variant, Transform holder)
     {
         GameObject go = Builder.Obj(owner + "Skill" + slot, holder);
@@ -105,11 +105,12 @@ public static class Roster
                 var b = go.AddComponent<SkillBuff>();
                 b.manaCost = 40; b.manaCostIncrement = 2; b.manaCostMultiplier = 1f; b.cooldown = 12f;
                 b.duration = 5f; b.durationIncrement = 0.5f; b.durationMultiplier = 1f;
-                b.target = slot == 0 ? BuffTarget.Summoner : variant ? BuffTarget.EnemyMinion : BuffTarget.AllyMinion;
+                b.target = slot == 0 ? BuffTarget.Summoner : !variant ? BuffTarget.AllyMinion : owner == "Summoner 8" ? BuffTarget.EnemyBoss : BuffTarget.EnemyMinion;
                 b.isDebuff = slot == 1 && variant;
+                if (b.target == BuffTarget.EnemyBoss) { b.bossDamageAmplification = 0.5f; b.bossDmgAmpIncrement = 0.1f; b.bossDmgAmpMultiplier = 1f; }
                 b.minionAttackSpeed = 0.5f; b.minionAsIncrement = 0.1f; b.minionAsMultiplier = 1f;
                 b.minionDamage = 5f; b.minionDmgIncrement = 1f; b.minionDmgMultiplier = 1f;
-                b.skillDamageAmplification = 0.2f; b.skillDmgAmpIncrement = 0.05f; b.skillDmgAmpMultiplier = 1f;
+                b.skillDamageAmplification = 20f; b.skillDmgAmpIncrement = 5f; b.skillDmgAmpMultiplier = 1f;
                 break;
             case SkillType.Direct:
                 var d = go.AddComponent<SkillDirectTarget>();

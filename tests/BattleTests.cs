@@ -291,15 +291,19 @@ public class BattleTests
         // Cielo: a buff on the summoner, and the ultimate's area hits the boss.
         Battle(setup: m => Unlock(m, 2));
         Game.Type("press Skill1Button PrepareSkill", "wait 0.6");
-        Assert.Equal(0.2f, PlayerStat.instance.GetExtraSkillDmg());
+        Assert.Equal(20f, PlayerStat.instance.GetExtraSkillDmg());
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 1.7");
-        Assert.Equal(220, Boss("EasyBoss").bossHP);
+        Assert.Equal(200, Boss("EasyBoss").bossHP);
 
         // Summoner 4's ultimate is a debuff on enemy minions, summoner 6's a wall.
         Battle(setup: m => Unlock(m, 4));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
         Assert.Equal(3, grunt.damage);
+        // Summoner 8's debuff on the boss makes the first skill hit it for half as much again.
+        Battle(setup: m => Unlock(m, 8));
+        Game.Type("press Skill2Button PrepareSkill", "wait 1.6", "press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612");
+        Game.Until(() => Boss("EasyBoss").bossHP == 180, 2f);
         Battle(setup: m => Unlock(m, 6));
         grunt = Spawn(BattlePrefabs.Grunt, new Vector3(5f, 0f, 3f));
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 900 400", "touch 0 ended 900 400", "wait 4");
