@@ -76,9 +76,10 @@ public class BattleTests
     {
         Battle(1);
         Boss("MediumRightBoss").TakeDamage(25);
-        Boss("MediumBoss").TakeDamage(25);
+        Boss("MediumBoss").TakeDamage(true, 25);
         PlayerStat.instance.StarRestoreMana(10);
         Assert.Equal(new[] { "25", "Block", "+10" }, Game.FloatingTexts());
+        Assert.Equal((550, 1f), (Boss("MediumBoss").bossHP, Game.Find<Image>("BossHPBar").fillAmount));
         Assert.Equal(PlayerStat.instance.mpBar.anchoredPosition, FloatingText("+10").rectTransform.anchoredPosition);
         Vector2 block = FloatingText("Block").rectTransform.anchoredPosition;
         Assert.Equal(new Vector2(0f, 17f / 20f * 1280f - 640f + 40f), block);
@@ -147,6 +148,11 @@ public class BattleTests
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
         Assert.Equal(40f, grunt.currentHP);
         Assert.Contains("!", Game.FloatingTexts());
+        // An archer (40 HP, 3 touches) falls on its third touch.
+        grunt.ReceiveDamage(1000);
+        MinionBehaviour archer = Spawn(BattlePrefabs.Archer, new Vector3(3f, 0f, 0f));
+        for (int i = 0; i < 3; i++) Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
+        Assert.False(archer.alive);
         Game.AssertNoErrors();
     }
 
@@ -199,8 +205,13 @@ public class BattleTests
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, -5f));
         Game.Until(() => player.health < player.maxHealth);
         Assert.Equal(player.maxHealth - 8f, player.health);
+        // A second grunt's hits overlap the first's shakes; the camera ends at rest all the same.
+        MinionBehaviour second = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, -5f));
+        Game.Type("wait 3");
         grunt.ReceiveDamage(1000);
+        second.ReceiveDamage(1000);
         Game.Type("wait 2");
+        Assert.Equal(new Vector3(0f, 20f, 0f), Camera.main.transform.localPosition);
         player.ConsumeMana(50);
         float hp = player.health, mp = player.mana;
         Game.Type("wait 1");
@@ -275,15 +286,19 @@ public class BattleTests
         // Cielo: a buff on the summoner, and the ultimate's area hits the boss.
         Battle(setup: m => Unlock(m, 2));
         Game.Type("press Skill1Button PrepareSkill", "wait 0.6");
-        Assert.Equal(0.2f, PlayerStat.instance.GetExtraSkillDmg());
+        Assert.Equal(20f, PlayerStat.instance.GetExtraSkillDmg());
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 1.7");
-        Assert.Equal(220, Boss("EasyBoss").bossHP);
+        Assert.Equal(200, Boss("EasyBoss").bossHP);
 
         // Summoner 4's ultimate is a debuff on enemy minions, summoner 6's a wall.
         Battle(setup: m => Unlock(m, 4));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
         Assert.Equal(3, grunt.damage);
+        // Summoner 8's debuff on the boss makes the first skill hit it for half as much again.
+        Battle(setup: m => Unlock(m, 8));
+        Game.Type("press Skill2Button PrepareSkill", "wait 1.6", "press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612");
+        Game.Until(() => Boss("EasyBoss").bossHP == 180, 2f);
         Battle(setup: m => Unlock(m, 6));
         grunt = Spawn(BattlePrefabs.Grunt, new Vector3(5f, 0f, 3f));
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 900 400", "touch 0 ended 900 400", "wait 4");
