@@ -8,8 +8,8 @@ using UnityEngine.UI;
 /// (HomeDisplayUI), the summoner list and pickers and the summoner panels (SummonerUIManager), the
 /// skill cards and skill panel (SkillUiManager, ViewSkillDetailButton), the minion cards and minion
 /// panel (ViewMinionDetailButton), the enhancement slots (EnhancementUiManager), the back key
-/// (BackButtonManager) and the quit panel. Panels that hold cards to press start open; detail
-/// panels, the sub card picker and the quit panel start closed.
+/// (BackButtonManager) and the quit panel. The summoner list and pickers start open; the overview
+/// opens from a portrait, and detail panels, the sub card picker and the quit panel start closed.
 /// </summary>
 public static class HomeRoster
 {
