@@ -8,8 +8,8 @@ using UnityEngine.UI;
 /// (HomeDisplayUI), the summoner list and pickers and the summoner panels (SummonerUIManager), the
 /// skill cards and skill panel (SkillUiManager, ViewSkillDetailButton), the minion cards and minion
 /// panel (ViewMinionDetailButton), the enhancement slots (EnhancementUiManager), the back key
-/// (BackButtonManager) and the quit panel. The summoner list and pickers start open; the overview
-/// opens from a portrait, and detail panels, the sub card picker and the quit panel start closed.
+/// (BackButtonManager) and the quit panel. The menu's summoner button opens the summoner list and a
+/// portrait the overview; the pickers start open, and the other panels start closed.
 /// </summary>
 public static class HomeRoster
 {
@@ -117,8 +117,8 @@ public static class HomeRoster
         Builder.Set(ui, "inventorySlot", Enumerable.Range(0, 12).Select(i => Builder.Image("InventorySlot" + i, inventory)).ToList());
         Builder.Fill(ui);
 
-        // A portrait opens the overview, and the overview is shut until then.
-        Builder.Hide(overall);
+        // The summoner button opens the list and a portrait the overview; they are shut until then.
+        foreach (Transform shut in new[] { panelBg, summonerPanel, overall }) Builder.Hide(shut);
 
         var back = Builder.Add<BackButtonManager>("BackButtonManager", canvas);
         Builder.Set(back, "quitPanel", quitPanel.gameObject);
@@ -131,6 +131,15 @@ public static class HomeRoster
         Builder.Set(back, "summonerDetailPanel", detail.gameObject);
         Builder.Set(back, "skillDetailPanel", skillDetail.gameObject);
         Builder.Set(back, "minionDetailPanel", minionDetail.gameObject);
+        // The menu's summoner button opens the list as the back key's CloseSummonerPanel closes it.
+        Builder.Button("SummonerButton", menuUi, () =>
+        {
+            panelBg.gameObject.SetActive(true);
+            summonerPanel.gameObject.SetActive(true);
+            Builder.Get<GameObject>(back, "throneHolder").SetActive(false);
+            menuUi.gameObject.SetActive(false);
+            back.OpenSummonerPanel();
+        });
         return back;
     }
 

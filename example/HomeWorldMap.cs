@@ -76,10 +76,11 @@ public static class HomeWorldMap
         Builder.Set(rewards, "tutorialChestSoulAmount", 20);
         Builder.Fill(rewards);
 
-        // The throne room picker and the home buttons that open it (the chosen room's is shown).
+        // The throne room picker and the home menu's buttons that open it (the chosen room's is shown).
         GameObject picker = Builder.Hidden("ThroneRoomPanel", canvas);
         var pickerButtons = new[] { Builder.Button("ThroneRoomPicker0", picker.transform), Builder.Button("ThroneRoomPicker1", picker.transform) };
-        var openButtons = new[] { Builder.Hide(Builder.Button("OpenThroneRoom0", canvas)).gameObject, Builder.Hide(Builder.Button("OpenThroneRoom1", canvas)).gameObject };
+        Transform menuUi = Builder.Get<GameObject>(back, "menuUi").transform;
+        var openButtons = new[] { Builder.Hide(Builder.Button("OpenThroneRoom0", menuUi)).gameObject, Builder.Hide(Builder.Button("OpenThroneRoom1", menuUi)).gameObject };
 
         // The world map: world icons, the castles and stage paths (hidden by the match panel), the
         // card lists and the match panel.
@@ -164,7 +165,7 @@ public static class HomeWorldMap
         Builder.Fill(ui);
         // The clicks of the castle, stage, world and throne room buttons; the home's battle button
         // opens the world map as the back key's CloseBattlePanel closes it.
-        Builder.Button("BattleButton", Builder.Get<GameObject>(back, "menuUi").transform, () =>
+        Builder.Button("BattleButton", menuUi, () =>
         {
             foreach (string shown in new[] { "currency", "throneHolder", "menuUi" }) Builder.Get<GameObject>(back, shown).SetActive(false);
             map.gameObject.SetActive(true);

@@ -77,7 +77,7 @@ public class HomeRosterTests
             save.enhancementData[1] = new EnhancementData { unLocked = true, level = 2 };
             save.summonerEquippedEnhancement[0].slot1EnhancementId = 1;
         });
-        Press("tap Portrait0", "press SummonerUIManager BtnSwitchSummonerInfo");
+        Press("tap SummonerButton", "tap Portrait0", "press SummonerUIManager BtnSwitchSummonerInfo");
 
         Assert.Equal("Azura", Game.Text("summonerName"));
         Assert.Equal("Level: 01", Game.Text("summonerLevel"));
@@ -104,7 +104,7 @@ public class HomeRosterTests
     public void Job3_LevelUpSpendsCardsAndGoldAndOpensTheSkillsItReaches()
     {
         string folder = Game.StartHomeOnChangedSave(save => { save.totalGold = 250; save.summonerData[0].totalCard = 5; });
-        Press("tap Portrait0", "press SummonerUIManager BtnViewSummonerDetail", "press SummonerUIManager BtnUpgradeSummoner");
+        Press("tap SummonerButton", "tap Portrait0", "press SummonerUIManager BtnViewSummonerDetail", "press SummonerUIManager BtnUpgradeSummoner");
 
         Assert.Equal(2, Summoner(0).GetCurrentLevel());
         Assert.Equal((3, 150, "150"), (Summoner(0).totalCard, Game.Save.totalGold, Game.Text("GoldText")));
@@ -119,7 +119,7 @@ public class HomeRosterTests
 
         // 4 cards asked for level 3, 3 held: refused, nothing spent; 200 gold asked, 100 held: in red.
         Game.Save.totalGold = 100;
-        Press("tap Portrait0", "press SummonerUIManager BtnViewSummonerDetail", "press SummonerUIManager BtnUpgradeSummoner");
+        Press("tap SummonerButton", "tap Portrait0", "press SummonerUIManager BtnViewSummonerDetail", "press SummonerUIManager BtnUpgradeSummoner");
         Assert.Equal((2, 3, 100), (Summoner(0).GetCurrentLevel(), Summoner(0).totalCard, Game.Save.totalGold));
         Assert.False(Game.Interactable("summonerUpgradeButton"));
         Assert.Equal(("200", Color.red), (Game.Text("summonerUpgradeGoldValue"), Game.Find<Text>("summonerUpgradeGoldValue").color));
@@ -135,7 +135,7 @@ public class HomeRosterTests
             save.minionUIpgradeCount = 8;
             save.summonerData[0].minionData[0].totalPieces = 6;
         });
-        Press("tap Portrait0", "press MinionCard0 OnPointerClick x");
+        Press("tap SummonerButton", "tap Portrait0", "press MinionCard0 OnPointerClick x");
         Assert.True(Game.Shown("MinionDetailPanel"));
         Assert.Equal(("Lv.1", "10", "Azura Minion 1"), (Game.Text("detailMinionLevel"), Game.Text("detailMinionUnlockCostValue"), Game.Text("detailMinionName")));
 
@@ -163,7 +163,7 @@ public class HomeRosterTests
     public void Job5_SkillsAreBoughtAndUpgradedWithGoldAndPassivesAddUp()
     {
         string folder = Game.StartHomeOnChangedSave(save => save.totalGold = 120);
-        Press("tap Portrait0", "press SkillCard2 OnPointerClick x");
+        Press("tap SummonerButton", "tap Portrait0", "press SkillCard2 OnPointerClick x");
         Assert.True(Game.Shown("SkillDetailPanel"));
         Assert.Equal(("Azura Passive 1", "", "50"), (Game.Text("detailSkillName"), Game.Text("detailSkillLevel"), Game.Text("detailSkillCost")));
         Assert.True(Game.Shown("SkillLock2"));
@@ -196,7 +196,7 @@ public class HomeRosterTests
         {
             for (int i = 1; i <= 3; i++) save.summonerData[i].unlocked = true;
         });
-        Press("tap Portrait2", "press SummonerUIManager BtnSelectSummoner",
+        Press("tap SummonerButton", "tap Portrait2", "press SummonerUIManager BtnSelectSummoner",
             "press SummonerUIManager BtnOpenLeftSubSummonerPanel");
         Assert.Same(Summoner(2), Manager.selectedSummoner);
         Assert.False(Game.Tap("LeftPicker2"));
@@ -244,7 +244,7 @@ public class HomeRosterTests
     public void Job7_SubCardsAreSortedEquippedAndUnequipped()
     {
         string folder = Game.StartHomeOnChangedSave(Inventory);
-        Press("tap Portrait0", "press SummonerUIManager BtnOpenInventory");
+        Press("tap SummonerButton", "tap Portrait0", "press SummonerUIManager BtnOpenInventory");
         Assert.Equal("MendCard", Game.Find<Image>("InventorySlot0").sprite.name);
         Press("press SummonerUIManager BtnSortInventory");
         Assert.Equal(new[] { 1, 2, 3 }, Game.Save.itemInventory.Select(item => item.itemID));
@@ -278,7 +278,7 @@ public class HomeRosterTests
     public void Job13_EscapeWalksBackThenOffersToQuit()
     {
         Game.StartHome();
-        Press("press BackButtonManager OpenSummonerPanel", "tap Portrait0", "tap SummonerDetailButton");
+        Press("tap SummonerButton", "tap Portrait0", "tap SummonerDetailButton");
         Assert.Equal(MenuState.summonerDetail, State);
 
         Escape(MenuState.summonerOverall);
@@ -292,6 +292,10 @@ public class HomeRosterTests
         Escape(MenuState.home);
         Assert.False(Game.Shown("SummonerPanel"));
         Assert.True(Game.Shown("MenuUi"));
+        Press("tap SummonerButton");
+        Assert.Equal(MenuState.summonerPanel, State);
+        Assert.True(Game.Shown("SummonerPanel"));
+        Escape(MenuState.home);
 
         // The world map's states walk back the same way.
         GameObject world = Builder.Get<GameObject>(BackButtonManager.instance, "world");

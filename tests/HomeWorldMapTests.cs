@@ -39,6 +39,7 @@ public class HomeWorldMapTests
         Assert.Equal("Stage U_Lv1", Game.Text("NextStageName"));
         Assert.False(Game.Shown("WorldIcon1"));
         Assert.False(Game.Tap("WorldButton1"));
+        Assert.False(Game.Tap("OpenThroneRoom0"));
 
         Game.Type("press StageSelectionUI OpenCardList");
         Assert.True(Game.Shown("WorldCards0"));
@@ -160,10 +161,9 @@ public class HomeWorldMapTests
         Game.Save.throneUnlocked[1] = true;
         Game.Save.summonerData[3].unlocked = true;
         Game.SaveAndRestart(folder);
-        Game.Type("press StageSelectionUI OpenThroneRoomSelectionPanel");
+        Game.Type("tap OpenThroneRoom0");
         Assert.True(Game.Shown("ThroneRoomPanel"));
-        Assert.True(Game.Interactable("ThroneRoomPicker1"));
-        Game.Type("press StageSelectionUI ChooseThroneRoom 1");
+        Assert.True(Game.Tap("ThroneRoomPicker1"));
         Assert.False(Game.Shown("ThroneRoomPanel"));
         Assert.True(Game.Shown("ThroneRoom1") && Game.Shown("OpenThroneRoom1") && Game.Shown("Summoner3Model"));
         Assert.False(Game.Shown("ThroneRoom0") || Game.Shown("OpenThroneRoom0") || Game.Shown("Summoner4Model"));

@@ -158,7 +158,7 @@ public class TutorialTests
         Assert.True(Game.Shown("MinionIndicator"));
         Host.Run(3f);
         Assert.Equal(10, Game.Save.totalGold);
-        Game.Type("tap Portrait0", "press MinionCard0 OnPointerClick x");
+        Game.Type("tap SummonerButton", "tap Portrait0", "press MinionCard0 OnPointerClick x");
         Assert.False(Game.Shown("MinionIndicator"));
         Assert.True(Game.Shown("MinionDetailPanel"));
         Game.AssertNoErrors();
