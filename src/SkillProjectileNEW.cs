@@ -153,8 +153,7 @@ public class SkillProjectileNEW : MonoBehaviour
 					if(damageDelayTimer <= 0)
 					{
 						// The collider turns on only after damageDelay so the area hits later than
-						// it appears; Spawn re-enables it at once, though, so this matters only if
-						// something else disabled it.
+						// it appears.
 						myCollider.enabled = true;
 					}
 				}
@@ -218,6 +217,7 @@ public class SkillProjectileNEW : MonoBehaviour
 			{
 				durationTimer = currentDuration;
 				damageDelayTimer = currentDamageDelay;
+				myCollider.enabled = currentDamageDelay <= 0;
 				if(isStatic)
 				{
 					transform.position = new Vector3(_targetPos.x, 0, _targetPos.z);
@@ -257,6 +257,7 @@ public class SkillProjectileNEW : MonoBehaviour
 			{
 				durationTimer = currentDuration;
 				damageDelayTimer = currentDamageDelay;
+				myCollider.enabled = currentDamageDelay <= 0;
 				if(isStatic)
 				{
 					transform.position = new Vector3(_targetPos.x, 0, _targetPos.z);
