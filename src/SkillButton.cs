@@ -360,8 +360,7 @@ public class SkillButton : MonoBehaviour
     {
         if (isOnStandby)
         {
-            // A stun during standby drops the prepared skill. Note that this leaves spawnAreaAnim
-            // speed and minionSpawnEnable as they were.
+            // A stun during standby drops the prepared skill.
             if (MinionSpawner.singleton.stunned)
             {
                 CancelPreparation();
@@ -539,10 +538,11 @@ public class SkillButton : MonoBehaviour
         }
         else
         {
-            if (!isOnCooldown)
+            if (!isOnCooldown && myButton.enabled)
             {
                 // The darken overlay is only used here to show that there is not enough mana.
-                // While on cooldown, the cooldown coroutine owns fillAmount.
+                // While on cooldown, the cooldown coroutine owns fillAmount, and a locked skill
+                // keeps the full darkening LockSkill gave it.
                 if (playerStat.mana < currentManacost)
                 {
                     skillDarken.fillAmount = 1f;
@@ -676,6 +676,12 @@ public class SkillButton : MonoBehaviour
     {
         isOnStandby = false;
         readyParticle.SetActive(false);
+        spawnAreaAnim.speed = 1f;
+        pointTargetIndicator.SetActive(false);
+        directMidTarget.SetActive(false);
+        directLeftTarget.SetActive(false);
+        directRightTarget.SetActive(false);
+        MinionSpawner.singleton.minionSpawnEnable = true;
     }
 
     void ShowNoManaText()
@@ -724,8 +730,8 @@ public class SkillButton : MonoBehaviour
 
     /// <summary>
     /// This is the button's click handler. A second press while on standby cancels the skill.
-    /// Otherwise cooldown and then mana are checked, and each failure shows a message that is
-    /// rate-limited to once per second.
+    /// Otherwise cooldown (or a cast still winding up) and then mana are checked, and each failure
+    /// shows a message that is rate-limited to once per second.
     /// </summary>
     public void PrepareSkill()
     {
@@ -751,7 +757,7 @@ public class SkillButton : MonoBehaviour
         else
         {
 
-            if (isOnCooldown)
+            if (isOnCooldown || hasCasted)
             {
                 ShowCooldownText();
                 return;
@@ -779,6 +785,7 @@ public class SkillButton : MonoBehaviour
             else if (isBuff)
             {
                 // Buffs and minion summons cast at once, with no aiming standby.
+                hasCasted = true;
                 StartCoroutine(BuffCastSkillAnim());
             }
             else if (isDirectTarget)
@@ -867,6 +874,7 @@ public class SkillButton : MonoBehaviour
             }
             else if (isSpawnMinion)
             {
+                hasCasted = true;
                 StartCoroutine(SpawnMinionCastSkillAnim());
             }
         }
@@ -955,6 +963,8 @@ public class SkillButton : MonoBehaviour
 
         playerStat.playerAnimator.Play("skill" + (buttonIndex + 1));
         yield return new WaitForSeconds(0.5f);
+        // The cooldown starts later in this same frame, so a press from now on is refused by it.
+        hasCasted = false;
         var temp = GetSpawnMinion();
         // Summoned minions appear at the player's position at cast time, found by the "Player"
         // tag.
@@ -991,6 +1001,7 @@ public class SkillButton : MonoBehaviour
 
         playerStat.playerAnimator.Play("skill" + (buttonIndex + 1));
         yield return new WaitForSeconds(0.5f);
+        hasCasted = false;
 
         if (buff.isDebuff)
         {
@@ -1017,10 +1028,14 @@ public class SkillButton : MonoBehaviour
                     var aliveEnemyMinion = MinionPoolManager.singleton.aliveUnFriendlyMinion;
 
                     // One pooled buff is used for each alive enemy minion. Start creates 40 of
-                    // these, and once all 40 are active GetBuff returns null.
+                    // these, and once all 40 are active GetBuff returns null and the rest go without.
                     for (int i = 0; i < aliveEnemyMinion.Count; i++)
                     {
                         var temp = GetBuff();
+                        if (temp == null)
+                        {
+                            break;
+                        }
                         temp.CastShakeCamera();
                         temp.transform.SetParent(aliveEnemyMinion[i].transform);
                         temp.transform.localPosition = new Vector3(0, 1, 0);
@@ -1052,6 +1067,10 @@ public class SkillButton : MonoBehaviour
                 for (int i = 0; i < aliveAllyMinion.Count; i++)
                 {
                     var temp = GetBuff();
+                    if (temp == null)
+                    {
+                        break;
+                    }
                     temp.CastShakeCamera();
                     temp.transform.SetParent(aliveAllyMinion[i].transform);
                     temp.transform.localPosition = new Vector3(0, 1, 0);

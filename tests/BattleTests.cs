@@ -265,6 +265,10 @@ public class BattleTests
         Game.Type("press Skill1Button PrepareSkill");
         Assert.Equal(new Vector2(0f, -354f), FloatingText("No mana.").rectTransform.anchoredPosition);
         Assert.False(Game.Find<SkillButton>("Skill1Button").isOnStandby);
+        // A stun drops the aim and gives the ground back to summoning.
+        PlayerStat.instance.mana = 100f;
+        Game.Type("press Skill1Button PrepareSkill", "press MinionSpawner Stunned 1", "wait 0.1");
+        Assert.True(MinionSpawner.singleton.minionSpawnEnable);
         Game.AssertNoErrors();
     }
 
@@ -283,18 +287,28 @@ public class BattleTests
         Game.Type("wait 0.6");
         Assert.Contains(MinionPoolManager.singleton.aliveFriendlyMinion, m => m.isSkill);
 
-        // Cielo: a buff on the summoner, and the ultimate's area hits the boss.
-        Battle(setup: m => Unlock(m, 2));
-        Game.Type("press Skill1Button PrepareSkill", "wait 0.6");
+        // Cielo: a buff on the summoner (a second press in its wind-up is refused), and the
+        // ultimate's area hits the boss after its damage delay.
+        Battle(setup: m => { Unlock(m, 2); Game.Skill(2, 1).GetComponent<SkillProjectileNEW>().currentDamageDelay = 1f; });
+        Game.Type("press Skill1Button PrepareSkill", "wait 0.1", "press Skill1Button PrepareSkill", "wait 0.5");
         Assert.Equal(20f, PlayerStat.instance.GetExtraSkillDmg());
+        Game.AssertNoErrors();
+        // Pressing the first skill on its cooldown drops the ultimate's aim and gives the ground back.
+        Game.Type("press Skill2Button PrepareSkill", "press Skill1Button PrepareSkill");
+        Assert.True(MinionSpawner.singleton.minionSpawnEnable);
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612", "wait 1.7");
+        Assert.Equal(300, Boss("EasyBoss").bossHP);
+        Game.Type("wait 1");
         Assert.Equal(200, Boss("EasyBoss").bossHP);
 
         // Summoner 4's ultimate is a debuff on enemy minions, summoner 6's a wall.
         Battle(setup: m => Unlock(m, 4));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
+        // With more enemies than its 40 copies, the debuff still goes on cooldown.
+        for (int i = 0; i < 40; i++) Spawn(BattlePrefabs.Grunt, new Vector3(i % 8 - 4f, 0f, 4f + i / 8));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
         Assert.Equal(3, grunt.damage);
+        Assert.True(Game.Find<SkillButton>("Skill2Button").isOnCooldown);
         // Summoner 8's debuff on the boss makes the first skill hit it for half as much again.
         Battle(setup: m => Unlock(m, 8));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6", "press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612");
