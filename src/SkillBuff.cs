@@ -163,6 +163,7 @@ public class SkillBuff : MonoBehaviour {
         currentAtkReturnDmgPercent = atkReturnDmgPercent;
         currentSkillReturnDmgPercent = skillReturnDmgPercent;
         currentUnitDeadHeal = unitDeadHeal;
+        currentDealDamage = dealDamage;
     }
 
     /// <summary>
@@ -294,7 +295,7 @@ public class SkillBuff : MonoBehaviour {
                 if (minionDamage > 0)
                     assignedMinion.damage -= (int)currentMinionDamage;
                 if (minionDmgReceive > 0)
-                    assignedMinion.reduceDamage = 0;
+                    assignedMinion.reduceDamage -= currentMinionDmgReceive;
 
                 gameObject.SetActive(false);
             }
@@ -310,7 +311,7 @@ public class SkillBuff : MonoBehaviour {
                 if (minionDamage > 0)
                     assignedMinion.damage += (int)currentMinionDamage;
                 if (minionDmgReceive > 0)
-                    assignedMinion.reduceDamage = 0;
+                    assignedMinion.reduceDamage += currentMinionDmgReceive;
 
                 gameObject.SetActive(false);
             }

@@ -313,6 +313,26 @@ public class BattleTests
         Battle(setup: m => Unlock(m, 8));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6", "press Skill1Button PrepareSkill", "wait 0.3", "touch 0 began 640 612", "touch 0 ended 640 612");
         Game.Until(() => Boss("EasyBoss").bossHP == 180, 2f);
+        // Azura's ultimate makes troops take less damage and summoner 4 as the boss undoes some of
+        // it, twice; each end takes back its own share only.
+        Battle(bossIndex: 4, setup: m =>
+        {
+            Unlock(m, 0);
+            SkillBuff buff = Game.Skill(0, 1).GetComponent<SkillBuff>();
+            buff.minionDmgReceive = buff.currentMinionDmgReceive = 0.5f;
+            Game.Skill(4, 1).GetComponent<SkillBuff>().minionDmgReceive = 0.2f;
+        });
+        MinionBehaviour troop = Spawn(BattlePrefabs.Troop(0), new Vector3(-10f, 0f, -8f));
+        Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
+        BossSkillManager.instance.CastSkill2();
+        Game.Type("wait 1");
+        BossSkillManager.instance.CastSkill2();
+        Game.Type("wait 0.6");
+        Assert.Equal(0.1f, troop.reduceDamage, 3);
+        Game.Until(() => troop.reduceDamage < 0.05f);
+        Assert.Equal(-0.4f, troop.reduceDamage, 3);
+        Game.Until(() => troop.reduceDamage > -0.3f);
+        Assert.Equal(-0.2f, troop.reduceDamage, 3);
         Battle(setup: m => Unlock(m, 6));
         grunt = Spawn(BattlePrefabs.Grunt, new Vector3(5f, 0f, 3f));
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 900 400", "touch 0 ended 900 400", "wait 4");
