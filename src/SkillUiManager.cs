@@ -683,6 +683,7 @@ public class SkillUiManager : MonoBehaviour
 		}
 		else if(direct.isStun)
 		{
+			detailSkillType.text = "Stun";
 			detailDirectStun.SetActive(true);
 			// Stun duration is rounded up to whole units, so 1.2 shows as 2.
 			detailDirectStunValue.text = Mathf.CeilToInt(direct.currentStunDuration).ToString();
@@ -740,6 +741,7 @@ public class SkillUiManager : MonoBehaviour
 	{
 // Cooldown and mana cost
 		var spawner = viewingSkill.spawnMinionAttributes;
+		detailSkillType.text = viewingSkill.skillType.ToString();
 		detailCooldown.SetActive(true);
 		detailCooldownValue.text = spawner.currentCooldown.ToString();
 		detailManacost.SetActive(true);

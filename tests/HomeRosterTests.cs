@@ -183,6 +183,11 @@ public class HomeRosterTests
 
         Press("press SkillUiManager ShowSummonerFullPanelPassiveValues");
         Assert.Equal(("+120", "+7", ""), (Game.Text("fullPassiveMaxHealthValue"), Game.Text("fullPassiveHealthRecoveryValue"), Game.Text("fullPassiveMaxManaValue")));
+        // Drava's spawner and stun skills name their own type, not the passive's seen before.
+        Press("press SummonerUIManager BtnViewSummoner 3", "press SkillCard0 OnPointerClick x");
+        Assert.Equal("SpawnMinion", Game.Text("detailSkillType"));
+        Press("press SkillCard1 OnPointerClick x");
+        Assert.Equal("Stun", Game.Text("detailSkillType"));
 
         Game.StartHome(folder);
         Assert.Equal((2, true, 20), (Game.Skill(0, 2).level, Game.Skill(0, 2).unlocked, Game.Save.totalGold));
