@@ -76,16 +76,14 @@ public class SkillDirectTarget : MonoBehaviour
       currentDamage += ((skillProperties.level-1) * damageMultiplier * damageIncrement);
       if(isDrain){
          if(drainHealth > 0){
-            // Drain and stun gains are truncated to whole numbers even though the fields are
-            // float, so a 0.5 second step adds nothing.
-            currentDrainHealth += (int)((skillProperties.level-1) * drainHealthMultiplier * drainHealthIncrement);
+            currentDrainHealth += ((skillProperties.level-1) * drainHealthMultiplier * drainHealthIncrement);
          }
          if(drainMana > 0 ){
-            currentDrainMana += (int)((skillProperties.level-1) * drainManaMultiplier * drainManaIncrement);
+            currentDrainMana += ((skillProperties.level-1) * drainManaMultiplier * drainManaIncrement);
          }
       }
       if(isStun){
-         currentStunDuration += (int)((skillProperties.level-1) * stunDurationMultiplier * stunDurationIncrement);
+         currentStunDuration += ((skillProperties.level-1) * stunDurationMultiplier * stunDurationIncrement);
       }
 
    }
