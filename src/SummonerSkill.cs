@@ -358,64 +358,64 @@ public class SummonerSkill
         SummonerUIManager.singleton.UpdateSkillAfterUpgrade();
     }
     /// <summary>
-    /// Advances the level by _level from its current value. Each pass assigns absolute values
-    /// computed from the level alone, so only the final pass decides the stats. For example,
-    /// starting at level 0 with _level 3 ends at level 3, with mana round(3 * multiplier * rate).
+    /// Advances the level by _level from its current value. The pass to level 1 sets what Unlock
+    /// sets and each later pass adds what Upgrade adds, so the values match the paid path. For
+    /// example, starting at level 0 with _level 3 ends at level 3, with mana base plus
+    /// round(2 * multiplier * rate) plus round(3 * multiplier * rate).
     /// </summary>
     public void UpdateLevel(int _level)
     {
         for ( int i=0;i< _level; i++)
         {
             level++;
-            // Unlike Unlock, this cost formula has no base term.
-            currentUnlockCost =  level * unlockCostIncreaseRate;
-            currentManaCost = Mathf.RoundToInt(level * manaCostMultiplier * manaCostIncreaseRate);
+            if (level == 1)
+            {
+                Initialize();
+                currentUnlockCost += unlockCostIncreaseRate;
+                continue;
+            }
+            currentUnlockCost += level * unlockCostIncreaseRate;
+            currentManaCost += Mathf.RoundToInt(level * manaCostMultiplier * manaCostIncreaseRate);
 
             switch (skillType)
             {
                 case SkillType.Damage:
-                    currentBaseDamage = (int)(level * baseDamageMultiplier * baseDamageIncreaseRate);
+                    currentBaseDamage += (int)(level * baseDamageMultiplier * baseDamageIncreaseRate);
                     break;
                 case SkillType.Buff:
-                    currentBuffDuration =  (int)(level * buffDurationMultiplier * buffDurationIncreaseRate);
-                    currentBuffHPRegen = (level * buffHPRegenMultiplier * buffHPRegenIncreaseRate);
-                    currentBuffMPRegen = (level * buffMPRegenMultiplier * buffMPRegenIncreaseRate);
-                    currentBuffHPRecover = (int)(level * buffHPRecoverMultiplier * buffHPRecoverIncreaseRate);
-                    currentBuffMPRecover = (int)(level * buffMPRecoverMultiplier * buffMPRecoverIncreaseRate);
-                    currentBuffMaxHP = (int)(level * buffMaxHPMultiplier * buffMaxHPIncreaseRate);
-                    currentBuffMaxMP = (int)(level * buffMaxMPMultiplier * buffMaxMPIncreaseRate);
-                    currentBuffMinionMovementSpeed = (level * buffMinionMovementSpeedMultiplier * buffMinionMovementSpeedIncreaseRate);
-                    currentBuffMinionAttackSpeed = (level * buffMinionAttackSpeedMultiplier * buffMinionAttackSpeedIncreaseRate);
-                    currentBuffMinionLifeTime = (level * buffMinionLifeTimeMultiplier * buffMinionLifeTimeIncreaseRate);
-                    currentBuffMinionDamage = (level * buffMinionDamageMultiplier * buffMinionDamageIncreaseRate);
-                    // Boss damage received is the base plus level times rate, matching the flat
-                    // per-upgrade growth.
-                    currentBuffBossDamageReceive = buffBossDamageReceive +  (level * buffBossDamageReceiveIncreaseRate);
-                    currentBuffSkillDamage = (int)(level * buffSkillDamageMultiplier * buffSkillDamageIncreaseRate);
+                    currentBuffDuration += (int)(level * buffDurationMultiplier * buffDurationIncreaseRate);
+                    currentBuffHPRegen += (level * buffHPRegenMultiplier * buffHPRegenIncreaseRate);
+                    currentBuffMPRegen += (level * buffMPRegenMultiplier * buffMPRegenIncreaseRate);
+                    currentBuffHPRecover += (int)(level * buffHPRecoverMultiplier * buffHPRecoverIncreaseRate);
+                    currentBuffMPRecover += (int)(level * buffMPRecoverMultiplier * buffMPRecoverIncreaseRate);
+                    currentBuffMaxHP += (int)(level * buffMaxHPMultiplier * buffMaxHPIncreaseRate);
+                    currentBuffMaxMP += (int)(level * buffMaxMPMultiplier * buffMaxMPIncreaseRate);
+                    currentBuffMinionMovementSpeed += (level * buffMinionMovementSpeedMultiplier * buffMinionMovementSpeedIncreaseRate);
+                    currentBuffMinionAttackSpeed += (level * buffMinionAttackSpeedMultiplier * buffMinionAttackSpeedIncreaseRate);
+                    currentBuffMinionLifeTime += (level * buffMinionLifeTimeMultiplier * buffMinionLifeTimeIncreaseRate);
+                    currentBuffMinionDamage += (level * buffMinionDamageMultiplier * buffMinionDamageIncreaseRate);
+                    currentBuffBossDamageReceive += buffBossDamageReceiveIncreaseRate;
+                    currentBuffSkillDamage += (int)(level * buffSkillDamageMultiplier * buffSkillDamageIncreaseRate);
                     break;
                 case SkillType.Recover:
-                    currentRecoverHP = (int)(level * recoverHPMultiplier * recoverHPIncreaseRate);
-                    currentRecoverMP = (int)(level * recoverMPMultiplier * recoverMPIncreaseRate);
-                    currentRecoverMinionLifeTime = (int)(level * recoverMinionLifeTimeMultiplier * recoverMinionLifeTimeIncreaseRate);
-                    currentRecoverMinionHP = (int)(level * recoverMinionHPMultiplier * recoverMinionHPIncreaseRate);
+                    currentRecoverHP += (int)(level * recoverHPMultiplier * recoverHPIncreaseRate);
+                    currentRecoverMP += (int)(level * recoverMPMultiplier * recoverMPIncreaseRate);
+                    currentRecoverMinionLifeTime += (int)(level * recoverMinionLifeTimeMultiplier * recoverMinionLifeTimeIncreaseRate);
+                    currentRecoverMinionHP += (int)(level * recoverMinionHPMultiplier * recoverMinionHPIncreaseRate);
                     break;
                 case SkillType.Passive:
-                    // Passive HP, MP and their recover and regen values include the base. The
-                    // other passive stats are computed from the level alone.
-                    currentAddHP = (int) (addHP + level * addHPMultiplier * addHPIncreaseRate);
-                    currentAddHPRecover = (int) (addHPRecover +  level * addHPRecoverMultiplier * addHPRecoverIncreaseRate);
-                    // The int cast drops the fraction here, so regen values end up as whole
-                    // numbers.
-                    currentAddHPRegen =(int) (addHPRegen + level * addHPRegenMultiplier * addHPRegenIncreaseRate)  ;
-                    currentAddMP = (int)(addMP +  level * addMPMultiplier * addMPIncreaseRate);
-                    currentAddMPRecover =(int) (addMPRecover +  level * addMPRecoverMultiplier * addMPRecoverIncreaseRate);
-                    currentAddMPRegen =(int) (addMPRegen + level * addMPRegenMultiplier * addMPRegenIncreaseRate) ;
-                    currentAddMinionAttackSpeed = (level * addMinionAttackSpeedMultiplier * addMinionAttackSpeedIncreaseRate);
-                    currentAddMinionDamage = (int)(level * addMinionDamageMultiplier * addMinionDamageIncreaseRate);
-                    currentAddMinionLifeTime = (level * addMinionLifeTimeMultiplier * addMinionLifeTimeIncreaseRate);
-                    currentAddMinionMovementSpeed = (level * addMinionMovementSpeedMultiplier * addMinionMovementSpeedIncreaseRate);
-                    currentReduceMinionCost = (int)(level * reduceMinionCostMultiplier * reduceMinionCostIncreaseRate);
-                    currentSpawnMinionDistance = (level * spawnMinionDistanceMultiplier * spawnMinionDistanceIncreaseRate);
+                    currentAddHP += (int) (level * addHPMultiplier * addHPIncreaseRate);
+                    currentAddHPRecover += (int) (level * addHPRecoverMultiplier * addHPRecoverIncreaseRate);
+                    currentAddHPRegen += (level * addHPRegenMultiplier * addHPRegenIncreaseRate);
+                    currentAddMP += (int)(level * addMPMultiplier * addMPIncreaseRate);
+                    currentAddMPRecover += (int) (level * addMPRecoverMultiplier * addMPRecoverIncreaseRate);
+                    currentAddMPRegen += (level * addMPRegenMultiplier * addMPRegenIncreaseRate);
+                    currentAddMinionAttackSpeed += (level * addMinionAttackSpeedMultiplier * addMinionAttackSpeedIncreaseRate);
+                    currentAddMinionDamage += (int)(level * addMinionDamageMultiplier * addMinionDamageIncreaseRate);
+                    currentAddMinionLifeTime += (level * addMinionLifeTimeMultiplier * addMinionLifeTimeIncreaseRate);
+                    currentAddMinionMovementSpeed += (level * addMinionMovementSpeedMultiplier * addMinionMovementSpeedIncreaseRate);
+                    currentReduceMinionCost += (int)(level * reduceMinionCostMultiplier * reduceMinionCostIncreaseRate);
+                    currentSpawnMinionDistance += (level * spawnMinionDistanceMultiplier * spawnMinionDistanceIncreaseRate);
                     break;
 
             }
