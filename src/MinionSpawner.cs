@@ -307,9 +307,15 @@ public class MinionSpawner : MonoBehaviour
                 {
                     // Returning here, not continuing, skips the rest of Update for this frame.
                     // That includes the charge timers and ring scaling below, so holding a finger
-                    // over UI freezes both sides' charge progress.
+                    // over UI freezes both sides' charge progress. A finger lifted over UI cancels
+                    // the charge it owned, as a release off ground does.
                     if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
                     {
+                        if (Input.GetTouch(i).phase == TouchPhase.Ended)
+                        {
+                            CancelSummon(Input.GetTouch(i).fingerId);
+                        }
+
                         return;
                     }
 
