@@ -389,6 +389,7 @@ public class MinionSpawner : MonoBehaviour
                                                 leftTouch = Input.GetTouch(i);
 
                                                 leftCircleHolder.anchoredPosition = UsefulFunction.WorldPosToCanvasPos(spawnPos, canvasReferenceResolution);
+                                                leftCircle.rotation = Quaternion.identity;
                                                 leftCircle.gameObject.SetActive(true);
 
                                                 leftFXTrans.GetComponent<Animator>().Play("ChargeFx");
@@ -407,6 +408,7 @@ public class MinionSpawner : MonoBehaviour
                                                 rightTouch = Input.GetTouch(i);
 
                                                 rightCircleHolder.anchoredPosition = UsefulFunction.WorldPosToCanvasPos(spawnPos, canvasReferenceResolution);
+                                                rightCircle.rotation = Quaternion.identity;
                                                 rightCircle.gameObject.SetActive(true);
 
                                                 rightFXTrans.GetComponent<Animator>().Play("ChargeFx");
@@ -455,6 +457,8 @@ public class MinionSpawner : MonoBehaviour
                                     }
 
                                 case TouchPhase.Ended:
+
+                                    projectileShooted[i] = false;
 
                                     bool somethingPressed = false;
 
@@ -1421,12 +1425,11 @@ public class MinionSpawner : MonoBehaviour
 
                             break;
                     }
-
-                    // The stage resets only when the release hit ground. timerLeft was already
-                    // zeroed above, so a missed release keeps the reached stage for the next
-                    // press.
-                    holdStageLeft = 0;
                 }
+
+                // The stage resets with timerLeft on every release, so a missed release does not
+                // carry the reached stage into the next press.
+                holdStageLeft = 0;
             }
         }
     }
@@ -1434,6 +1437,11 @@ public class MinionSpawner : MonoBehaviour
     public void IncreaseProjectileAmount(int _amount)
     {
         testAmount += _amount;
+
+        if (testMultipleProjectile)
+        {
+            projectileNum = testAmount;
+        }
     }
 
     public void UnlockMinion(int x)
@@ -1791,6 +1799,11 @@ public class MinionSpawner : MonoBehaviour
 
                 leftCircle.gameObject.SetActive(false);
 
+                foreach (GameObject g in leftMinionIndicator)
+                {
+                    g.SetActive(false);
+                }
+
                 leftFXTrans.localScale = new Vector3(startingCircleScale, startingCircleScale, 1f);
 
                 holdStageLeft = 0;
@@ -1808,6 +1821,11 @@ public class MinionSpawner : MonoBehaviour
                 timerRight = 0f;
 
                 rightCircle.gameObject.SetActive(false);
+
+                foreach (GameObject g in rightMinionIndicator)
+                {
+                    g.SetActive(false);
+                }
 
                 rightFXTrans.localScale = new Vector3(startingCircleScale, startingCircleScale, 1f);
 
