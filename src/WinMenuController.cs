@@ -332,6 +332,7 @@ public class WinMenuController : MonoBehaviour
         TimeValue.text = "Time : " + string.Format("{0:D2}:{1:D2}", timespan.Minutes, timespan.Seconds);
 
         runEXPAnim = true;
+        StartCoroutine(CountTo(EXPGain));
         DropLoot();
     }
 

@@ -79,6 +79,7 @@ public class WinTests
         Assert.True(ReadSave(folder).worldBossDefeated[0]);
         Assert.Equal(3, SelectedStage.instance.wonStarRank);
         Assert.Equal("Time : 01:40", win.TimeValue.text);
+        Assert.Equal("+ 100", win.ExpValue.text);
         Assert.Contains("You are the Overlord!", TSGameServiceManager.singleton.unlockedAchievements);
         Assert.Contains("[Analytics] LevelCompleted(U_Lv5, 3)", Host.log);
         Assert.True(win.retryButton.interactable && win.continueButton.interactable);
