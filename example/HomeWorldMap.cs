@@ -28,7 +28,8 @@ public static class HomeWorldMap
         });
 
         // Throne rooms: each room holds its summoners' models (shown once unlocked; each model
-        // carries its summoner's free-gold spot) and its chest.
+        // carries its summoner's free-gold spot) and its chest; the first room is shown as the
+        // scene opens.
         Transform holder = Builder.Obj("ThroneHolder").transform;
         var rooms = new GameObject[2];
         var chests = new RewardObjectBehaviour[2];
@@ -58,7 +59,7 @@ public static class HomeWorldMap
             Builder.Set(chests[r], "isChest", true);
             Builder.Set(chests[r], "timerText", Builder.Text("ThroneChest" + r + "Timer", chests[r].transform));
             Builder.Fill(chests[r]);
-            rooms[r].SetActive(false);
+            rooms[r].SetActive(r == 0);
         }
 
         RewardManager rewards = Builder.Add<RewardManager>("RewardManager", canvas);
@@ -80,7 +81,7 @@ public static class HomeWorldMap
         GameObject picker = Builder.Hidden("ThroneRoomPanel", canvas);
         var pickerButtons = new[] { Builder.Button("ThroneRoomPicker0", picker.transform), Builder.Button("ThroneRoomPicker1", picker.transform) };
         Transform menuUi = Builder.Get<GameObject>(back, "menuUi").transform;
-        var openButtons = new[] { Builder.Hide(Builder.Button("OpenThroneRoom0", menuUi)).gameObject, Builder.Hide(Builder.Button("OpenThroneRoom1", menuUi)).gameObject };
+        var openButtons = new[] { Builder.Button("OpenThroneRoom0", menuUi).gameObject, Builder.Hide(Builder.Button("OpenThroneRoom1", menuUi)).gameObject };
 
         // The world map: world icons, the castles and stage paths (hidden by the match panel), the
         // card lists and the match panel.

@@ -134,6 +134,9 @@ public class StageSelectionUI : MonoBehaviour
             
         }
 
+        // Hides the room shown so far, before the saved choice replaces throneRoomSelected.
+        ToggleCurrentThroneRoom(false);
+
         // The saved choice indexes openThroneRoomUiButtons and throneRoomObject directly, so it
         // must be a valid index into both.
         throneRoomSelected = saveDataManager.saveData.throneChosen;

@@ -171,7 +171,7 @@ public class HomeWorldMapTests
 
         Game.StartHome(folder);
         Assert.True(Game.Shown("ThroneRoom1"));
-        Assert.False(Game.Shown("ThroneRoom0"));
+        Assert.False(Game.Shown("ThroneRoom0") || Game.Shown("OpenThroneRoom0"));
         Assert.Same(Game.Find<RewardObjectBehaviour>("ThroneChest1"), Builder.Get<RewardObjectBehaviour>(RewardManager.singleton, "currentChest"));
         Game.AssertNoErrors();
     }
