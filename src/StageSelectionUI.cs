@@ -782,7 +782,7 @@ public class StageSelectionUI : MonoBehaviour
     /// </summary>
     void UnlockNewStageAfterWon()
     {
-  
+        firstTimeCompleteAll = !saveDataManager.saveData.earthStageCompleted[7];
         Debug.Log("Current world " + selectedStageSing.selectedWorld);
         Debug.Log("Current stage " + selectedStageSing.selectedStage);
 
@@ -948,8 +948,8 @@ public class StageSelectionUI : MonoBehaviour
         saveDataManager.SaveFile();
 
         // The hard-coded index 7 requires earthStageCompleted to have at least 8 entries.
-        // firstTimeCompleteAll is only an instance field and starts true again on every load of
-        // this object, so it alone does not keep the dialogue from playing more than once.
+        // firstTimeCompleteAll holds whether earth stage 8 was still open before this win, so the
+        // dialogue plays only on the win that completes it.
         if(firstTimeCompleteAll && saveDataManager.saveData.earthStageCompleted[7] == true)
         {
             firstTimeCompleteAll = false;

@@ -16,9 +16,10 @@ public class HomeWorldMapTests
     /// A won match as the win scene leaves it (the choice, the win and its stars, the save), then
     /// back home through the scene loader, as its return button does.
     /// </summary>
-    static void WinAndReturn(int stage, int difficulty, int stars)
+    static void WinAndReturn(int stage, int difficulty, int stars, int world = 0)
     {
         SelectedStage selected = Game.SelectStage(stage, difficulty);
+        selected.selectedWorld = world;
         selected.wonStage = true;
         selected.wonStarRank = stars;
         SaveDataManager.singleton.SaveFile();
@@ -218,14 +219,22 @@ public class HomeWorldMapTests
     }
 
     [Fact]
-    public void TheEndingDialoguePlaysAfterAWinOnceTheLastEarthStageIsDone()
+    public void TheEndingDialoguePlaysOnlyAfterTheWinThatCompletesTheLastEarthStage()
     {
         Game.StartHome();
-        Game.Save.earthStageCompleted[7] = true;
-        WinAndReturn(0, 0, 3);
+        // The example's Home has no earth stages: one stage stands for all eight.
+        Host.RegisterScene("Home", () =>
+        {
+            HomeScene.Build();
+            Builder.Set(Game.Find<StageSelectionUI>("StageSelectionUI"), "earthStages", Enumerable.Repeat(Stage("H_Lv1"), 8).ToArray());
+        });
+        WinAndReturn(7, 0, 3, 2);
         Assert.Null(Game.DialogueLine());
         Host.Run(1f);
         Assert.Equal("The worlds are at peace.", Game.DialogueLine());
+        WinAndReturn(0, 0, 3);
+        Host.Run(1f);
+        Assert.Null(Game.DialogueLine());
         Game.AssertNoErrors();
     }
 }
