@@ -8,15 +8,13 @@ public class ViewMinionDetailButton: MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData _data)
     {
-        // The menu state changes even when the minion is locked and no panel opens.
-        BackButtonManager.instance.ChangeMenuState(MenuState.minionDetail);
-
         // Locked minions show nothing; minionIndex must be valid for the viewed summoner.
         if(!SummonerUIManager.singleton.viewingSummoner.minion[minionIndex].unlocked)
         {
             return;
         }
 
+        BackButtonManager.instance.ChangeMenuState(MenuState.minionDetail);
         minionDetailPanel.SetActive(true);
         SummonerUIManager.singleton.BtnViewSummonerMinionDetail(minionIndex);
 
