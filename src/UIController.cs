@@ -131,7 +131,7 @@ public class UIController : MonoBehaviour {
     public void MoveLand(){
         // Eases toward the target each frame by a fraction of the remaining distance, so it slows
         // as it nears.
-        LandHolder.anchoredPosition = Vector3.Slerp(LandHolder.anchoredPosition, LandMovePosition[StageCur].anchoredPosition, Time.deltaTime * 2);
+        LandHolder.anchoredPosition = Vector3.Lerp(LandHolder.anchoredPosition, LandMovePosition[StageCur].anchoredPosition, Time.deltaTime * 2);
         // Stops within 1 unit; exact arrival would never happen with easing. StageCur must be a
         // valid index into LandMovePosition.
         if(Vector3.Distance(LandHolder.anchoredPosition, LandMovePosition[StageCur].anchoredPosition) <= 1f)
