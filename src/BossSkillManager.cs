@@ -517,14 +517,18 @@ public class BossSkillManager : MonoBehaviour
                             {
                                 // No break here, so the last inactive pooled buff wins. Each
                                 // chosen buff is activated before the next minion is served, so it
-                                // can't be picked twice. The pool holds 40 copies, and temp stays
-                                // null once every copy is active.
+                                // can't be picked twice. The pool holds 40 copies; once every copy is
+                                // active temp stays null and the rest go without.
                                 if (!buffs1[j].gameObject.activeInHierarchy)
                                 {
                                     temp = buffs1[j];
                                 }
                             }
 
+                            if (temp == null)
+                            {
+                                break;
+                            }
                             temp.transform.SetParent(aliveEnemyMinion[i].transform);
                             temp.transform.localPosition = new Vector3(0f, 1f, 0f);
 
@@ -572,6 +576,10 @@ public class BossSkillManager : MonoBehaviour
                             }
                         }
 
+                        if (temp == null)
+                        {
+                            break;
+                        }
                         temp.transform.SetParent(aliveAllyMinion[i].transform);
                         temp.transform.localPosition = new Vector3(0f, 1f, 0f);
 
@@ -742,14 +750,18 @@ public class BossSkillManager : MonoBehaviour
                             {
                                 // No break here, so the last inactive pooled buff wins. Each
                                 // chosen buff is activated before the next minion is served, so it
-                                // can't be picked twice. The pool holds 40 copies, and temp stays
-                                // null once every copy is active.
+                                // can't be picked twice. The pool holds 40 copies; once every copy is
+                                // active temp stays null and the rest go without.
                                 if (!buffs2[j].gameObject.activeInHierarchy)
                                 {
                                     temp = buffs2[j];
                                 }
                             }
 
+                            if (temp == null)
+                            {
+                                break;
+                            }
                             temp.transform.SetParent(aliveEnemyMinion[i].transform);
                             temp.transform.localPosition = new Vector3(0f, 1f, 0f);
 
@@ -796,6 +808,10 @@ public class BossSkillManager : MonoBehaviour
                             }
                         }
 
+                        if (temp == null)
+                        {
+                            break;
+                        }
                         temp.transform.SetParent(aliveAllyMinion[i].transform);
                         temp.transform.localPosition = new Vector3(0f, 1f, 0f);
 

@@ -333,6 +333,11 @@ public class BattleTests
         Assert.Equal(-0.4f, troop.reduceDamage, 3);
         Game.Until(() => troop.reduceDamage > -0.3f);
         Assert.Equal(-0.2f, troop.reduceDamage, 3);
+        // With more troops than its 40 copies, the boss's debuff still casts.
+        for (int i = 0; i < 41; i++) Spawn(BattlePrefabs.Troop(0), new Vector3(i % 8 - 4f, 0f, -10f - i / 8));
+        BossSkillManager.instance.CastSkill2();
+        Game.Type("wait 0.6");
+        Game.AssertNoErrors();
         Battle(setup: m => Unlock(m, 6));
         grunt = Spawn(BattlePrefabs.Grunt, new Vector3(5f, 0f, 3f));
         Game.Type("press Skill2Button PrepareSkill", "wait 0.3", "touch 0 began 900 400", "touch 0 ended 900 400", "wait 4");
