@@ -195,8 +195,7 @@ public class PlayerStat : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds the flat recover amounts capped at the maximums; the bars are refreshed by the next
-    /// Update regen call rather than here.
+    /// Adds the flat recover amounts capped at the maximums and refreshes the bars.
     /// </summary>
     public void CheckRecover()
     {
@@ -212,6 +211,8 @@ public class PlayerStat : MonoBehaviour
         }
         healthRecoverText.text = "+ " + hpRecover;
         manaRecoverText.text = "+ " + mpRecover;
+        UpdateHpUi();
+        UpdateManaUi();
         recoverUIHolder.Play("recoverHP");
     }
 

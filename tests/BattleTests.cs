@@ -175,6 +175,13 @@ public class BattleTests
         Game.Type("wait 0.6");
         Assert.Equal(hp - 120f, PlayerStat.instance.health);
         Assert.Equal(troops + 1, MinionPoolManager.singleton.aliveFriendlyMinion.Count);
+
+        // A sub-boss's death tops health and mana up to full, and the bars show it.
+        PlayerStat.instance.RestoreHP(115);
+        PlayerStat.instance.ConsumeMana(5);
+        right.TakeDamage(1000);
+        Game.Type("wait 0.6");
+        Assert.Equal(("1000/1000", "100/100"), (Game.Text("HPText"), Game.Text("MPText")));
         Game.AssertNoErrors();
     }
 
