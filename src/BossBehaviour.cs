@@ -1167,6 +1167,9 @@ public class BossBehaviour : MonoBehaviour
             // Starting distance of 1000 means targets farther away leave index 0 as the pick.
             float dist = 1000;
             List<GameObject> targets = new List<GameObject>(minionInRange);
+            // The last target may have left or died during the delay.
+            if (targets.Count == 0)
+                yield break;
             for (int i = 0; i < targets.Count; i++)
             {
                 float tempDist = Vector3.Distance(transform.position, targets[i].transform.position);
@@ -1176,7 +1179,6 @@ public class BossBehaviour : MonoBehaviour
                     index = i;
                 }
             }
-            // Assumes minionInRange is not empty. An empty list throws on targets[index].
             BossProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(throwingSpot.position, Quaternion.identity, targets[index].transform.position, 100, damage) as BossProjectileBehaviour;
             temp.targetBehaviour = targets[index].GetComponent<MinionBehaviour>();
             temp.owner = this;

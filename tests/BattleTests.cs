@@ -167,6 +167,9 @@ public class BattleTests
         Game.Type("wait 3.5");
         Assert.True(atRight.currentHP < atRight.maxHP, "the melee sub-boss hits");
         Assert.True(atLeft.currentHP < atLeft.maxHP, "the ranged sub-boss's first shot hits");
+        // Its only target dies while it winds up the next shot: the shot is not thrown.
+        left.StartAttack();
+        atLeft.ReceiveDamage(1000);
 
         float hp = PlayerStat.instance.health;
         int troops = MinionPoolManager.singleton.aliveFriendlyMinion.Count;
