@@ -19,6 +19,9 @@ public class ProjectilePool
 
     public void InitializePool()
     {
+        // Made once; a later call keeps the instances already made.
+        if (pool != null)
+            return;
         pool = new List<ProjectileBehaviour>();
         for (int i = 0; i < startingPoolSize; i++)
         {
@@ -47,9 +50,9 @@ public class ProjectilePool
             }
         }
 
-        // Overflow objects are not added to the list, so they are never reused or despawned by
-        // DespawnAllObjectInPool.
+        // Overflow objects join the list, so they are reused and despawned like the rest.
         ProjectileBehaviour newObject = Object.Instantiate(prefab, _position, _rotation) as ProjectileBehaviour;
+        pool.Add(newObject);
         newObject.Spawn();
     }
 
@@ -67,6 +70,7 @@ public class ProjectilePool
         // Created far off at the -999 point so it does not touch anything at the spawn point
         // before Spawn places it.
         ProjectileBehaviour newObject = Object.Instantiate(prefab, new Vector3(-999,-999,-999), _rotation) as ProjectileBehaviour;
+        pool.Add(newObject);
         newObject.Spawn(_position, _rotation, _target,_maxDistance,_damage);
     }
 
@@ -82,6 +86,7 @@ public class ProjectilePool
         }
 
         ProjectileBehaviour newObject = Object.Instantiate(prefab, _position, _rotation) as ProjectileBehaviour;
+        pool.Add(newObject);
         newObject.Spawn();
         return newObject;
     }
@@ -98,13 +103,11 @@ public class ProjectilePool
         }
 
         ProjectileBehaviour newObject = Object.Instantiate(prefab, new Vector3(-999, -999, -999), _rotation) as ProjectileBehaviour;
+        pool.Add(newObject);
         newObject.Spawn(_position, _rotation, _target,_maxDistance,_damage);
         return newObject;
     }
 
-    /// <summary>
-    /// Only reaches listed objects; overflow instances keep flying.
-    /// </summary>
     public void DespawnAllObjectInPool()
     {
         foreach (ProjectileBehaviour obj in pool)
@@ -143,8 +146,7 @@ public class ProjectilePoolManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Matches by prefab name and refills the pool with new instances on every call, so callers
-    /// should cache the returned pool.
+    /// Matches by prefab name; the pool's instances are made on the first call only.
     /// </summary>
     public ProjectilePool GetPool(ProjectileBehaviour _prefab)
     {

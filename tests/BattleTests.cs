@@ -153,6 +153,12 @@ public class BattleTests
         MinionBehaviour archer = Spawn(BattlePrefabs.Archer, new Vector3(3f, 0f, 0f));
         for (int i = 0; i < 3; i++) Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
         Assert.False(archer.alive);
+        // The enemies' shot pool keeps its shots, the overflow one too, when more archers look it up.
+        ProjectilePool shots = ProjectilePoolManager.singleton.GetPool(BattlePrefabs.EnemyShot);
+        ProjectileBehaviour[] fired = Enumerable.Range(0, 6).Select(i => shots.SpawnAndReturnObject(Vector3.zero, Quaternion.identity)).ToArray();
+        Spawn(BattlePrefabs.Archer, new Vector3(3f, 0f, 0f));
+        shots.DespawnAllObjectInPool();
+        Assert.DoesNotContain(fired, s => s.isActive);
         Game.AssertNoErrors();
     }
 
