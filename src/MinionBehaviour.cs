@@ -1089,7 +1089,7 @@ public class MinionBehaviour : MonoBehaviour
         if (_isSkill)
         {
             // The value is used as a direct fraction, so 0.2 returns 20 percent. For example, 10
-            // damage returns 2. ReceiveTouchDamage instead divides by 100.
+            // damage returns 2.
             float dmgTobeReturned = _damage * skillReturnPercentage;
             return dmgTobeReturned;
         }
@@ -1141,9 +1141,9 @@ public class MinionBehaviour : MonoBehaviour
             Despawn();
         }
 
-        // This percentage is read on a 0–100 scale. For example, 25 damage with 20 reflect returns
-        // 5.
-        float ret = touchDamage * atkReturnPercentage / 100f;
+        // This percentage is a fraction, as in ReceiveDamage. For example, 25 damage with a 0.2
+        // reflect returns 5.
+        float ret = touchDamage * atkReturnPercentage;
         return ret;
     }
 

@@ -145,8 +145,10 @@ public class BattleTests
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.6");
         Assert.Contains("Block", Game.FloatingTexts());
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(3f, 0f, 0f));
+        // Half of each touch (20) is reflected back to the player.
+        grunt.SetAtkReflect(0.5f);
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
-        Assert.Equal(40f, grunt.currentHP);
+        Assert.Equal((40f, "990/1000"), (grunt.currentHP, Game.Text("HPText")));
         Assert.Contains("!", Game.FloatingTexts());
         // An archer (40 HP, 3 touches) falls on its third touch.
         grunt.ReceiveDamage(1000);
