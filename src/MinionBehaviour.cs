@@ -887,10 +887,12 @@ public class MinionBehaviour : MonoBehaviour
     /// <summary>
     /// The slow is clamped so speed never goes below 0, and slowedMs records the amount actually
     /// taken. For example, speed 2 with a slow of 3 stores 2, so SlowMsEnd adds 2 back. A second
-    /// slow before the first ends overwrites slowedMs, so only the latest amount is restored.
+    /// slow before the first ends gives back the first and replaces it, with its own end.
     /// </summary>
     public void SlowMsStart(float _slowMs, float _duration)
     {
+        CancelInvoke("SlowMsEnd");
+        moveMentSpeed += slowedMs;
         slowedMs = _slowMs;
 
         if (moveMentSpeed - slowedMs < 0)
@@ -905,8 +907,8 @@ public class MinionBehaviour : MonoBehaviour
 
         agent.speed = moveMentSpeed;
         renderer.material.color = slowedColor;
-        // The Invoke timer is not cancelled by Despawn. ResetStats on the next spawn restores
-        // speed and colour.
+        // The Invoke timer is not cancelled by Despawn. ResetStats on the next spawn cancels it
+        // and restores speed and colour.
         Invoke("SlowMsEnd", _duration);
     }
 
@@ -1219,6 +1221,8 @@ public class MinionBehaviour : MonoBehaviour
         remainingLifeTime = totalLifeTime;
         animator.SetFloat("AttackSpeed", attackSpeed);
         agent.speed = moveMentSpeed;
+        CancelInvoke("SlowMsEnd");
+        slowedMs = 0f;
         renderer.material.color = oriColor;
     }
 

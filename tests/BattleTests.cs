@@ -311,6 +311,14 @@ public class BattleTests
         // Summoner 4's ultimate is a debuff on enemy minions, summoner 6's a wall.
         Battle(setup: m => Unlock(m, 4));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
+        // A second slow replaces the first until its own end, then the grunt walks at full speed.
+        grunt.SlowMsStart(1f, 1f);
+        Game.Type("wait 0.5");
+        grunt.SlowMsStart(1f, 1f);
+        Game.Type("wait 0.6");
+        Assert.Equal(1.5f, grunt.moveMentSpeed);
+        Game.Type("wait 0.5");
+        Assert.Equal(2.5f, grunt.moveMentSpeed);
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
         Assert.Equal(3, grunt.damage);
         // Summoner 8's debuff on the boss makes the first skill hit it for half as much again.
