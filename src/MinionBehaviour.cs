@@ -1374,7 +1374,7 @@ public class MinionBehaviour : MonoBehaviour
     /// <summary>
     /// The hit lands damageDelay seconds after the swing starts, and only if the unit is still
     /// alive and in an attack state. Melee hits subtract the reflected damage from the unit's own
-    /// HP without a death check.
+    /// HP, and the unit despawns if that leaves it none.
     /// </summary>
     IEnumerator IEnAttack()
     {
@@ -1401,6 +1401,10 @@ public class MinionBehaviour : MonoBehaviour
                     {
                         currentHP -= PlayerStat.instance.ReduceHP(false, damage);
                     }
+                }
+                if (currentHP <= 0)
+                {
+                    Despawn();
                 }
             }
             else
