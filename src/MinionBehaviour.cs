@@ -1409,18 +1409,17 @@ public class MinionBehaviour : MonoBehaviour
             }
             else
             {
-                // If the target dies during the delay, the projectile is still fired, toward the
-                // world origin.
+                // If the target dies during the delay, no projectile is fired.
                 Vector3 targetPos = Vector3.zero;
                 if (state == MinionStateMachine.AttackMinion)
                 {
                     if (targetBehaviour != null && targetBehaviour.alive)
                     {
                         targetPos = targetBehaviour.transform.position;
-                    }
 
-                    MinionProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
-                    temp.owner = this;
+                        MinionProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
+                        temp.owner = this;
+                    }
 
                 }
                 else if (state == MinionStateMachine.AttackBoss)
