@@ -887,10 +887,12 @@ public class MinionBehaviour : MonoBehaviour
     /// <summary>
     /// The slow is clamped so speed never goes below 0, and slowedMs records the amount actually
     /// taken. For example, speed 2 with a slow of 3 stores 2, so SlowMsEnd adds 2 back. A second
-    /// slow before the first ends overwrites slowedMs, so only the latest amount is restored.
+    /// slow before the first ends gives back the first and replaces it, with its own end.
     /// </summary>
     public void SlowMsStart(float _slowMs, float _duration)
     {
+        CancelInvoke("SlowMsEnd");
+        moveMentSpeed += slowedMs;
         slowedMs = _slowMs;
 
         if (moveMentSpeed - slowedMs < 0)
@@ -905,8 +907,8 @@ public class MinionBehaviour : MonoBehaviour
 
         agent.speed = moveMentSpeed;
         renderer.material.color = slowedColor;
-        // The Invoke timer is not cancelled by Despawn. ResetStats on the next spawn restores
-        // speed and colour.
+        // The Invoke timer is not cancelled by Despawn. ResetStats on the next spawn cancels it
+        // and restores speed and colour.
         Invoke("SlowMsEnd", _duration);
     }
 
@@ -1089,7 +1091,7 @@ public class MinionBehaviour : MonoBehaviour
         if (_isSkill)
         {
             // The value is used as a direct fraction, so 0.2 returns 20 percent. For example, 10
-            // damage returns 2. ReceiveTouchDamage instead divides by 100.
+            // damage returns 2.
             float dmgTobeReturned = _damage * skillReturnPercentage;
             return dmgTobeReturned;
         }
@@ -1141,9 +1143,9 @@ public class MinionBehaviour : MonoBehaviour
             Despawn();
         }
 
-        // This percentage is read on a 0–100 scale. For example, 25 damage with 20 reflect returns
-        // 5.
-        float ret = touchDamage * atkReturnPercentage / 100f;
+        // This percentage is a fraction, as in ReceiveDamage. For example, 25 damage with a 0.2
+        // reflect returns 5.
+        float ret = touchDamage * atkReturnPercentage;
         return ret;
     }
 
@@ -1219,6 +1221,8 @@ public class MinionBehaviour : MonoBehaviour
         remainingLifeTime = totalLifeTime;
         animator.SetFloat("AttackSpeed", attackSpeed);
         agent.speed = moveMentSpeed;
+        CancelInvoke("SlowMsEnd");
+        slowedMs = 0f;
         renderer.material.color = oriColor;
     }
 
@@ -1370,7 +1374,7 @@ public class MinionBehaviour : MonoBehaviour
     /// <summary>
     /// The hit lands damageDelay seconds after the swing starts, and only if the unit is still
     /// alive and in an attack state. Melee hits subtract the reflected damage from the unit's own
-    /// HP without a death check.
+    /// HP, and the unit despawns if that leaves it none.
     /// </summary>
     IEnumerator IEnAttack()
     {
@@ -1398,21 +1402,24 @@ public class MinionBehaviour : MonoBehaviour
                         currentHP -= PlayerStat.instance.ReduceHP(false, damage);
                     }
                 }
+                if (currentHP <= 0)
+                {
+                    Despawn();
+                }
             }
             else
             {
-                // If the target dies during the delay, the projectile is still fired, toward the
-                // world origin.
+                // If the target dies during the delay, no projectile is fired.
                 Vector3 targetPos = Vector3.zero;
                 if (state == MinionStateMachine.AttackMinion)
                 {
                     if (targetBehaviour != null && targetBehaviour.alive)
                     {
                         targetPos = targetBehaviour.transform.position;
-                    }
 
-                    MinionProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
-                    temp.owner = this;
+                        MinionProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
+                        temp.owner = this;
+                    }
 
                 }
                 else if (state == MinionStateMachine.AttackBoss)

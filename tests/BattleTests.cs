@@ -145,14 +145,22 @@ public class BattleTests
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.6");
         Assert.Contains("Block", Game.FloatingTexts());
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(3f, 0f, 0f));
+        // Half of each touch (20) is reflected back to the player.
+        grunt.SetAtkReflect(0.5f);
         Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
-        Assert.Equal(40f, grunt.currentHP);
+        Assert.Equal((40f, "990/1000"), (grunt.currentHP, Game.Text("HPText")));
         Assert.Contains("!", Game.FloatingTexts());
         // An archer (40 HP, 3 touches) falls on its third touch.
         grunt.ReceiveDamage(1000);
         MinionBehaviour archer = Spawn(BattlePrefabs.Archer, new Vector3(3f, 0f, 0f));
         for (int i = 0; i < 3; i++) Game.Type("touch 0 began 640 600", "touch 0 ended 640 600", "wait 1.5");
         Assert.False(archer.alive);
+        // The enemies' shot pool keeps its shots, the overflow one too, when more archers look it up.
+        ProjectilePool shots = ProjectilePoolManager.singleton.GetPool(BattlePrefabs.EnemyShot);
+        ProjectileBehaviour[] fired = Enumerable.Range(0, 6).Select(i => shots.SpawnAndReturnObject(Vector3.zero, Quaternion.identity)).ToArray();
+        Spawn(BattlePrefabs.Archer, new Vector3(3f, 0f, 0f));
+        shots.DespawnAllObjectInPool();
+        Assert.DoesNotContain(fired, s => s.isActive);
         Game.AssertNoErrors();
     }
 
@@ -167,6 +175,9 @@ public class BattleTests
         Game.Type("wait 3.5");
         Assert.True(atRight.currentHP < atRight.maxHP, "the melee sub-boss hits");
         Assert.True(atLeft.currentHP < atLeft.maxHP, "the ranged sub-boss's first shot hits");
+        // Its only target dies while it winds up the next shot: the shot is not thrown.
+        left.StartAttack();
+        atLeft.ReceiveDamage(1000);
 
         float hp = PlayerStat.instance.health;
         int troops = MinionPoolManager.singleton.aliveFriendlyMinion.Count;
@@ -175,6 +186,13 @@ public class BattleTests
         Game.Type("wait 0.6");
         Assert.Equal(hp - 120f, PlayerStat.instance.health);
         Assert.Equal(troops + 1, MinionPoolManager.singleton.aliveFriendlyMinion.Count);
+
+        // A sub-boss's death tops health and mana up to full, and the bars show it.
+        PlayerStat.instance.RestoreHP(115);
+        PlayerStat.instance.ConsumeMana(5);
+        right.TakeDamage(1000);
+        Game.Type("wait 0.6");
+        Assert.Equal(("1000/1000", "100/100"), (Game.Text("HPText"), Game.Text("MPText")));
         Game.AssertNoErrors();
     }
 
@@ -304,6 +322,14 @@ public class BattleTests
         // Summoner 4's ultimate is a debuff on enemy minions, summoner 6's a wall.
         Battle(setup: m => Unlock(m, 4));
         MinionBehaviour grunt = Spawn(BattlePrefabs.Grunt, new Vector3(0f, 0f, 2f));
+        // A second slow replaces the first until its own end, then the grunt walks at full speed.
+        grunt.SlowMsStart(1f, 1f);
+        Game.Type("wait 0.5");
+        grunt.SlowMsStart(1f, 1f);
+        Game.Type("wait 0.6");
+        Assert.Equal(1.5f, grunt.moveMentSpeed);
+        Game.Type("wait 0.5");
+        Assert.Equal(2.5f, grunt.moveMentSpeed);
         // With more enemies than its 40 copies, the debuff still goes on cooldown.
         for (int i = 0; i < 40; i++) Spawn(BattlePrefabs.Grunt, new Vector3(i % 8 - 4f, 0f, 4f + i / 8));
         Game.Type("press Skill2Button PrepareSkill", "wait 1.6");
