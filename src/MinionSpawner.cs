@@ -1842,10 +1842,18 @@ public class MinionSpawner : MonoBehaviour
     /// <summary>
     /// This only picks the target and starts the attack animation; it does not create the
     /// projectile. Only alive minions on the "Enemy" tag within 1000 units count. Every object with
-    /// that tag needs a MinionBehaviour component.
+    /// that tag needs a MinionBehaviour component. A shot waits out playerAttackRate after the last
+    /// one, and none is fired while DisableShoot holds.
     /// </summary>
     void SpawnProjectile()
     {
+        if (!canShootProjectile)
+        {
+            return;
+        }
+        canShootProjectile = false;
+        StartCoroutine(IEnCoolDownProjectile());
+
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
         if (enemies.Length == 0)
