@@ -750,9 +750,6 @@ public class SkillButton : MonoBehaviour
         if (isOnStandby)
         {
             CancelPreparation();
-            spawnAreaAnim.speed = 1f;
-            pointTargetIndicator.SetActive(false);
-            MinionSpawner.singleton.minionSpawnEnable = true;
         }
         else
         {
@@ -913,8 +910,6 @@ public class SkillButton : MonoBehaviour
         // Mana is taken after the effect spawns, and uses the pooled instance's cost rather than
         // currentManacost. The check in PrepareSkill happened before the wait.
         playerStat.ConsumeMana(temp.currentManaCost);
-        spawnAreaAnim.speed = 1f;
-        MinionSpawner.singleton.minionSpawnEnable = true;
     }
 
     IEnumerator DirectCastSkillAnim(BossBehaviour _targetedBoss)
@@ -938,16 +933,10 @@ public class SkillButton : MonoBehaviour
         temp.HitBoss(_targetedBoss);
         CancelPreparation();
         castParticle.SetActive(true);
-        // All boss target markers are hidden after any direct cast, whichever boss was hit.
-        directMidTarget.SetActive(false);
-        directLeftTarget.SetActive(false);
-        directRightTarget.SetActive(false);
         StartCoroutine(DeactivateObjAfterDelay(castParticle, 1f));
         SkillCooldown(temp.currentCooldown);
         hasCasted = false;
         playerStat.ConsumeMana(temp.currentManaCost);
-        spawnAreaAnim.speed = 1f;
-        MinionSpawner.singleton.minionSpawnEnable = true;
     }
 
     IEnumerator SpawnMinionCastSkillAnim()
@@ -981,8 +970,6 @@ public class SkillButton : MonoBehaviour
         StartCoroutine(DeactivateObjAfterDelay(castParticle, 1f));
         SkillCooldown(temp.currentCooldown);
         playerStat.ConsumeMana(temp.currentManaCost);
-        spawnAreaAnim.speed = 1f;
-        MinionSpawner.singleton.minionSpawnEnable = true;
 
 
     }
@@ -1092,8 +1079,6 @@ public class SkillButton : MonoBehaviour
         // the same skill.
         SkillCooldown(buffs[0].currentCooldown);
         playerStat.ConsumeMana(buffs[0].currentManaCost);
-        spawnAreaAnim.speed = 1f;
-        MinionSpawner.singleton.minionSpawnEnable = true;
 
 
     }
