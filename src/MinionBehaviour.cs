@@ -993,7 +993,7 @@ public class MinionBehaviour : MonoBehaviour
         StartCoroutine(IEnFlashBodyColor());
         if (reduceDamage > 0)
         {
-            _damage = (int)((float)_damage * reduceDamage);
+            _damage = (int)(_damage * reduceDamage);
         }
 
         if (_damage < 0)
@@ -1023,7 +1023,7 @@ public class MinionBehaviour : MonoBehaviour
             minionInfo.gameObject.SetActive(true);
         }
         // The HP bar is scaled against e_maxHP for enemies (see Initialize).
-        minionInfo.SetHpBarFill((float)currentHP / (isFriendly ? maxHP : e_maxHP));
+        minionInfo.SetHpBarFill(currentHP / (isFriendly ? maxHP : e_maxHP));
 
         Color col = isFriendly ? Color.green : Color.red;
 
@@ -1049,7 +1049,7 @@ public class MinionBehaviour : MonoBehaviour
         StartCoroutine(IEnFlashBodyColor());
         if (reduceDamage > 0)
         {
-            _damage = (int)((float)_damage * reduceDamage);
+            _damage = (int)(_damage * reduceDamage);
         }
 
         if (_damage < 0)
@@ -1078,7 +1078,7 @@ public class MinionBehaviour : MonoBehaviour
         {
             minionInfo.gameObject.SetActive(true);
         }
-        minionInfo.SetHpBarFill((float)currentHP / (isFriendly ? maxHP : e_maxHP));
+        minionInfo.SetHpBarFill(currentHP / (isFriendly ? maxHP : e_maxHP));
 
         Color col = isFriendly ? Color.green : Color.red;
 
@@ -1092,13 +1092,11 @@ public class MinionBehaviour : MonoBehaviour
         {
             // The value is used as a direct fraction, so 0.2 returns 20 percent. For example, 10
             // damage returns 2.
-            float dmgTobeReturned = _damage * skillReturnPercentage;
-            return dmgTobeReturned;
+            return _damage * skillReturnPercentage;
         }
         else
         {
-            float dmgTobeReturned = _damage * atkReturnPercentage;
-            return dmgTobeReturned;
+            return _damage * atkReturnPercentage;
         }
 
     }
@@ -1135,7 +1133,7 @@ public class MinionBehaviour : MonoBehaviour
         {
             minionInfo.gameObject.SetActive(true);
         }
-        minionInfo.SetHpBarFill((float)currentHP / (isFriendly ? maxHP : e_maxHP));
+        minionInfo.SetHpBarFill(currentHP / (isFriendly ? maxHP : e_maxHP));
         UIElementSpawner.singleton.SpawnTextWithSound(transform.position, 10f, "!", Color.red, takeDamageSound);
         // Under a thousandth of a touch left is float rounding, so the touchEndurance-th touch kills.
         if (currentHP <= touchDamage * 0.001f)
@@ -1145,8 +1143,7 @@ public class MinionBehaviour : MonoBehaviour
 
         // This percentage is a fraction, as in ReceiveDamage. For example, 25 damage with a 0.2
         // reflect returns 5.
-        float ret = touchDamage * atkReturnPercentage;
-        return ret;
+        return touchDamage * atkReturnPercentage;
     }
 
     /// <summary>
@@ -1417,8 +1414,8 @@ public class MinionBehaviour : MonoBehaviour
                     {
                         targetPos = targetBehaviour.transform.position;
 
-                        MinionProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
-                        temp.owner = this;
+                        MinionProjectileBehaviour projectile = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
+                        projectile.owner = this;
                     }
 
                 }
@@ -1432,8 +1429,8 @@ public class MinionBehaviour : MonoBehaviour
                     {
                         targetPos = PlayerStat.instance.playerPosition;
                     }
-                    MinionProjectileBehaviour temp = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
-                    temp.owner = this;
+                    MinionProjectileBehaviour projectile = projectilePool.SpawnAndReturnObject(shootingPoint.position, Quaternion.identity, targetPos, attackRange, damage) as MinionProjectileBehaviour;
+                    projectile.owner = this;
                 }
             }
         }
