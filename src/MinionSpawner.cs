@@ -462,10 +462,9 @@ public class MinionSpawner : MonoBehaviour
 
                                     bool somethingPressed = false;
 
-                                    // Here the value is the side (0 left, 1 right). The similarly
-                                    // named thisHolStage below is the charge stage reached, 0 to
-                                    // 3.
-                                    int thisHoldStage = 99;
+                                    // Here the value is the side (0 left, 1 right). The
+                                    // holdStage below is the charge stage reached, 0 to 3.
+                                    int side = 99;
 
                                     if (Input.GetTouch(i).fingerId == 0)
                                     {
@@ -473,7 +472,7 @@ public class MinionSpawner : MonoBehaviour
 
                                         if (touch1LeftPress)
                                         {
-                                            thisHoldStage = 0;
+                                            side = 0;
                                             touch1LeftPress = false;
 
                                             timerLeft = 0f;
@@ -484,7 +483,7 @@ public class MinionSpawner : MonoBehaviour
                                         }
                                         else if (touch1RightPress)
                                         {
-                                            thisHoldStage = 1;
+                                            side = 1;
                                             touch1RightPress = false;
 
                                             timerRight = 0f;
@@ -500,7 +499,7 @@ public class MinionSpawner : MonoBehaviour
 
                                         if (touch2LeftPress)
                                         {
-                                            thisHoldStage = 0;
+                                            side = 0;
                                             touch2LeftPress = false;
 
                                             timerLeft = 0f;
@@ -511,7 +510,7 @@ public class MinionSpawner : MonoBehaviour
                                         }
                                         else if (touch2RightPress)
                                         {
-                                            thisHoldStage = 1;
+                                            side = 1;
                                             touch2RightPress = false;
 
                                             timerRight = 0f;
@@ -528,12 +527,12 @@ public class MinionSpawner : MonoBehaviour
                                         Vector3 target = Vector3.zero;
                                         BossBehaviour targetBossBehaviour = null;
 
-                                        int thisHolStage = 99;
+                                        int holdStage = 99;
 
-                                        if (thisHoldStage == 0)
+                                        if (side == 0)
                                         {
                                             releasePosition = leftSpawnPos;
-                                            thisHolStage = holdStageLeft;
+                                            holdStage = holdStageLeft;
                                             holdStageLeft = 0;
                                             leftMinionIndex = 99;
                                             leftMinionActivated = false;
@@ -562,10 +561,10 @@ public class MinionSpawner : MonoBehaviour
                                                 targetBossBehaviour = mainBoss;
                                             }
                                         }
-                                        else if (thisHoldStage == 1)
+                                        else if (side == 1)
                                         {
                                             releasePosition = rightSpawnPos;
-                                            thisHolStage = holdStageRight;
+                                            holdStage = holdStageRight;
                                             holdStageRight = 0;
                                             rightMinionIndex = 99;
                                             rightMinionActivated = false;
@@ -596,14 +595,14 @@ public class MinionSpawner : MonoBehaviour
 
                                         // The preview is moved to the release point before it is
                                         // hidden, so it starts from there on the next charge.
-                                        preSpawnMinion[thisHoldStage].SetPosition(releasePosition);
-                                        preSpawnMinion[thisHoldStage].gameObject.SetActive(false);
-                                        minionNameText[thisHoldStage].transform.parent.gameObject.SetActive(false);
+                                        preSpawnMinion[side].SetPosition(releasePosition);
+                                        preSpawnMinion[side].gameObject.SetActive(false);
+                                        minionNameText[side].transform.parent.gameObject.SetActive(false);
 
                                         // Stage 1, 2 or 3 maps to minion 0, 1 or 2. Stage 0 means
                                         // released before the first threshold: cleanup above still
                                         // runs but nothing spawns and no mana is spent.
-                                        switch (thisHolStage)
+                                        switch (holdStage)
                                         {
                                             case 1:
 
