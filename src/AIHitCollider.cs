@@ -47,7 +47,7 @@ public class AIHitCollider : MonoBehaviour
             // A minion deals its current HP, rounded to the nearest int, as damage; 7.5 becomes 8.
             if (other.tag == "EnemyHit")
             {
-                other.GetComponent<AIHitCollider>().AIEnemyController.ReceiveDamage((int)Mathf.RoundToInt(AIAgentController.currentHP));
+                other.GetComponent<AIHitCollider>().AIEnemyController.ReceiveDamage(Mathf.RoundToInt(AIAgentController.currentHP));
             }
         }
 
