@@ -70,7 +70,7 @@ public class InGameTime : MonoBehaviour
     /// </summary>
     void UpdateTimerText()
     {
-        TimeSpan timespan = TimeSpan.FromSeconds((double)elapsedTime);
+        TimeSpan timespan = TimeSpan.FromSeconds(elapsedTime);
 
         timerText.text = string.Format("{0:D2}:{1:D2}", timespan.Minutes, timespan.Seconds);
     }
