@@ -95,10 +95,10 @@ public class BossSkillManager : MonoBehaviour
         }
         else if (skill.skillType == SkillType.Buff)
         {
-            SkillBuff temp2 = skill.GetComponent<SkillBuff>();
-            if (temp2.isDebuff)
+            SkillBuff buff = skill.GetComponent<SkillBuff>();
+            if (buff.isDebuff)
             {
-                if (temp2.target == BuffTarget.Player)
+                if (buff.target == BuffTarget.Player)
                 {
                     SkillNEW temp = Instantiate(skill);
 
@@ -119,7 +119,7 @@ public class BossSkillManager : MonoBehaviour
 
                     buffs1.Add(tempSkill);
                 }
-                else if (temp2.target == BuffTarget.EnemyMinion)
+                else if (buff.target == BuffTarget.EnemyMinion)
                 {
                     // The 40 copies set the most minions one cast can buff at once. The cast loop
                     // takes one inactive copy per alive minion, so each copy is reparented onto
@@ -144,7 +144,7 @@ public class BossSkillManager : MonoBehaviour
                     }
                 }
             }
-            else if (temp2.target == BuffTarget.Summoner)
+            else if (buff.target == BuffTarget.Summoner)
             {
                 // One buff copy is attached to every boss in the scene, not only the main one, so
                 // the buff cast reaches them all.
@@ -169,7 +169,7 @@ public class BossSkillManager : MonoBehaviour
                     buffs1.Add(tempSkill);
                 }
             }
-            else if (temp2.target == BuffTarget.AllyMinion)
+            else if (buff.target == BuffTarget.AllyMinion)
             {
                 // Same 40-copy pool as the enemy-minion debuff. It targets the boss side's own
                 // minions, which the cast side reads from aliveUnFriendlyMinion.
@@ -263,11 +263,11 @@ public class BossSkillManager : MonoBehaviour
         }
         else if (skill.skillType == SkillType.Buff)
         {
-            SkillBuff temp2 = skill.GetComponent<SkillBuff>();
+            SkillBuff buff = skill.GetComponent<SkillBuff>();
 
-            if (temp2.isDebuff)
+            if (buff.isDebuff)
             {
-                if (temp2.target == BuffTarget.Player)
+                if (buff.target == BuffTarget.Player)
                 {
                     SkillNEW temp = Instantiate(skill);
 
@@ -286,7 +286,7 @@ public class BossSkillManager : MonoBehaviour
 
                     buffs2.Add(tempSkill);
                 }
-                else if (temp2.target == BuffTarget.EnemyMinion)
+                else if (buff.target == BuffTarget.EnemyMinion)
                 {
                     // The 40 copies set the most minions one cast can buff at once. The cast loop
                     // takes one inactive copy per alive minion, so each copy is reparented onto
@@ -311,7 +311,7 @@ public class BossSkillManager : MonoBehaviour
                     }
                 }
             }
-            else if (temp2.target == BuffTarget.Summoner)
+            else if (buff.target == BuffTarget.Summoner)
             {
                 BossBehaviour[] bosses2 = FindObjectsOfType<BossBehaviour>();
                 for (int i = 0; i < bosses2.Length; i++)
@@ -335,7 +335,7 @@ public class BossSkillManager : MonoBehaviour
                     buffs2.Add(tempSkill);
                 }
             }
-            else if (temp2.target == BuffTarget.AllyMinion)
+            else if (buff.target == BuffTarget.AllyMinion)
             {
                 // Same 40-copy pool as the enemy-minion debuff. It targets the boss side's own
                 // minions, which the cast side reads from aliveUnFriendlyMinion.
