@@ -260,13 +260,11 @@ public class BossBehaviour : MonoBehaviour
         specialMinionPoolList = new List<MinionPool>();
         for (int i = 0; i < minionPrefab.Count; i++)
         {
-            MinionPool temp = MinionPoolManager.singleton.AddPool(minionPrefab[i]);
-            this.minionPoolList.Add(temp);
+            this.minionPoolList.Add(MinionPoolManager.singleton.AddPool(minionPrefab[i]));
         }
         for (int i = 0; i < specialMinionPrefab.Count; i++)
         {
-            MinionPool temp = MinionPoolManager.singleton.AddPool(specialMinionPrefab[i]);
-            this.specialMinionPoolList.Add(temp);
+            this.specialMinionPoolList.Add(MinionPoolManager.singleton.AddPool(specialMinionPrefab[i]));
         }
 
 
@@ -959,13 +957,13 @@ public class BossBehaviour : MonoBehaviour
 
         // Iterates over a copy because RemoveMinionInRange can change the list during the loop.
         List<GameObject> temp = new List<GameObject>(minionInRange);
-        foreach (GameObject minions in temp)
+        foreach (GameObject minionGO in temp)
         {
-            MinionBehaviour _minion = minions.GetComponent<MinionBehaviour>();
+            MinionBehaviour _minion = minionGO.GetComponent<MinionBehaviour>();
             if (_minion.alive && !subBossIsAlive)
                 bossHP -= (int)_minion.ReceiveDamage(true, damage);
             else
-                RemoveMinionInRange(minions);
+                RemoveMinionInRange(minionGO);
         }
     }
 
