@@ -389,8 +389,7 @@ public class SkillButton : MonoBehaviour
 
 
 
-                            Camera camera = Camera.main;
-                            Ray ray = camera.ScreenPointToRay(Input.GetTouch(0).position);
+                            Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
 
                             RaycastHit rayToGround;
 
@@ -404,16 +403,16 @@ public class SkillButton : MonoBehaviour
                                     case TouchPhase.Began:
 
 
-                                        float diameterLeft = 1;
+                                        float diameter = 1;
                                         if (projectile.isStatic)
                                         {
                                             // The indicator scale is the projectile's collider
                                             // radius divided by 3.7. For example, a radius of 7.4
                                             // gives a scale of 2 on X and Z.
-                                            diameterLeft = projectile.GetComponent<SphereCollider>().radius / 3.7f;
+                                            diameter = projectile.GetComponent<SphereCollider>().radius / 3.7f;
                                             pointTargetIndicator.SetActive(true);
                                             pointTargetIndicator.GetComponent<MeshRenderer>().material = aoeMaterial;
-                                            pointTargetIndicator.transform.localScale = new Vector3(diameterLeft, 1, diameterLeft);
+                                            pointTargetIndicator.transform.localScale = new Vector3(diameter, 1, diameter);
                                             // The Y value is a fixed height for the indicator. The
                                             // same value is used at every place the indicator is
                                             // positioned.
@@ -426,10 +425,10 @@ public class SkillButton : MonoBehaviour
                                                 // Random projectiles scatter, so the indicator grows
                                                 // by half of xRandom. For example, a radius of 3.7
                                                 // with xRandom of 4 gives a scale of 1 + 2 = 3.
-                                                diameterLeft = projectile.GetComponent<SphereCollider>().radius / 3.7f + projectile.xRandom / 2;
+                                                diameter = projectile.GetComponent<SphereCollider>().radius / 3.7f + projectile.xRandom / 2;
                                                 pointTargetIndicator.SetActive(true);
                                                 pointTargetIndicator.GetComponent<MeshRenderer>().material = aoeMaterial;
-                                                pointTargetIndicator.transform.localScale = new Vector3(diameterLeft, 1, diameterLeft);
+                                                pointTargetIndicator.transform.localScale = new Vector3(diameter, 1, diameter);
                                                 pointTargetIndicator.transform.position = new Vector3(rayToGround.point.x, 1.441766f, rayToGround.point.z);
 
 
