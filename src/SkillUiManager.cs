@@ -864,9 +864,9 @@ public class SkillUiManager : MonoBehaviour
 	{
 		// Save slots are addressed by the viewed hero's id and the selected skill slot.
 		// selectedSkillIndex must therefore still point at the skill that was just upgraded.
-		int i = SummonerUIManager.singleton.viewingSummoner.id;
-		SaveDataManager.singleton.saveData.summonerData[i].skillData[selectedSkillIndex].unlocked = viewingSkill.unlocked;
-		SaveDataManager.singleton.saveData.summonerData[i].skillData[selectedSkillIndex].level = viewingSkill.level;
+		int summonerId = SummonerUIManager.singleton.viewingSummoner.id;
+		SaveDataManager.singleton.saveData.summonerData[summonerId].skillData[selectedSkillIndex].unlocked = viewingSkill.unlocked;
+		SaveDataManager.singleton.saveData.summonerData[summonerId].skillData[selectedSkillIndex].level = viewingSkill.level;
 
 		// Update summoner's data (buy the skill)
 		SummonerUIManager.singleton.viewingSummoner.UpdateSummonerData();
