@@ -574,13 +574,11 @@ public class SummonerUIManager : MonoBehaviour {
         viewingSummoner.UpdateSummonerData();
         SaveDataManager.singleton.SaveFile();
 
-        // The names are crossed here: minionCurrentLevel holds the piece count and
-        // minionTotalPiece holds the unlock cost. The ratio is pieces over cost, the same as the
-        // overview.
-        int minionCurrentLevel = viewingMinion.totalPieces;
-        int minionTotalPiece = viewingMinion.currentUnlockCost;
-        float minionProgress = (float)minionCurrentLevel / (float)minionTotalPiece;
-        minionProgressText[viewingMinionIndex].text = viewingMinion.totalPieces + "/" + minionTotalPiece;
+        // The ratio is pieces over cost, the same as the overview.
+        int minionTotalPiece = viewingMinion.totalPieces;
+        int unlockCost = viewingMinion.currentUnlockCost;
+        float minionProgress = (float)minionTotalPiece / (float)unlockCost;
+        minionProgressText[viewingMinionIndex].text = viewingMinion.totalPieces + "/" + unlockCost;
         this.minionProgress[viewingMinionIndex].fillAmount = minionProgress;
 
         // This only turns the button off when pieces or souls are short.
@@ -1004,8 +1002,8 @@ public class SummonerUIManager : MonoBehaviour {
         }
         // The live summoner is written into its save record and then saved to file, so an equip is
         // never left in memory only.
-        var d = SaveDataManager.singleton.saveData.summonerData[viewingSummoner.GetId()];
-        viewingSummoner.UpdateSummonerData(d);
+        var data = SaveDataManager.singleton.saveData.summonerData[viewingSummoner.GetId()];
+        viewingSummoner.UpdateSummonerData(data);
         SaveDataManager.singleton.SaveFile();
 
         UpdateSummonerAttribute();
@@ -1030,7 +1028,7 @@ public class SummonerUIManager : MonoBehaviour {
             subCard2Icon.enabled = false;
         }
         Debug.Log(viewingSummoner.equippedSubCardID[selectingSubcard]);
-        var a = SaveDataManager.singleton.saveData.itemInventory;
+        var itemList = SaveDataManager.singleton.saveData.itemInventory;
         if (selectingSubcard == 0) {
             viewingSummoner.UnEquipSubCard1();
         }
@@ -1041,7 +1039,7 @@ public class SummonerUIManager : MonoBehaviour {
         // marked unequipped before that slot index is overwritten with 255, so the order of these
         // lines matters.
         viewingSummoner.equippedSubCardID[selectingSubcard] = 0;
-        a[viewingSummoner.equippedSubCardSlot[selectingSubcard]].equiped = false;
+        itemList[viewingSummoner.equippedSubCardSlot[selectingSubcard]].equiped = false;
         viewingSummoner.equippedSubCardSlot[selectingSubcard] = 255;
 
         var data = SaveDataManager.singleton.saveData.summonerData[viewingSummoner.GetId()];
@@ -1054,11 +1052,11 @@ public class SummonerUIManager : MonoBehaviour {
     /// viewingRelic. Indexes past the end and empty entries are ignored.
     /// </summary>
     public void BtnViewInventoryItem (int _index) {
-        var item = ItemManager.singleton.itemInventory;
-        if (_index >= item.Count || item[_index].itemType == (int)ItemType.Empty) return;
+        var itemList = ItemManager.singleton.itemInventory;
+        if (_index >= itemList.Count || itemList[_index].itemType == (int)ItemType.Empty) return;
 
-        var itemID = item[_index].itemID;
-        if (item[_index].itemType == (int)ItemType.SubCard) {
+        var itemID = itemList[_index].itemID;
+        if (itemList[_index].itemType == (int)ItemType.SubCard) {
             viewingSubCard = ItemManager.singleton.GetSubCard(itemID);
             viewingRelic = null;
         }
