@@ -484,10 +484,10 @@ public class StageSelectionUI : MonoBehaviour
     /// <summary>
     /// Switches the room object and its open button together, both indexed by throneRoomSelected.
     /// </summary>
-    void ToggleCurrentThroneRoom(bool _bool)
+    void ToggleCurrentThroneRoom(bool _active)
     {
-        throneRoomObject[throneRoomSelected].SetActive(_bool);
-        openThroneRoomUiButtons[throneRoomSelected].SetActive(_bool);
+        throneRoomObject[throneRoomSelected].SetActive(_active);
+        openThroneRoomUiButtons[throneRoomSelected].SetActive(_active);
     }
 
     /// <summary>
