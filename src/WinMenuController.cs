@@ -326,7 +326,7 @@ public class WinMenuController : MonoBehaviour
 
         TSAnalytic.ReportLevelComplete(SelectedStage.instance.stageSceneName, starAmount);
         SelectedStage.instance.wonStarRank = starAmount;
-        timespan = TimeSpan.FromSeconds((double)EndGameDetails.instance.useTime);
+        timespan = TimeSpan.FromSeconds(EndGameDetails.instance.useTime);
         // TimeSpan.Minutes is the 0–59 component, so hours are dropped. 3725 seconds shows as
         // "02:05".
         TimeValue.text = "Time : " + string.Format("{0:D2}:{1:D2}", timespan.Minutes, timespan.Seconds);
