@@ -175,13 +175,9 @@ public static class UsefulFunction
 
     public static string IntToString(int _value, string _prefix = "")
     {
-        int _intValue = (int)_value;
-
         // Zero gives an empty string, so zero amounts display as blank and the prefix is dropped
         // too.
-        string _valueString = (_value == 0) ? (string.Empty) : (_prefix + _intValue.ToString());
-
-        return _valueString;
+        return (_value == 0) ? (string.Empty) : (_prefix + _value.ToString());
     }
 
     public static string DateTimeToString(System.DateTime _time)
