@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class BattleScene
 {
     public static readonly string[] StageScenes = { "U_Lv1", "U_Lv2", "U_Lv3", "U_Lv4", "U_Lv5" };
-    const int Summoners = 26;
+    const int Summoners = Roster.Count;
 
     public static void Build()
     {
@@ -125,7 +125,7 @@ public static class BattleScene
 
         // The bosses of each difficulty, all inactive until DifficultyBossActivation brings up a set.
         string[] levels = { "Easy", "Medium", "Hard" };
-        for (int d = 0; d < 3; d++)
+        for (int d = 0; d < levels.Length; d++)
         {
             BossBehaviour main = Boss(levels[d] + "Boss", new Vector3(0f, 0f, 7f), true, false, 300 + 250 * d, bossLayer, null);
             BossBehaviour left = d == 0 ? null : Boss(levels[d] + "LeftBoss", new Vector3(-12f, 0f, 6f), false, true, 150 * d, bossLayer, leftBossHP);
