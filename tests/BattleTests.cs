@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle (jobs 14-26): a stage entered from the home, driven by touches, the buttons'
+/// The battle: a stage entered from the home, driven by touches, the buttons'
 /// handlers and frames. Screen points: the summoning ground lies below y 432, the enemy field
 /// above; (400, 200) is ground on the left half, (640, 612) the main boss.
 /// </summary>

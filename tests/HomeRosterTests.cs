@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-7 and 13: the save, the roster and the home's roster menus, driven by the example's
+/// The save, the roster and the home's roster menus, driven by the example's
 /// commands on saves the tests make.
 /// </summary>
 public class HomeRosterTests
@@ -26,7 +26,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job1_FirstRunMakesASaveAndALaterRunLoadsIt()
+    public void FirstRunMakesASaveAndALaterRunLoadsIt()
     {
         string folder = Game.StartHome();
         Assert.True(File.Exists(Path.Combine(folder, "saveData.xml")));
@@ -67,7 +67,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job2_ViewingASummonerShowsItsOverviewAndDetail()
+    public void ViewingASummonerShowsItsOverviewAndDetail()
     {
         Game.StartHomeOnChangedSave(save =>
         {
@@ -101,7 +101,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job3_LevelUpSpendsCardsAndGoldAndOpensTheSkillsItReaches()
+    public void LevelUpSpendsCardsAndGoldAndOpensTheSkillsItReaches()
     {
         string folder = Game.StartHomeOnChangedSave(save => { save.totalGold = 250; save.summonerData[0].totalCard = 5; });
         Press("tap SummonerButton", "tap Portrait0", "press SummonerUIManager BtnViewSummonerDetail", "press SummonerUIManager BtnUpgradeSummoner");
@@ -127,7 +127,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job4_MinionUpgradeSpendsPiecesAndSoulAndTheTenthGivesTrainer()
+    public void MinionUpgradeSpendsPiecesAndSoulAndTheTenthGivesTrainer()
     {
         string folder = Game.StartHomeOnChangedSave(save =>
         {
@@ -160,7 +160,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job5_SkillsAreBoughtAndUpgradedWithGoldAndPassivesAddUp()
+    public void SkillsAreBoughtAndUpgradedWithGoldAndPassivesAddUp()
     {
         string folder = Game.StartHomeOnChangedSave(save => save.totalGold = 120);
         Press("tap SummonerButton", "tap Portrait0", "press SkillCard2 OnPointerClick x");
@@ -195,7 +195,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job6_TheChosenMainAndSubSummonersAndModesSurviveARestart()
+    public void TheChosenMainAndSubSummonersAndModesSurviveARestart()
     {
         string folder = Game.StartHomeOnChangedSave(save =>
         {
@@ -246,7 +246,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job7_SubCardsAreSortedEquippedAndUnequipped()
+    public void SubCardsAreSortedEquippedAndUnequipped()
     {
         string folder = Game.StartHomeOnChangedSave(Inventory);
         Press("tap SummonerButton", "tap Portrait0", "press SummonerUIManager BtnOpenInventory");
@@ -280,7 +280,7 @@ public class HomeRosterTests
     }
 
     [Fact]
-    public void Job13_EscapeWalksBackThenOffersToQuit()
+    public void EscapeWalksBackThenOffersToQuit()
     {
         Game.StartHome();
         Press("tap SummonerButton", "tap Portrait0", "tap SummonerDetailButton");

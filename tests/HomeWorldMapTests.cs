@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 8-12: the home's world map, the match start, progress after a win, the throne rooms and
+/// The home's world map, the match start, progress after a win, the throne rooms and
 /// the rewards, driven through the example's Home scene.
 /// </summary>
 public class HomeWorldMapTests
@@ -31,7 +31,7 @@ public class HomeWorldMapTests
     static DateTimeData Ago(int seconds) => new DateTimeData(DateTime.Now.ToUniversalTime().AddSeconds(-seconds));
 
     [Fact]
-    public void Job08_BrowseTheWorldMapWithLockedWorldAndDifficultiesClosed()
+    public void BrowseTheWorldMapWithLockedWorldAndDifficultiesClosed()
     {
         Game.StartHome();
         Game.Type("tap BattleButton");
@@ -70,7 +70,7 @@ public class HomeWorldMapTests
     }
 
     [Fact]
-    public void Job09_StartMatchFillsTheSelectionAndLoadsTheStageThroughTheBar()
+    public void StartMatchFillsTheSelectionAndLoadsTheStageThroughTheBar()
     {
         string folder = Game.StartHome();
         Game.Save.UnlockAllLevel();
@@ -104,7 +104,7 @@ public class HomeWorldMapTests
     }
 
     [Fact]
-    public void Job10_WinsCompleteStagesUnlockTheNextOnesAndTheNextWorldAndAreSaved()
+    public void WinsCompleteStagesUnlockTheNextOnesAndTheNextWorldAndAreSaved()
     {
         string folder = Game.StartHome();
         WinAndReturn(0, 0, 2);
@@ -150,7 +150,7 @@ public class HomeWorldMapTests
     }
 
     [Fact]
-    public void Job11_OnlyUnlockedThroneRoomsAreChosenWithTheirSummonersAndTheChoiceIsKept()
+    public void OnlyUnlockedThroneRoomsAreChosenWithTheirSummonersAndTheChoiceIsKept()
     {
         string folder = Game.StartHome();
         Assert.True(Game.Shown("ThroneRoom0") && Game.Shown("OpenThroneRoom0"));
@@ -178,7 +178,7 @@ public class HomeWorldMapTests
     }
 
     [Fact]
-    public void Job12_FreeGoldFliesToTheCounterAndTheChestGrantsItsReward()
+    public void FreeGoldFliesToTheCounterAndTheChestGrantsItsReward()
     {
         string folder = Game.StartHome();
         Assert.False(Game.Shown("FreeGold0Coin"));

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The tutorial (job 30), one scene a test, driven as the example drives it: the dialogue panel's
+/// The tutorial, one scene a test, driven as the example drives it: the dialogue panel's
 /// next button, the tutorial managers' handlers, touches on the summoning ground ((400, 200) is
 /// ground on the left half) and on the boss ((640, 612)), and frames.
 /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The win scene (jobs 27-29): the game starts at "Home" so the roster loads, the test leaves what
+/// The win scene: the game starts at "Home" so the roster loads, the test leaves what
 /// a won battle leaves (SelectedStage, EndGameDetails) and loads "Win" through the SceneLoader, as
 /// UIController does.
 /// </summary>
@@ -57,7 +57,6 @@ public class WinTests
         return (SaveData)new DataContractSerializer(typeof(SaveData)).ReadObject(stream);
     }
 
-    // Job 27
     [Fact]
     public void VictoryRatesStarsDropsOneLootPerStarAndSavesIt()
     {
@@ -86,7 +85,6 @@ public class WinTests
         Game.AssertNoErrors();
     }
 
-    // Job 28
     [Fact]
     public void TheAdDoublesTheLootOnlyWhenItFinishes()
     {
@@ -111,7 +109,6 @@ public class WinTests
         Game.AssertNoErrors();
     }
 
-    // Job 29
     [Fact]
     public void RetryReloadsTheStageAndReturnGoesHomeWhereTheWinCounts()
     {
@@ -151,7 +148,7 @@ public class WinTests
         Game.AssertNoErrors();
     }
 
-    /// <summary>The slip of issue 6: the bonus weighed on the table's own Loot objects.</summary>
+    /// <summary>The bonus is not weighed on the table's own Loot objects.</summary>
     [Fact]
     public void TheStageBonusWeighsOnThisDropOnly()
     {
