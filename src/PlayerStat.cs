@@ -108,7 +108,7 @@ public class PlayerStat : MonoBehaviour
             mana = maxMana;
             hpRate = 0;
             mpRate = 2;
-            hpRecover = 00;
+            hpRecover = 0;
             mpRecover = 30;
             UpdateHpUi();
             UpdateManaUi();
