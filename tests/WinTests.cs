@@ -148,7 +148,7 @@ public class WinTests
         Game.AssertNoErrors();
     }
 
-    /// <summary>The bonus is not weighed on the table's own Loot objects.</summary>
+    /// <summary>The stage bonus weighs on this drop's copies of the loot, not on the table's own Loot objects.</summary>
     [Fact]
     public void TheStageBonusWeighsOnThisDropOnly()
     {
